@@ -1,0 +1,3 @@
+public abstract class TutorialSettings {
+	public const float remindTime = 3f;
+}

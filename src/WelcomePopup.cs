@@ -1,0 +1,41 @@
+using System;
+using UnityEngine;
+using ObjectPool;
+
+/// <summary>
+/// Popup shown once on first launch path; OK sets the welcome flag so callers can skip it later.
+/// </summary>
+public class WelcomePopup : PopupBase {
+    public TextMesh titleText;
+
+    void OnOK() {
+        SaveManager.SetWelcomeFlag(true);
+        PopupManager.instance.HidePopup(this, allowShowingNext: true);
+    }
+
+    public override void BuildGUI() {
+        // Only hide the underlying menu or game screen when no other popup already did; CloseGUI
+        // mirrors this check to restore it.
+        if (!PopupManager.instance.isPopup) {
+            if (!MenuGUI.isNull)
+                MenuGUI.instance.Hide();
+            else if (!GameGUI.isNull)
+                GameGUI.instance.gameObject.SetActive(value: false);
+        }
+
+        var textId = "welcome.text.1";
+        var text = LocaleManager.GetText(textId);
+        this.titleText.text = text;
+        // Showing the greeting also stamps the bonus date with local time.
+        SaveManager.SetLastBonusDate(DateTime.Now);
+    }
+
+    protected override void CloseGUI() {
+        if (!PopupManager.instance.isPopup) {
+            if (!MenuGUI.isNull)
+                MenuGUI.instance.Show();
+            else if (!GameGUI.isNull)
+                GameGUI.instance.gameObject.SetActive(value: true);
+        }
+    }
+}
