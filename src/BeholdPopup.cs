@@ -22,11 +22,11 @@ public class BeholdPopup : PopupBase {
         // splits the data.
         string evName = "Go to level select menu by promo popup OK";
         Dictionary<string, string> evData = new Dictionary<string, string>();
-        // The current level is logged before SetCurrentLevel resets it to 1.
+        // The current level is logged before SetCurrentLevel moves it to world 1, its first level.
         evData.Add("Level: ", PlayerProfile.currentLevel.Value.ToString());
         AnalyticsManager.LogEventWithArgs(evName, evData);
         _look = true;
-		NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(1);
+		NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(1, 0);
 		MainMenuManager.SetBehold();
 		MainMenuManager.EnableMainMenuOnLoad(false);
 		// Popups are closed at once, without fade, before the scene unloads.

@@ -33,7 +33,7 @@ public class GooglePopup : PopupBase
 			_inProcess = true;
 
 			GooglePlayConnection.ActionPlayerConnected += OnPlayerConnected;
-			SA_Singleton<GooglePlayConnection>.instance.connect();
+			SA_Singleton<GooglePlayConnection>.Instance.Connect();
 		}
 	}
 

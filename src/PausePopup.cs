@@ -27,7 +27,7 @@ public class PausePopup : PopupBase
 		NonScriptableSingleton<RateManager>.instance.IncreaseTransitionCounter();
 		SingleScript<InputManager>.instance.SetEnable(false);
 		SingleScript<GameManager>.instance.OnFinish();
-		MainMenuManager.EnableMainMenuOnLoad();
+		MainMenuManager.EnableMainMenuOnLoad(true);
 		SingleScript<GameManager>.instance.UnloadWithFade(SceneType.MENU);
 		NonScriptableSingleton<PopupManager>.instance.HidePopup(this);
 		SoundManager.StopMusic("Embient");

@@ -37,9 +37,9 @@ public static class PurchaseProcessor {
                     continue;
                 }
                 if (m.Contains("World")) {
-                    // The world number is the last character of the id, e.g. "World3" reads world
-                    // 3.
-                    vak = SaveManager.GetBoughtStatus(int.Parse(m[m.Length - 1].ToString())) == PlayerProfile.BuyState.BOUGHT ? 1 : 0;
+                    // The world digit is the last character of the id, made zero-based like the
+                    // writers: "World3" reads slot 2.
+                    vak = SaveManager.GetBoughtStatus(int.Parse(m[m.Length - 1].ToString()) - 1) == PlayerProfile.BuyState.BOUGHT ? 1 : 0;
                 }
             }
 

@@ -6,16 +6,8 @@ using UnityEngine;
 /// </summary>
 public class SpotlightObject : BeamReciever {
 
-    public enum BeamColor {
-        YELLOW, BLUE, GREEN, ORANGE
-    }
-
     public enum BeamWidth {
         THIN, WIDE
-    }
-
-    public enum BeamType {
-        NORMAL, ICE, DARK
     }
 
     public Transform outputPimple;
@@ -196,7 +188,7 @@ public class SpotlightObject : BeamReciever {
     /// Animation and sound run only in the ACT state; other states skip them silently.
     /// </summary>
     private void AnimPlay() {
-        if (_objectState == ObjectState.ACT) {
+        if (_objectState == LevelObjectState.ACTIVATED) {
             if (useBatching) {
                 _renderProxy.RemoveFromBatcher();
             }
@@ -205,7 +197,7 @@ public class SpotlightObject : BeamReciever {
     }
 
     private void AnimReversePlay() {
-        if (_objectState == ObjectState.ACT) {
+        if (_objectState == LevelObjectState.ACTIVATED) {
             if (useBatching) {
                 _renderProxy.RemoveFromBatcher();
             }
@@ -214,14 +206,14 @@ public class SpotlightObject : BeamReciever {
     }
 
     private void PlaySound() {
-        if (_objectState == ObjectState.ACT) {
+        if (_objectState == LevelObjectState.ACTIVATED) {
             SoundManager.PlaySound(this, "ObjLightUp", false);
             SoundManager.PlaySound(this, _soundName, false);
         }
     }
 
     private void StopSound() {
-        if (_objectState == ObjectState.ACT) {
+        if (_objectState == LevelObjectState.ACTIVATED) {
             SoundManager.StopSound(this, "ObjLightUp", true);
             SoundManager.StopSound(this, _soundName, true);
         }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ObjectPool;
 
 /// <summary>
 /// Popup shown once on first launch path; OK sets the welcome flag so callers can skip it later.
@@ -10,7 +9,7 @@ public class WelcomePopup : PopupBase {
 
     void OnOK() {
         SaveManager.SetWelcomeFlag(true);
-        PopupManager.instance.HidePopup(this, allowShowingNext: true);
+        PopupManager.instance.HidePopup(this);
     }
 
     public override void BuildGUI() {

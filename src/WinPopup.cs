@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ObjectPool;
 
 public class WinPopup : PopupBase {
     public TextMesh firstRowLeft;
@@ -148,10 +147,10 @@ public class WinPopup : PopupBase {
         }
     }
     void Load(SceneType scene) {
-        PopupManager.instance.HidePopup(this, allowShowingNext: true);
+        PopupManager.instance.HidePopup(this);
         if (scene == SceneType.MENU) {
             MainMenuManager.EnableMainMenuOnLoad(false);
-            SoundManager.StopMusic("Embient", fade: true);
+            SoundManager.StopMusic("Embient", fading: true);
         }
         GameManager.instance.UnloadWithFade(scene);
     }
@@ -164,15 +163,15 @@ public class WinPopup : PopupBase {
             // scene; opening it also needs enough stars.
             if (GameManager.instance.wasComleted != PlayerProfile.isCurrentWorldCompleted) {
                 if (PlayerProfile.starsEnoughForCurrentWorld) {
-                    CSCompleteWorld.SetStart(CSCompleteWorld.OpenWorld.MOVE_N_OPEN);
+                    CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
                 } else {
-                    CSCompleteWorld.SetStart(CSCompleteWorld.OpenWorld.JUST_MOVE);
+                    CSCompleteWorld.SetStart(OpenWorld.JUST_MOVE);
                 }
             } else if (PlayerProfile.starsEnoughForCurrentWorld && !GameManager.instance.wasEnough) {
-                CSCompleteWorld.SetStart(CSCompleteWorld.OpenWorld.MOVE_N_OPEN);
+                CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
             }
         } else if (PlayerProfile.isCurrentWorldCompleted && PlayerProfile.starsEnoughForCurrentWorld && !GameManager.instance.wasEnough) {
-            CSCompleteWorld.SetStart(CSCompleteWorld.OpenWorld.MOVE_N_OPEN);
+            CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
         }
         Load(SceneType.MENU);
     }
@@ -184,12 +183,12 @@ public class WinPopup : PopupBase {
         if (PlayerProfile.currentLevel.Value == 24) {
             if (GameManager.instance.wasComleted != PlayerProfile.isCurrentWorldCompleted) {
                 if (PlayerProfile.starsEnoughForCurrentWorld) {
-                    CSCompleteWorld.SetStart(CSCompleteWorld.OpenWorld.MOVE_N_OPEN);
+                    CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
                 } else {
-                    CSCompleteWorld.SetStart(CSCompleteWorld.OpenWorld.JUST_MOVE);
+                    CSCompleteWorld.SetStart(OpenWorld.JUST_MOVE);
                 }
             } else if (PlayerProfile.starsEnoughForCurrentWorld && !GameManager.instance.wasEnough) {
-                CSCompleteWorld.SetStart(CSCompleteWorld.OpenWorld.MOVE_N_OPEN);
+                CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
             }
             Load(SceneType.MENU);
             return;
@@ -197,7 +196,7 @@ public class WinPopup : PopupBase {
         // Also returns to the menu when this win first made the stars enough to open the next
         // world.
         if (PlayerProfile.isCurrentWorldCompleted && PlayerProfile.starsEnoughForCurrentWorld && !GameManager.instance.wasEnough) {
-            CSCompleteWorld.SetStart(CSCompleteWorld.OpenWorld.MOVE_N_OPEN);
+            CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
             Load(SceneType.MENU);
             return;
         }
@@ -226,7 +225,7 @@ public class WinPopup : PopupBase {
         // Waits one frame before the first deltaTime step.
         yield return null;
         firstRowLeft.text = GameManager.instance.starsTxt;
-        SoundManager.PlaySound(this, "ScoreCount", loop: true);
+        SoundManager.PlaySound(this, "ScoreCount", loopPlay: true);
         for (; ; ) {
             curScore -= SCORE_PER_SECOND * Time.deltaTime;
             if (curScore > 0) {
@@ -253,7 +252,7 @@ public class WinPopup : PopupBase {
         firstRowLeft.text = GameManager.instance.timeTxt;
         firstRowRight.text = time.GetTimeStringFromSeconds();
         secondRow.text = scoreForStar.ToString();
-        SoundManager.PlaySound(this, "ScoreCount", loop: true);
+        SoundManager.PlaySound(this, "ScoreCount", loopPlay: true);
         for (; ; ) {
             curScore += SCORE_PER_SECOND * Time.deltaTime;
             if (curScore < score) {

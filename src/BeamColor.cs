@@ -1,0 +1,5 @@
+public enum BeamColor {
+	NORMAL,
+	COLOR1,
+	COLOR2
+}

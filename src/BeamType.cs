@@ -1,0 +1,5 @@
+public enum BeamType {
+	NORMAL,
+	ICE,
+	DARK
+}

@@ -1,0 +1,7 @@
+public enum FailPopupTypes {
+	SERV,
+	FB,
+	TWITTER,
+	INET,
+	G_P
+}

@@ -1,0 +1,6 @@
+public enum HardwareLevel {
+	ULTRA_SLOW,
+	LOW,
+	MIDDLE,
+	HIGH
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A source of beams.
+/// </summary>
+public interface IControlable {
+	LevelObjectTypes objectType { get; }
+}

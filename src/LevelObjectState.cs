@@ -1,0 +1,4 @@
+public enum LevelObjectState {
+	DISCOVERED,
+	ACTIVATED
+}

@@ -1,0 +1,10 @@
+public enum LevelObjectTypes {
+	PLAYER,
+	SPOTLIGHT_ORD,
+	SPOTLIGHT_ICE,
+	SPOTLIGHT_DARK,
+	STAR,
+	PRISM,
+	COLLECTOR,
+	HOARDER
+}

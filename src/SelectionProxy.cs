@@ -1,0 +1,5 @@
+/// <summary>
+/// The selection mark shown on a touched object.
+/// </summary>
+public class SelectionProxy : CustomBehaviour {
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A strip mesh along a path: a solution beam's ghost.
+/// </summary>
+public class SplineRenderNode : RenderNode {
+	public SplineRenderNode(Vector3[] shape, Material material, float width, float height, float uvScale) {
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Scrolls a material's texture.
+/// </summary>
+public class TextureMover : CustomBehaviour {
+	public void Move() {
+	}
+}

@@ -1,0 +1,5 @@
+public enum TutorialEventType {
+	ACTIVATION_START,
+	ACTIVATION_COMPLETE,
+	DEACTIVATION_START
+}

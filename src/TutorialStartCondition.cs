@@ -1,0 +1,5 @@
+public enum TutorialStartCondition {
+	INSTANTLY,
+	AFTER_PLAYER,
+	AFTER_ACTIVATION
+}

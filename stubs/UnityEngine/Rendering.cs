@@ -1,0 +1,279 @@
+// Stand-in for the Unity engine (not the engine itself): renderers, materials, meshes, text,
+// particles, animation, GUI and movies only hold or record their values; nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+		public Material() { }
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source)
+		{
+			shader = source.shader;
+			name = source.name;
+			_values = new Dictionary<string, object>(source._values);
+		}
+
+		public Shader shader { get; set; }
+
+		public void SetColor(string name, Color value) { _values[name] = value; }
+		public void SetFloat(string name, float value) { _values[name] = value; }
+		public void SetTexture(string name, Texture value) { _values[name] = value; }
+		public Color GetColor(string name) { object v; return _values.TryGetValue(name, out v) ? (Color)v : new Color(); }
+		public float GetFloat(string name) { object v; return _values.TryGetValue(name, out v) ? (float)v : 0f; }
+		public Texture GetTexture(string name) { object v; return _values.TryGetValue(name, out v) ? v as Texture : null; }
+	}
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public Vector2[] uv = new Vector2[0];
+		public int[] triangles = new int[0];
+		public Vector3[] normals = new Vector3[0];
+
+		public Bounds bounds
+		{
+			get
+			{
+				if (vertices.Length == 0) return new Bounds();
+				Vector3 lo = vertices[0];
+				Vector3 hi = vertices[0];
+				foreach (Vector3 v in vertices)
+				{
+					lo = new Vector3(System.Math.Min(lo.x, v.x), System.Math.Min(lo.y, v.y), System.Math.Min(lo.z, v.z));
+					hi = new Vector3(System.Math.Max(hi.x, v.x), System.Math.Max(hi.y, v.y), System.Math.Max(hi.z, v.z));
+				}
+				return new Bounds((lo + hi) * 0.5f, hi - lo);
+			}
+		}
+
+		public void RecalculateNormals()
+		{
+			normals = new Vector3[vertices.Length];
+			for (int i = 0; i + 2 < triangles.Length; i += 3)
+			{
+				Vector3 a = vertices[triangles[i]];
+				Vector3 n = Vector3.Cross(vertices[triangles[i + 1]] - a, vertices[triangles[i + 2]] - a);
+				for (int k = 0; k < 3; k++) normals[triangles[i + k]] = normals[triangles[i + k]] + n;
+			}
+			for (int i = 0; i < normals.Length; i++) normals[i] = normals[i].normalized;
+		}
+	}
+
+	public class MeshFilter : Component
+	{
+		public Mesh sharedMesh;
+
+		public Mesh mesh
+		{
+			get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; }
+			set { sharedMesh = value; }
+		}
+	}
+
+	public class Renderer : Component
+	{
+		Material _shared;
+		bool _instanced;
+		public bool enabled = true;
+
+		public Material sharedMaterial
+		{
+			get { return _shared; }
+			set { _shared = value; _instanced = false; }
+		}
+
+		/// <summary>Like the engine, the first read gives this renderer its own copy.</summary>
+		public Material material
+		{
+			get
+			{
+				if (!_instanced)
+				{
+					_shared = _shared == null ? new Material() : new Material(_shared);
+					_instanced = true;
+				}
+				return _shared;
+			}
+			set { _shared = value; _instanced = true; }
+		}
+
+		/// <summary>World bounds from the text or mesh on the object, scaled by the transform.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				TextMesh text = GetComponent<TextMesh>();
+				MeshFilter filter = GetComponent<MeshFilter>();
+				Vector3 size = Vector3.zero;
+				if (text != null)
+				{
+					size = new Vector3((text.text ?? "").Length * text.characterSize, text.characterSize * 2f, 0f);
+				}
+				else if (filter != null && filter.sharedMesh != null)
+				{
+					size = filter.sharedMesh.bounds.size;
+				}
+				Vector3 scale = transform.lossyScale;
+				return new Bounds(transform.position, new Vector3(System.Math.Abs(size.x * scale.x), System.Math.Abs(size.y * scale.y), System.Math.Abs(size.z * scale.z)));
+			}
+		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public class TextMesh : Component
+	{
+		public string text = "";
+		public float characterSize = 1f;
+
+		internal override void OnAdded()
+		{
+			if (GetComponent<Renderer>() == null) gameObject.AddComponent<MeshRenderer>();
+		}
+	}
+
+	public class Camera : Behaviour
+	{
+	}
+
+	public class LensFlare : Behaviour
+	{
+	}
+
+	public class ParticleSystem : Component
+	{
+		public bool enableEmission = true;
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length;
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public bool enabled;
+		public float length;
+		public float speed = 1f;
+		public float time;
+	}
+
+	/// <summary>Plays clips by name: a clip's time runs with the frames until its length is reached.</summary>
+	public class Animation : Behaviour
+	{
+		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
+		public AnimationClip clip;
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state;
+				if (!_states.TryGetValue(name, out state))
+				{
+					state = new AnimationState { name = name };
+					_states[name] = state;
+				}
+				return state;
+			}
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			this[newName].length = clip.length;
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				foreach (AnimationState s in _states.Values)
+				{
+					if (s.enabled) return true;
+				}
+				return false;
+			}
+		}
+
+		public bool IsPlaying(string name) { AnimationState s; return _states.TryGetValue(name, out s) && s.enabled; }
+
+		public bool Play() { return clip != null && Play(clip.name); }
+
+		public bool Play(string animation)
+		{
+			if (!_states.ContainsKey(animation) && (clip == null || clip.name != animation)) return false;
+			foreach (AnimationState s in _states.Values) s.enabled = false;
+			AnimationState state = this[animation];
+			if (clip != null && clip.name == animation) state.length = clip.length;
+			state.time = 0f;
+			state.enabled = true;
+			return true;
+		}
+
+		public void Blend(string animation) { this[animation].enabled = true; }
+
+		internal void Advance(float delta)
+		{
+			foreach (AnimationState s in _states.Values)
+			{
+				if (!s.enabled) continue;
+				s.time += delta * s.speed;
+				if (s.time >= s.length || s.time < 0f) s.enabled = false;
+			}
+		}
+	}
+
+	public class GUIStyleState
+	{
+		public Color textColor;
+	}
+
+	public class GUIStyle
+	{
+		public int fontSize;
+		public GUIStyleState normal = new GUIStyleState();
+	}
+
+	public static class GUI
+	{
+		/// <summary>The labels drawn in the last frame.</summary>
+		public static readonly List<string> labels = new List<string>();
+
+		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
+	}
+
+	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+
+	public static class Handheld
+	{
+		/// <summary>The movies asked for; nothing is shown.</summary>
+		public static readonly List<string> moviesPlayed = new List<string>();
+
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+		{
+			moviesPlayed.Add(path);
+			return true;
+		}
+	}
+}
