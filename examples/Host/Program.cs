@@ -26,10 +26,13 @@ public static class Program
 			GameObject managers = new GameObject("Managers");
 			AchManager ach = managers.AddComponent<AchManager>();
 			GameObject hud = new GameObject("AchievmentHud");
+			hud.transform.parent = managers.transform;
 			hud.SetActive(false);
 			ach.achievmentGui = hud.AddComponent<AchievmentsGUI>();
 			ach.achievmentGui.title = new GameObject("Title").AddComponent<TextMesh>();
+			ach.achievmentGui.title.transform.parent = hud.transform;
 			ach.achievmentGui.bubleMesh = new GameObject("Bubble").AddComponent<MeshFilter>();
+			ach.achievmentGui.bubleMesh.transform.parent = hud.transform;
 			ach.achievmentGui.bubleMesh.mesh.vertices = new[] { new Vector3(-1f, -1f, 0f), new Vector3(1f, 1f, 0f) };
 			ach.achievmentGui.material = new Material();
 

@@ -64,6 +64,8 @@ namespace UnityEngine
 			Application.loadedLevel = -1;
 			Application.quitRequested = false;
 			Application.openedUrls.Clear();
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			AndroidJavaClass.installedPackages.Clear();
 			AudioListener.pause = false;
 			GUI.labels.Clear();
 			Handheld.moviesPlayed.Clear();
