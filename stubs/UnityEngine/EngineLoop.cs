@@ -66,6 +66,7 @@ namespace UnityEngine
 			Application.openedUrls.Clear();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			AndroidJavaClass.installedPackages.Clear();
+			Input.Reset();
 			AudioListener.pause = false;
 			GUI.labels.Clear();
 			Handheld.moviesPlayed.Clear();
@@ -308,6 +309,7 @@ namespace UnityEngine
 			}
 			Broadcast("FixedUpdate");
 			Triggers();
+			Input.SendMouseEvents();
 			Broadcast("Update");
 			RunInvokes();
 			RunCoroutines(false);

@@ -132,6 +132,15 @@ namespace UnityEngine
 			SendMessage(methodName, SendMessageOptions.RequireReceiver);
 		}
 
+		/// <summary>Calls the method by name with the value on every script of the object.</summary>
+		public void SendMessage(string methodName, object value)
+		{
+			foreach (Component c in components.ToArray())
+			{
+				if (c is MonoBehaviour) EngineLoop.Call((MonoBehaviour)c, methodName, value);
+			}
+		}
+
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in EngineLoop.SceneObjects())
