@@ -8,19 +8,26 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		/// <summary>The pointer on the screen in pixels; with no main camera, its world x, y and z.</summary>
-		public static Vector3 mousePosition;
+		/// <summary>The pointer on the screen in pixels (with no main camera, its world x, y and z); none until the host or a test places it.</summary>
+		public static Vector3 mousePosition
+		{
+			get { return _position; }
+			set { _position = value; _placed = true; }
+		}
 
 		/// <summary>Whether the pointer's button is held.</summary>
 		public static bool mousePressed;
 
+		static Vector3 _position;
+		static bool _placed;
 		static GameObject _over;
 		static GameObject _down;
 		static bool _wasPressed;
 
 		internal static void Reset()
 		{
-			mousePosition = Vector3.zero;
+			_position = Vector3.zero;
+			_placed = false;
 			mousePressed = false;
 			_over = null;
 			_down = null;
@@ -53,11 +60,15 @@ namespace UnityEngine
 		/// <summary>OnMouseEnter/Exit as the pointer moves over objects; OnMouseDown, OnMouseUp and OnMouseUpAsButton as it is pressed and released.</summary>
 		internal static void SendMouseEvents()
 		{
-			Vector3 origin;
-			Vector3 direction;
-			PointerRay(out origin, out direction);
-			RaycastHit hit;
-			GameObject over = Physics.Raycast(origin, direction, out hit, float.PositiveInfinity) ? hit.collider.gameObject : null;
+			GameObject over = null;
+			if (_placed)
+			{
+				Vector3 origin;
+				Vector3 direction;
+				PointerRay(out origin, out direction);
+				RaycastHit hit;
+				if (Physics.Raycast(origin, direction, out hit, float.PositiveInfinity)) over = hit.collider.gameObject;
+			}
 
 			if (over != _over)
 			{
