@@ -1,2 +1,6 @@
 public enum GamepadAxisControl {
+	NONE,
+	LEFT_STICK,
+	RIGHT_STICK,
+	DPAD
 }

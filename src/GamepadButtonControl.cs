@@ -1,2 +1,9 @@
 public enum GamepadButtonControl {
+	NONE,
+	A,
+	B,
+	X,
+	Y,
+	START,
+	BACK
 }

@@ -1,2 +1,6 @@
 public enum GamepadPressState {
+	NONE,
+	PRESSED,
+	HOLD,
+	RELEASED
 }

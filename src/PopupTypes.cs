@@ -25,5 +25,6 @@ public enum PopupTypes {
 	MIND_FUCK,
 	COMPLETE,
 	COMPLETE_GAME,
-	REWARD_FLIES
+	REWARD_FLIES,
+	WIN
 }

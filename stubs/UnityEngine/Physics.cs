@@ -125,6 +125,14 @@ namespace UnityEngine
 			names[2] = "Ignore Raycast";
 			names[4] = "Water";
 			names[5] = "UI";
+			// The game's own layers (see Layers in src/).
+			names[8] = "BeamAll";
+			names[9] = "BeamNormal";
+			names[10] = "BeamColor1";
+			names[11] = "BeamColor2";
+			names[12] = "BeamActive";
+			names[13] = "Prism";
+			names[14] = "Ghost";
 		}
 
 		public static int NameToLayer(string layerName)

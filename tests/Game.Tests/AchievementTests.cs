@@ -9,7 +9,7 @@ public class AchievementTests : GameTest
 	{
 		StartGame();
 		AchManager ach = AchManager.instance;
-		Assert.Equal(18, ach.allAchievments.Length);
+		Assert.Equal(20, ach.allAchievments.Length);
 		Transform hud = ach.achievmentGui.transform;
 
 		for (int i = 0; i < 9; i++) ach.UpdateAchievement("AchSPOTLIGHT_ICE");
@@ -45,6 +45,6 @@ public class AchievementTests : GameTest
 
 		Restart();
 		StartGame();
-		Assert.Equal(18, AchManager.instance.doneAchievements.Length);
+		Assert.Equal(20, AchManager.instance.doneAchievements.Length);
 	}
 }
