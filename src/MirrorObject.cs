@@ -13,6 +13,16 @@ public class MirrorObject : BeamReciever {
 	/// </summary>
 	private const float SURFACE_OFFSET = 0.5f;
 
+	/// <summary>
+	/// Mirrors can be turned from the start; their reflections follow while they turn.
+	/// </summary>
+	protected override void PostConstructObject() {
+		if (_controlProxy != null) {
+			_controlProxy.activateByParent();
+			_controlProxy.TouchMoved_Event += MovedHandler;
+		}
+	}
+
 	public override void StartBeam(BeamObject beam) {
 		if (beam.reflection == null) {
 			BeamObject reflection = beam.CreateCopy(this);
@@ -31,6 +41,14 @@ public class MirrorObject : BeamReciever {
 
 	public override void ReleaseBeam(BeamObject beam) {
 		beam.DestroyReflection();
+	}
+
+	private void MovedHandler(iPhoneTouch t) {
+		foreach (BeamObject beam in _recievedBeams) {
+			if (beam.reflection != null) {
+				UpdateReflection(beam);
+			}
+		}
 	}
 
 	private void UpdateReflection(BeamObject beam) {

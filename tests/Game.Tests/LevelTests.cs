@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Playing a level: the game scene is built in code as the scene would hold it (only the fields
+/// the code reads) and loaded through SceneLoader after the first scene.
+/// </summary>
+public class LevelTests : GameTest
+{
+	int _loads;
+
+	/// <summary>Starts the game, registers the level scene and loads it as the map would.</summary>
+	void Play(int world, int level, Action build)
+	{
+		if (_loads == 0) StartGame();
+		foreach (string sound in new[] { "ObjLightUp", "HoardOpen", "StarAct", "ScoreCount" })
+		{
+			EngineLoop.RegisterResource("Sounds/" + sound, new AudioClip { length = 10f });
+		}
+		EngineLoop.RegisterScene("GameScene", () =>
+		{
+			_loads++;
+			new GameObject("Input").AddComponent<InputManager>();
+			new GameObject("GameManager").AddComponent<GameManager>();
+			new GameObject("LevelDummy").AddComponent<LevelDummyHolder>();
+			GameGUI gui = new GameObject("GameGUI").AddComponent<GameGUI>();
+			gui.fireflyButton = Child("FireflyButton", gui.transform);
+			build();
+		});
+		NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(world, level);
+		SceneLoader.LoadScene(SceneType.LEVEL);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "GameScene"));
+		EngineLoop.Frame();
+	}
+
+	static GameObject Child(string name, Transform parent, Vector3 position = default(Vector3))
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.position = position;
+		return go;
+	}
+
+	static AnimationProxy Model(Transform parent, params string[] clips)
+	{
+		GameObject go = Child("Model", parent, parent.position);
+		Animation anim = go.AddComponent<Animation>();
+		foreach (string clip in clips) anim.AddClip(new AnimationClip { length = 1f }, clip);
+		return go.AddComponent<AnimationProxy>();
+	}
+
+	/// <summary>The creature at the origin, its beam along +X.</summary>
+	static Player Creature()
+	{
+		GameObject go = new GameObject("Player");
+		ControlProxy control = go.AddComponent<ControlProxy>();
+		Player player = go.AddComponent<Player>();
+		player.pureBeam = EngineLoop.Prefab("Prefabs/PureBeam", root =>
+		{
+			BeamObject beam = root.AddComponent<BeamObject>();
+			beam.beamCollider = Child("BeamCollider", root.transform);
+			BoxCollider box = beam.beamCollider.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(2f, 10f, 10f);
+			beam.haloPartilcles = Child("HaloParticles", root.transform);
+		}).GetComponent<BeamObject>();
+		player.playerAnimation = Model(go.transform, "idle", "wakeUP", "pulse", "sneeze", "color");
+		player.beamActParticles = Child("BeamAct", go.transform).AddComponent<ParticleSystem>();
+		player.UVMover = Child("UV", go.transform).AddComponent<TextureMover>();
+		player.animPaticles = new[] { Child("P0", go.transform).AddComponent<ParticleSystem>(), Child("P1", go.transform).AddComponent<ParticleSystem>(), Child("P2", go.transform).AddComponent<ParticleSystem>() };
+		Collider(go.transform, control, null, new Vector3(20f, 20f, 20f));
+		return player;
+	}
+
+	/// <summary>The touch collider of an object (on the layer every beam hits when it is a receiver).</summary>
+	static void Collider(Transform owner, InputListener listener, BeamReciever reciever, Vector3 size)
+	{
+		GameObject go = Child(owner.name + "Collider", owner, owner.position + new Vector3(0f, 30f, 0f));
+		go.transform.rotation = owner.rotation;
+		go.AddComponent<BoxCollider>().size = size;
+		go.AddComponent<InputListenerHolder>().listener = listener;
+		if (reciever != null)
+		{
+			go.layer = 8;
+			go.AddComponent<BeamRecieverHolder>().reciever = reciever;
+		}
+	}
+
+	static T Receiver<T>(string name, Vector3 position, Vector3 facing, Vector3 size) where T : BeamReciever
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.transform.rotation = Quaternion.LookRotation(facing);
+		ControlProxy control = go.AddComponent<ControlProxy>();
+		T obj = go.AddComponent<T>();
+		Collider(go.transform, control, obj, size);
+		return obj;
+	}
+
+	static MirrorObject Mirror(Vector3 position, Vector3 normal)
+	{
+		MirrorObject mirror = Receiver<MirrorObject>("Mirror", position, normal, new Vector3(40f, 20f, 2f));
+		mirror.GetComponent<ControlProxy>().rotateTarget = mirror.transform;
+		return mirror;
+	}
+
+	/// <summary>A spotlight that shoots along facing.</summary>
+	static SpotlightObject Spotlight(Vector3 position, Vector3 facing)
+	{
+		SpotlightObject spot = Receiver<SpotlightObject>("Spotlight", position, facing, new Vector3(20f, 20f, 20f));
+		spot.outputPimple = Child("Pimple", spot.transform, position + facing.normalized * 30f).transform;
+		spot.animModel = Model(spot.transform, "activation");
+		spot.animStatic = Model(spot.transform, "StaticQuake");
+		spot.uvMover = Child("UV", spot.transform).AddComponent<TextureMover>();
+		return spot;
+	}
+
+	static StarController Star(Vector3 position)
+	{
+		GameObject go = new GameObject("Star");
+		go.transform.position = position + new Vector3(0f, 30f, 0f);
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
+		StarController star = go.AddComponent<StarController>();
+		star.animModel = Model(go.transform, "idle", "active");
+		star.actParticles = Child("Act", go.transform).AddComponent<ParticleSystem>();
+		return star;
+	}
+
+	static void Touch(InputListener listener, float dragX = 0f)
+	{
+		var t = new iPhoneTouch { phase = TouchPhase.Began };
+		listener.OnTouchBegan(t, new RaycastHit());
+		if (dragX != 0f) listener.OnTouchMoved(new iPhoneTouch { phase = TouchPhase.Moved, deltaPosition = new Vector2(dragX, 0f) }, true);
+		listener.OnTouchEnded(new iPhoneTouch { phase = TouchPhase.Ended });
+	}
+
+	static bool Sounding(object sender, string name)
+	{
+		var sounds = (Dictionary<object, Dictionary<string, SoundHelper>>)typeof(SoundManager)
+			.GetField("_sounds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(NonScriptableSingleton<SoundManager>.instance);
+		Dictionary<string, SoundHelper> own;
+		return sounds.TryGetValue(sender, out own) && own.ContainsKey(name);
+	}
+
+	static List<BeamObject> Beams()
+	{
+		var list = new List<BeamObject>();
+		foreach (Transform t in GameObject.Find("Beams").transform) list.Add(t.GetComponent<BeamObject>());
+		return list;
+	}
+
+	static Animation Anim(AnimationProxy proxy) { return proxy.GetComponent<Animation>(); }
+
+	[Fact]
+	public void AMirrorReflectsTheBeamOntoASpotlightWhichLightsUpShootsAndGoesOutWhenTheMirrorTurns()
+	{
+		Player player = null;
+		MirrorObject mirror = null;
+		SpotlightObject spot = null;
+		SpotlightObject yellow = null;
+		Play(0, 3, () =>
+		{
+			player = Creature();
+			mirror = Mirror(new Vector3(100f, 0f, 0f), new Vector3(-1f, 0f, 1f));
+			spot = Spotlight(new Vector3(100f, 0f, 100f), new Vector3(1f, 0f, 0f));
+			yellow = Spotlight(new Vector3(250f, 0f, 100f), new Vector3(0f, 0f, 1f));
+			yellow.isColorDependent = true;
+			yellow.dependColor = BeamColor.COLOR1;
+		});
+		Touch(player.controlProxy);
+		EngineLoop.RunFrames(3);
+
+		BeamObject reflection = player.initialBeam.reflection;
+		Assert.Equal(mirror, player.initialBeam.targetObject);
+		Assert.Equal(LevelObjectState.ACTIVATED, mirror.objectState);
+		Assert.Equal(new Vector3(0f, 0f, 1f), reflection.direction);
+		Assert.Equal(spot, reflection.targetObject);
+		Assert.Equal(LevelObjectState.ACTIVATED, spot.objectState);
+		Assert.True(Anim(spot.animModel).IsPlaying("activation"));
+		Assert.Equal(1f, Anim(spot.animModel)["activation"].speed);
+		Assert.True(Sounding(spot, "ObjLightUp"));
+		Assert.DoesNotContain(Beams(), b => (object)b.sourceObject == spot);
+
+		// The first activation completes: the spotlight shoots its own beam, which the yellow
+		// receiver ignores.
+		EngineLoop.RunFrames(20);
+		BeamObject shot = Beams().Find(b => (object)b.sourceObject == spot);
+		Assert.Equal(new Vector3(1f, 0f, 0f), shot.direction);
+		Assert.Equal(yellow.gameObject.GetComponentInChildren<BoxCollider>(), shot.currentHitInfo.collider);
+		Assert.Null(shot.targetObject.anyBeam);
+		Assert.Equal(LevelObjectState.DISCOVERED, yellow.objectState);
+		Assert.False(yellow.animModel.isPlaying);
+
+		// Turning the mirror sends the reflection off: the activation is undone, the beam stays.
+		Touch(mirror.controlProxy, 180f);
+		EngineLoop.RunFrames(3);
+		Assert.Equal(new Vector3(0f, 0f, -1f), player.initialBeam.reflection.direction);
+		Assert.Null(player.initialBeam.reflection.targetObject);
+		Assert.Equal(LevelObjectState.DISCOVERED, spot.objectState);
+		Assert.True(Anim(spot.animModel).IsPlaying("activation"));
+		Assert.Equal(-1f, Anim(spot.animModel)["activation"].speed);
+		EngineLoop.RunFrames(30);
+		Assert.False(Sounding(spot, "ObjLightUp"));
+		Assert.Contains(Beams(), b => (object)b.sourceObject == spot);
+	}
+}
