@@ -207,4 +207,70 @@ public class LevelTests : GameTest
 		Assert.False(Sounding(spot, "ObjLightUp"));
 		Assert.Contains(Beams(), b => (object)b.sourceObject == spot);
 	}
+
+	static BudObject Bud(Vector3 position)
+	{
+		return Receiver<BudObject>("Bud", position, new Vector3(-1f, 0f, 0f), new Vector3(20f, 20f, 20f));
+	}
+
+	[Fact]
+	public void TouchingTheSleepingCreatureWakesItCastsItsBeamAndStartsTheTimer()
+	{
+		Player player = null;
+		BudObject bud = null;
+		Play(0, 3, () =>
+		{
+			player = Creature();
+			bud = Bud(new Vector3(200f, 0f, 0f));
+		});
+		EngineLoop.RunFrames(30);
+		Assert.False(player.notSleeping);
+		Assert.False(player.initialBeam.gameObject.activeSelf);
+		Assert.Equal(0f, GameManager.instance.playTime);
+
+		Touch(player.controlProxy);
+		Assert.True(player.notSleeping);
+		Assert.True(player.playerAnimation.isPlayingNow("wakeUP"));
+		EngineLoop.RunFrames(30);
+		Assert.True(player.initialBeam.gameObject.activeSelf);
+		Assert.Equal(bud, player.initialBeam.targetObject);
+		Assert.Equal(LevelObjectState.ACTIVATED, bud.objectState);
+		Assert.Equal(1f, GameManager.instance.playTime, 1);
+		// When the wake-up clip ends the creature idles.
+		Assert.True(player.playerAnimation.isPlayingNow("idle"));
+	}
+
+	[Fact]
+	public void ABeamThroughAStarLightsItAndTheCountFallsWhenTheBeamLeaves()
+	{
+		Player player = null;
+		MirrorObject mirror = null;
+		StarController onBeam = null;
+		StarController onReflection = null;
+		Play(0, 3, () =>
+		{
+			player = Creature();
+			onBeam = Star(new Vector3(50f, 0f, 0f));
+			mirror = Mirror(new Vector3(100f, 0f, 0f), new Vector3(-1f, 0f, 1f));
+			onReflection = Star(new Vector3(100f, 0f, 60f));
+		});
+		var counts = new List<int>();
+		StarsManager.StarCountChanged_Event += counts.Add;
+		EngineLoop.RunFrames(10);
+		Assert.Equal(0, StarsManager.StarsCount);
+
+		Touch(player.controlProxy);
+		EngineLoop.RunFrames(10);
+		Assert.Equal(new[] { 1, 2 }, counts);
+		Assert.Equal(LevelObjectState.ACTIVATED, onReflection.objectState);
+		Assert.True(onReflection.animModel.isPlayingNow("active"));
+		Assert.True(onReflection.actParticles.isPlaying);
+
+		Touch(mirror.controlProxy, 180f);
+		EngineLoop.RunFrames(10);
+		Assert.Equal(new[] { 1, 2, 1 }, counts);
+		Assert.Equal(onBeam, StarsManager.GetStar(0));
+		Assert.Equal(LevelObjectState.DISCOVERED, onReflection.objectState);
+		Assert.False(onReflection.actParticles.isPlaying);
+	}
 }
