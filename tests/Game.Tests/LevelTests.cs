@@ -16,6 +16,7 @@ public class LevelTests : GameTest
 	void Play(int world, int level, Action build)
 	{
 		if (_loads == 0) StartGame();
+		int loads = _loads;
 		foreach (string sound in new[] { "ObjLightUp", "HoardOpen", "StarAct", "ScoreCount" })
 		{
 			EngineLoop.RegisterResource("Sounds/" + sound, new AudioClip { length = 10f });
@@ -32,7 +33,7 @@ public class LevelTests : GameTest
 		});
 		NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(world, level);
 		SceneLoader.LoadScene(SceneType.LEVEL);
-		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "GameScene"));
+		Assert.True(EngineLoop.RunUntil(() => _loads > loads && Application.loadedLevelName == "GameScene"));
 		EngineLoop.Frame();
 	}
 
@@ -272,5 +273,141 @@ public class LevelTests : GameTest
 		Assert.Equal(onBeam, StarsManager.GetStar(0));
 		Assert.Equal(LevelObjectState.DISCOVERED, onReflection.objectState);
 		Assert.False(onReflection.actParticles.isPlaying);
+	}
+
+	static GameObject PopupPrefab<T>(PopupTypes type, Action<T> setUp) where T : PopupBase
+	{
+		return EngineLoop.Prefab("Prefabs/Popups/" + type, root =>
+		{
+			Child("PopupRoot", root.transform).AddComponent<MeshRenderer>();
+			setUp(root.AddComponent<T>());
+		});
+	}
+
+	static TextMesh Text(string name, Transform parent) { return Child(name, parent).AddComponent<TextMesh>(); }
+
+	static void WinPrefab()
+	{
+		PopupPrefab<WinPopup>(PopupTypes.WIN, win =>
+		{
+			Transform t = win.transform;
+			win.firstRowLeft = Text("RowLeft", t);
+			win.firstRowRight = Text("RowRight", t);
+			win.firstRowTotal = Text("RowTotal", t);
+			win.secondRow = Text("SecondRow", t);
+			win.textRecord = Text("Record", t);
+			win.textRecordBack = Text("RecordBack", t);
+			win.rewardLine = Child("RewardLine", t);
+			win.animModel = win.gameObject.AddComponent<Animation>();
+			win.particles = new[] { Child("S0", t).AddComponent<ParticleSystem>(), Child("S1", t).AddComponent<ParticleSystem>(), Child("S2", t).AddComponent<ParticleSystem>() };
+		});
+	}
+
+	/// <summary>Wakes the creature, plays for the given frames, taps the bud and waits for the win popup.</summary>
+	static WinPopup Win(Player player, BudObject bud, int frames)
+	{
+		Touch(player.controlProxy);
+		EngineLoop.RunFrames(frames);
+		Touch(bud.controlProxy);
+		Assert.True(EngineLoop.RunUntil(() => NonScriptableSingleton<PopupManager>.instance.currentPopup is WinPopup, 60));
+		return (WinPopup)NonScriptableSingleton<PopupManager>.instance.currentPopup;
+	}
+
+	[Fact]
+	public void TappingTheLitBudWinsSavesTheResultCountsUpShowsARecordAndTheButtonsLeave()
+	{
+		WinPrefab();
+		Player player = null;
+		BudObject bud = null;
+		bool starOnBeam = false;
+		Action build = () =>
+		{
+			player = Creature();
+			Star(starOnBeam ? new Vector3(100f, 0f, 0f) : new Vector3(100f, 0f, 100f));
+			bud = Bud(new Vector3(200f, 0f, 0f));
+		};
+		Play(0, 0, build);
+
+		// A blocked finish does nothing.
+		bud.BlockFinish();
+		Touch(player.controlProxy);
+		EngineLoop.RunFrames(30);
+		Touch(bud.controlProxy);
+		EngineLoop.RunFrames(60);
+		Assert.Null(NonScriptableSingleton<PopupManager>.instance.currentPopup);
+		bud.UnblockFinish();
+
+		WinPopup win = Win(player, bud, 30);
+		float time = GameManager.instance.playTime;
+		Assert.Equal(4f, time, 1);
+		LevelStates saved = PlayerProfile.GetAllLevelsForWorld(0)[0];
+		Assert.Equal(LevelState.COMPLETED, saved.levelState);
+		Assert.Equal(0, saved.gotStars);
+		Assert.Equal(time, saved.time);
+		Assert.True(SingleScript<AchManager>.instance.IsAchievementDone("AchTutorCompleted"));
+		win.Splash(); // the popup's animation event when no star was lit
+		Assert.True(EngineLoop.RunUntil(() => win.firstRowTotal.text == "Total", 300));
+		Assert.Equal("300", win.secondRow.text);
+		EngineLoop.RunFrames(30);
+		Assert.Equal("", win.textRecord.text);
+		Assert.Equal(time, GameManager.instance.playTime);
+
+		// Replay with the star lit: a better score on a completed level shows the record.
+		win.OnReplay();
+		starOnBeam = true;
+		Assert.True(EngineLoop.RunUntil(() => _loads == 2 && Application.loadedLevelName == "GameScene", 120));
+		EngineLoop.Frame();
+		win = Win(player, bud, 15);
+		Assert.Equal(1, PlayerProfile.GetAllLevelsForWorld(0)[0].gotStars);
+		win.SplashStar(0);
+		Assert.Equal("100", win.firstRowRight.text);
+		Assert.True(EngineLoop.RunUntil(() => win.textRecord.text == "New record!", 300));
+		Assert.Equal("400", win.secondRow.text);
+
+		win.OnNext();
+		Assert.True(EngineLoop.RunUntil(() => _loads == 3 && Application.loadedLevelName == "GameScene", 120));
+		Assert.Equal(new KeyValuePair<int, int>(0, 1), PlayerProfile.currentLevel);
+
+		// Winning the world's last level opens the next world on the map.
+		for (int level = 1; level < 24; level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
+		Play(0, 24, build);
+		win = Win(player, bud, 15);
+		win.OnMenu();
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MenuScene", 120));
+		Assert.Equal(OpenWorld.MOVE_N_OPEN, CSCompleteWorld.worldCompleted);
+		Assert.True(MainMenuManager.isMainMenuDisabled);
+	}
+
+	[Fact]
+	public void PauseStopsTheTimerResumeGoesOnRestartReloadsAndMenuLeaves()
+	{
+		PopupPrefab<PausePopup>(PopupTypes.PAUSE, p => { });
+		Player player = null;
+		Play(0, 3, () => player = Creature());
+		Touch(player.controlProxy);
+		EngineLoop.RunFrames(30);
+		GameGUI.instance.OnPause();
+		PausePopup pause = (PausePopup)NonScriptableSingleton<PopupManager>.instance.currentPopup;
+		float time = GameManager.instance.playTime;
+		Assert.False(GameGUI.instance.gameObject.activeSelf);
+		EngineLoop.RunFrames(30);
+		Assert.Equal(time, GameManager.instance.playTime);
+
+		pause.OnResume();
+		EngineLoop.RunFrames(30);
+		Assert.True(GameGUI.instance.gameObject.activeSelf);
+		Assert.Equal(time + 1f, GameManager.instance.playTime, 1);
+
+		GameGUI.instance.OnPause();
+		((PausePopup)NonScriptableSingleton<PopupManager>.instance.currentPopup).OnRestart();
+		Assert.True(EngineLoop.RunUntil(() => _loads == 2 && Application.loadedLevelName == "GameScene", 120));
+		EngineLoop.RunFrames(30);
+		Assert.Equal(0f, GameManager.instance.playTime);
+		Assert.False(player.notSleeping);
+
+		GameGUI.instance.OnPause();
+		((PausePopup)NonScriptableSingleton<PopupManager>.instance.currentPopup).OnMenu();
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MenuScene", 120));
+		Assert.False(MainMenuManager.isMainMenuDisabled);
 	}
 }
