@@ -15,7 +15,7 @@ public class LevelTests : GameTest
 	/// <summary>Starts the game, registers the level scene and loads it as the map would.</summary>
 	void Play(int world, int level, Action build)
 	{
-		if (_loads == 0) StartGame();
+		if (Application.loadedLevelName == null) StartGame();
 		int loads = _loads;
 		foreach (string sound in new[] { "ObjLightUp", "HoardOpen", "StarAct", "ScoreCount" })
 		{
@@ -409,5 +409,43 @@ public class LevelTests : GameTest
 		((PausePopup)NonScriptableSingleton<PopupManager>.instance.currentPopup).OnMenu();
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MenuScene", 120));
 		Assert.False(MainMenuManager.isMainMenuDisabled);
+	}
+
+	[Fact]
+	public void TheSolutionGhostIsBuiltFromTheLevelsSchemeAndShownOrHidden()
+	{
+		StartGame();
+		EngineLoop.Prefab("Prefabs/SolutionPlane", root => root.SetActive(false));
+		Material ghost = new Material();
+		EngineLoop.RegisterResource("Materials/BeamGhost", ghost);
+		GameObject holder = new GameObject("Solution");
+		SolutionManager solution = holder.AddComponent<SolutionManager>();
+		UnityEngine.Object.DontDestroyOnLoad(holder);
+		GameObject camera = null;
+		Play(0, 0, () => camera = new GameObject("SolutionCamera"));
+
+		solution.CreateSolution(0, 0);
+		solution.CreateSolution(0, 0);
+		GameObject beam = GameObject.Find("SplineNode");
+		Assert.Equal(LayerMask.NameToLayer("Ghost"), beam.layer);
+		Assert.Same(ghost, beam.GetComponent<MeshRenderer>().sharedMaterial);
+		Vector3[] strip = beam.GetComponent<MeshFilter>().mesh.vertices;
+		Assert.Equal(4, strip.Length);
+		Assert.Equal(new Vector3(400f, 100f, -13.5f), strip[3]);
+		GameObject creature = GameObject.Find("RectangularNode");
+		Assert.Equal(LayerMask.NameToLayer("Ghost"), creature.layer);
+		Assert.Equal(new Vector3(0f, 95f, 0f), creature.transform.position);
+		Assert.Equal(new Vector3(1f, 0f, 0f), creature.transform.forward);
+		Assert.Equal(100f, creature.transform.localScale.x);
+		Assert.Equal(new[] { "PLAYER", "STAR", "STAR", "STAR", "BUD" }, Array.ConvertAll(SolutionEditor.LoadObjScheme(0, 0), o => o.objectType));
+		Assert.Empty(SolutionEditor.LoadBeamScheme(5, 24));
+
+		Transform plane = holder.transform.GetChild(0);
+		solution.Enable(true);
+		Assert.True(plane.gameObject.activeSelf);
+		Assert.True(camera.activeSelf);
+		solution.Enable(false);
+		Assert.False(plane.gameObject.activeSelf);
+		Assert.False(camera.activeSelf);
 	}
 }
