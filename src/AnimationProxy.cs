@@ -1,10 +1,15 @@
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// Plays an object's animation clips by name on the Animation beside it. When a clip ends, the
-/// owner (this object and its parents) gets OnAnimEnded and OnStopAnimation by name.
+/// owner gets OnAnimEnded and OnStopAnimation by name: the owner is the nearest of this object
+/// and its parents with a script that has either message.
 /// </summary>
 public class AnimationProxy : CustomBehaviour {
+	private const string ENDED_MESSAGE = "OnAnimEnded";
+	private const string STOPPED_MESSAGE = "OnStopAnimation";
+
 	private Animation _animation;
 	private string _currentClip;
 	private int _timesLeft;
@@ -81,9 +86,32 @@ public class AnimationProxy : CustomBehaviour {
 			return;
 		}
 		_currentClip = null;
-		for (Transform t = transform; t != null; t = t.parent) {
-			t.gameObject.SendMessage("OnAnimEnded", SendMessageOptions.DontRequireReceiver);
-			t.gameObject.SendMessage("OnStopAnimation", SendMessageOptions.DontRequireReceiver);
+		GameObject owner = FindOwner();
+		if (owner != null) {
+			owner.SendMessage(ENDED_MESSAGE, SendMessageOptions.DontRequireReceiver);
+			owner.SendMessage(STOPPED_MESSAGE, SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	private GameObject FindOwner() {
+		for (Transform t = transform; t != null; t = t.parent) {
+			foreach (MonoBehaviour script in t.GetComponents<MonoBehaviour>()) {
+				if (HasMessage(script.GetType())) {
+					return t.gameObject;
+				}
+			}
+		}
+		return null;
+	}
+
+	private static bool HasMessage(System.Type type) {
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		for (System.Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+			if (t.GetMethod(ENDED_MESSAGE, flags, null, System.Type.EmptyTypes, null) != null
+				|| t.GetMethod(STOPPED_MESSAGE, flags, null, System.Type.EmptyTypes, null) != null) {
+				return true;
+			}
+		}
+		return false;
 	}
 }

@@ -16,6 +16,7 @@ namespace UnityEngine
 		public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
 
 		public T GetComponent<T>() where T : class { return gameObjectValue.GetComponent<T>(); }
+		public T[] GetComponents<T>() where T : class { return gameObjectValue.GetComponents<T>(); }
 
 		internal virtual void OnAdded() { }
 	}

@@ -101,6 +101,16 @@ namespace UnityEngine
 			return null;
 		}
 
+		public T[] GetComponents<T>() where T : class
+		{
+			var list = new List<T>();
+			foreach (Component c in components)
+			{
+				if (c is T && !c.destroyed) list.Add(c as T);
+			}
+			return list.ToArray();
+		}
+
 		public T GetComponentInChildren<T>() where T : class
 		{
 			if (!activeInHierarchy) return null;
