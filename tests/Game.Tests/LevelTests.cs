@@ -368,10 +368,21 @@ public class LevelTests : GameTest
 		Assert.True(EngineLoop.RunUntil(() => _loads == 3 && Application.loadedLevelName == "GameScene", 120));
 		Assert.Equal(new KeyValuePair<int, int>(0, 1), PlayerProfile.currentLevel);
 
-		// Winning the world's last level opens the next world on the map.
+		// Winning the world's last level with five beams alight (four mirrors) opens the next
+		// world on the map.
 		for (int level = 1; level < 24; level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
-		Play(0, 24, build);
+		Play(0, 24, () =>
+		{
+			player = Creature();
+			Mirror(new Vector3(100f, 0f, 0f), new Vector3(-1f, 0f, 1f));
+			Mirror(new Vector3(100f, 0f, 100f), new Vector3(1f, 0f, -1f));
+			Mirror(new Vector3(200f, 0f, 100f), new Vector3(-1f, 0f, 1f));
+			Mirror(new Vector3(200f, 0f, 200f), new Vector3(1f, 0f, -1f));
+			bud = Bud(new Vector3(300f, 0f, 200f));
+		});
 		win = Win(player, bud, 15);
+		Assert.True(SingleScript<AchManager>.instance.IsAchievementDone("AchBeams5"));
+		Assert.False(SingleScript<AchManager>.instance.IsAchievementDone("AchBeams10"));
 		win.OnMenu();
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "MenuScene", 120));
 		Assert.Equal(OpenWorld.MOVE_N_OPEN, CSCompleteWorld.worldCompleted);
