@@ -7,8 +7,6 @@ using UnityEngine;
 public class RectangularRenderNode : RenderNode {
 	private const float HALO_ALPHA = 0.5f;
 
-	private float _size;
-
 	public RectangularRenderNode(Vector3 position) : this(position, null, BeamObject.HEIGHT_POSITION) {
 	}
 
@@ -59,7 +57,6 @@ public class RectangularRenderNode : RenderNode {
 	}
 
 	public void SetSize(float size) {
-		_size = size;
 		_gameObject.transform.localScale = new Vector3(size, 1f, size);
 		_meshRenderer.enabled = size > 0f;
 	}

@@ -5,15 +5,11 @@ using UnityEngine;
 /// batch, so its own renderers are off; out of the batch they draw it (and can animate).
 /// </summary>
 public class RenderProxy : CustomBehaviour {
-	private bool _isBatched;
-
 	public void PushToBatcher() {
-		_isBatched = true;
 		SetRenderers(false);
 	}
 
 	public void RemoveFromBatcher() {
-		_isBatched = false;
 		SetRenderers(true);
 	}
 
