@@ -115,7 +115,17 @@ public static class SaveManager {
 	public static int GetBoughtFlies(string name) { return PlayerPrefs.GetInt("BoughtFlies_" + name, 0); }
 	public static void SaveBoughtFlies(string name, int amount) { PlayerPrefs.SetInt("BoughtFlies_" + name, amount); }
 
+	public static int GetWastedEnergy() { return PlayerPrefs.GetInt("WastedEnergy", 0); }
 	public static void SaveWastedEnergy(int amount) { PlayerPrefs.SetInt("WastedEnergy", amount); }
+
+	public static bool GetFireflyAvailable() { return GetFlag("FireflyAvailable"); }
+	public static void SaveFireflyAvailable() { SetFlag("FireflyAvailable", true); }
+
+	public static int GetRewardedFlies() { return PlayerPrefs.GetInt("RewardedFlies", 0); }
+	public static void SaveRewardedFlies(int amount) { PlayerPrefs.SetInt("RewardedFlies", amount); }
+
+	public static bool GetBolsheNePokazyvat() { return GetFlag("BolsheNePokazyvat"); }
+	public static void SaveBolsheNePokazyvat() { SetFlag("BolsheNePokazyvat", true); }
 
 	/// <summary>
 	/// The last price the store gave for a product; "???" before any.

@@ -1,0 +1,162 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Billing = AndroidInAppPurchaseManager;
+
+public class PurchaseTests : GameTest
+{
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static TextMesh Text(GameObject parent, string name)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<MeshRenderer>();
+		return go.AddComponent<TextMesh>();
+	}
+
+	static void Popup<T>(PopupTypes type, Action<T, GameObject> fill) where T : PopupBase
+	{
+		EngineLoop.Prefab("Prefabs/Popups/" + type, go =>
+		{
+			Child(go, "PopupRoot").AddComponent<MeshRenderer>();
+			fill(go.AddComponent<T>(), go);
+		});
+	}
+
+	static T Top<T>() where T : PopupBase { return PopupManager.instance.currentPopup as T; }
+
+	static void Send(Component c, string message) { c.gameObject.SendMessage(message, SendMessageOptions.RequireReceiver); }
+
+	/// <summary>The popups and the map scene as their prefabs hold them; the map is "MenuScene".</summary>
+	static void Prefabs()
+	{
+		Popup<MainMenuPopup>(PopupTypes.MAIN_MENU, (m, go) =>
+		{
+			m.fireflyButton = Child(go, "Firefly");
+			m.facebookButton = Child(go, "Facebook");
+			m.twitterButton = Child(go, "Twitter");
+			m.gameCenterButton = Child(go, "GameCenter");
+			m.elnodorButton = Child(go, "Elnodor");
+			m.counterFF = Text(go, "Counter");
+		});
+		Popup<HoardPopup>(PopupTypes.HOARD, (h, go) => { h.mess = Text(go, "Mess"); h.button = Text(go, "Button"); h.counterFF = Text(go, "Counter"); });
+		Popup<FireflyPopup>(PopupTypes.FIREFLY, (f, go) =>
+		{
+			f.prices = Enumerable.Range(0, 4).Select(i => Text(go, "Price" + i)).ToArray();
+			f.loadingWheels = Enumerable.Range(0, 4).Select(i => Child(go, "Wheel" + i)).ToArray();
+		});
+		Popup<FailPopup>(PopupTypes.FAIL, (f, go) => f.titleText = Text(go, "Title"));
+		Popup<LoadingWheelPopup>(PopupTypes.LOADING_WHEEL, (l, go) => { });
+		Popup<RestorePopup>(PopupTypes.RESTORE, (r, go) => r.titleText = Text(go, "Title"));
+		string path = MainMenuManager.GetPath();
+		for (int w = 0; w < 6; w++)
+		{
+			EngineLoop.Prefab(path + "w_" + w, go =>
+			{
+				go.AddComponent<BoxCollider>();
+				MainMenuWorldItem world = go.AddComponent<MainMenuWorldItem>();
+				world.modelTransfom = Child(go, "Model").transform;
+				GameObject levels = Child(world.modelTransfom.gameObject, "Levels");
+				for (int i = 0; i < 25; i++) Child(levels, "L" + i);
+				world.mainSun = Child(go, "Sun");
+				world.qHelper = Child(go, "Quality").AddComponent<QualityHelper>();
+				world.qHelper.enabledPreset = Child(world.qHelper.gameObject, "Preset").transform;
+				Child(world.qHelper.enabledPreset.gameObject, "Dark");
+				Child(world.qHelper.enabledPreset.gameObject, "Light");
+				world.fadeRenderrer = new MeshRenderer[0];
+			});
+		}
+		EngineLoop.Prefab(path + "level", go =>
+		{
+			go.AddComponent<BoxCollider>();
+			MainMenuLevelItem item = go.AddComponent<MainMenuLevelItem>();
+			item.stateModels = new[] { Child(go, "Closed"), Child(go, "Opened"), Child(go, "Completed") };
+			item.anim = go.AddComponent<Animation>();
+			item.levelInfo = Child(go, "Info");
+			item.textMesh = Text(go, "Name");
+		});
+		EngineLoop.Prefab("Prefabs/Fly", go => { });
+		EngineLoop.Prefab(path + "sky", go => { });
+		EngineLoop.Prefab(path + "stars", go => { go.AddComponent<MeshRenderer>(); Child(go, "Comets"); });
+		EngineLoop.Prefab("Prefabs/Locks/Lock", go =>
+		{
+			LockGUI lck = go.AddComponent<LockGUI>();
+			lck.buttonText = Text(go, "AllWorlds");
+			lck.buttonText2 = Text(go, "Fireflies");
+			lck.buttonText3 = Text(go, "ThisWorld");
+			lck.title = Text(go, "Title");
+			lck.button1 = Child(go, "Button1");
+			lck.button2 = Child(go, "Button2");
+			lck.button3 = Child(go, "Button3");
+			lck.lockAnims = Enumerable.Range(0, 6).Select(i =>
+			{
+				GameObject anim = Child(go, "Lock" + i);
+				anim.SetActive(false);
+				Child(anim, "glow");
+				return anim.AddComponent<AnimationProxy>();
+			}).ToArray();
+		});
+		EngineLoop.RegisterScene("MenuScene", () =>
+		{
+			new GameObject("Input").AddComponent<InputManager>();
+			CameraController cam = new GameObject("Camera").AddComponent<CameraController>();
+			cam.fadeRenderer = Child(cam.gameObject, "Fade").AddComponent<MeshRenderer>();
+			cam.fadeRendererSky = Child(cam.gameObject, "Sky").AddComponent<MeshRenderer>();
+			cam.labelCamera = Child(cam.gameObject, "Labels");
+			MenuGUI gui = new GameObject("MenuGUI").AddComponent<MenuGUI>();
+			gui.backButton = Child(gui.gameObject, "Back");
+			gui.nextButton = Child(gui.gameObject, "Next");
+			gui.prevButton = Child(gui.gameObject, "Prev");
+			gui.gamepadHintLevels = Child(gui.gameObject, "HintLevels");
+			gui.gamepadHintWorlds = Child(gui.gameObject, "HintWorlds");
+			new GameObject("Menu").AddComponent<MainMenuManager>();
+		});
+	}
+
+	/// <summary>Starts the game on the map with world 1 (index 0) played to the end, 3 stars each.</summary>
+	static void StartOnMap(bool fullWorld = true)
+	{
+		for (int level = 0; level < (fullWorld ? 25 : 1); level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
+		Prefabs();
+		Assert.Equal("MenuScene", StartGame());
+		EngineLoop.RunFrames(2);
+	}
+
+	static LockGUI Lock(int world) { return MainMenuManager.instance[world].lockScript; }
+
+	[Fact]
+	public void FiftyFirefliesUnlockAWorldAndFewerShowHowManyAreMissing()
+	{
+		for (int level = 7; level < 25; level++) PlayerProfile.HarvestFly(0, level);
+		for (int level = 0; level < 35; level++) PlayerProfile.HarvestFly(1 + level / 25, level % 25);
+		StartOnMap();
+		// The 7 fly-less levels of world 1 count as harvested: 7 + 18 + 35.
+		Assert.Equal(60, FireflyManager.instance.energy);
+		Assert.Equal("Unlock for 50 fireflies", Lock(1).buttonText2.text);
+
+		Send(Lock(1), "OnFireflies");
+		EngineLoop.RunFrames(2);
+		Assert.True(PlayerProfile.IsWorldUnlocked(1));
+		Assert.Equal(10, FireflyManager.instance.energy);
+		Assert.False(Lock(1).lockAnims[1].transform.Find("glow").gameObject.activeSelf);
+
+		Send(Lock(2), "OnFireflies");
+		EngineLoop.RunFrames(2);
+		HoardPopup hoard = Top<HoardPopup>();
+		Assert.Equal("You need 40 more fireflies", hoard.mess.text);
+		Assert.Equal("10", hoard.counterFF.text);
+		Assert.False(PlayerProfile.IsWorldUnlocked(2));
+
+		Restart();
+		Assert.Equal(50, FireflyManager.wastedEnergy);
+		Assert.Equal(10, FireflyManager.instance.energy);
+		Assert.True(PlayerProfile.IsWorldUnlocked(1));
+		Assert.False(PlayerProfile.IsWorldUnlocked(2));
+	}
+}
