@@ -159,4 +159,43 @@ public class PurchaseTests : GameTest
 		Assert.True(PlayerProfile.IsWorldUnlocked(1));
 		Assert.False(PlayerProfile.IsWorldUnlocked(2));
 	}
+
+	[Fact]
+	public void TheFireflyShopShowsFourPricesAndABoughtPackRaisesTheEnergyShown()
+	{
+		string[] prices = { "$0.99", "$1.99", "$3.99", "$7.99" };
+		for (int i = 0; i < 4; i++) Billing.SetProductPrice("ffenergypack" + (i + 1), prices[i], 99 + i * 100);
+		StartOnMap(false);
+		MainMenuPopup menu = Top<MainMenuPopup>();
+		Assert.Equal("7", menu.counterFF.text);
+		Assert.False(menu.fireflyButton.activeSelf);
+
+		Send(menu, "OnFirefly");
+		FireflyPopup shop = Top<FireflyPopup>();
+		Assert.Equal(prices, shop.prices.Select(p => p.text));
+		Assert.All(shop.loadingWheels, w => Assert.False(w.activeSelf));
+		Send(shop, "OnProduct1");
+		Assert.Equal("Could not connect to Google Play", Top<FailPopup>().titleText.text);
+		Assert.Equal("7", menu.counterFF.text);
+		PopupManager.instance.HideCurrentPopup();
+
+		Billing.QueuePurchaseOutcome("ffenergypack1", Billing.PurchaseOutcome.Bought);
+		Send(shop, "OnProduct1");
+		Assert.Equal("25", menu.counterFF.text);
+		PopupManager.instance.HidePopup(shop);
+		Assert.True(menu.fireflyButton.activeSelf);
+
+		PopupManager.instance.ShowPopup(PopupTypes.HOARD);
+		HoardPopup hoard = Top<HoardPopup>();
+		Assert.Equal("You need 25 more fireflies", hoard.mess.text);
+		Send(hoard, "OnFirefly");
+		Billing.QueuePurchaseOutcome("ffenergypack1", Billing.PurchaseOutcome.Bought);
+		Send(Top<FireflyPopup>(), "OnProduct1");
+		Assert.Equal("43", hoard.counterFF.text);
+		Assert.Equal("You need 7 more fireflies", hoard.mess.text);
+
+		Restart();
+		Assert.Equal(43, FireflyManager.instance.energy);
+		Assert.True(FireflyManager.isFireflyAvailable);
+	}
 }
