@@ -198,4 +198,27 @@ public class PurchaseTests : GameTest
 		Assert.Equal(43, FireflyManager.instance.energy);
 		Assert.True(FireflyManager.isFireflyAvailable);
 	}
+
+	[Fact]
+	public void PricesComeFromTheStoreAndAFailedLoadFallsBackToTheSavedOnes()
+	{
+		Billing.SetProductPrice("worlds", "$4.99", 499);
+		Billing.SetProductPrice("world2", "$1.99", 199);
+		for (int i = 1; i <= 4; i++) Billing.SetProductPrice("ffenergypack" + i, "$0." + i + "9", i * 10 + 9);
+		StartOnMap();
+		Assert.Equal("All worlds for $4.99", Lock(1).buttonText.text);
+		Assert.Equal("This world for $1.99", Lock(1).buttonText3.text);
+
+		Restart();
+		Billing.FailProductDetails = true;
+		StartOnMap();
+		Assert.Equal("All worlds for ???", Lock(1).buttonText.text);
+		Assert.Equal("This world for ???", Lock(1).buttonText3.text);
+		Send(Top<MainMenuPopup>(), "OnFirefly");
+		FireflyPopup shop = (FireflyPopup)UnityEngine.Object.FindObjectOfType(typeof(FireflyPopup));
+		Assert.Equal(new[] { "19", "29", "39", "49" }, shop.prices.Select(p => p.text));
+		// The stand-in answers at once, while the shop is still opening: the fail popup is below it.
+		FailPopup fail = (FailPopup)UnityEngine.Object.FindObjectOfType(typeof(FailPopup));
+		Assert.Equal("Could not connect to Google Play", fail.titleText.text);
+	}
 }
