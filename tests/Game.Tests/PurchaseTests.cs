@@ -33,8 +33,8 @@ public class PurchaseTests : GameTest
 
 	static void Send(Component c, string message) { c.gameObject.SendMessage(message, SendMessageOptions.RequireReceiver); }
 
-	/// <summary>The popups and the map scene as their prefabs hold them; the map is "MenuScene".</summary>
-	static void Prefabs()
+	/// <summary>The popups as their prefabs hold them.</summary>
+	static void Popups()
 	{
 		Popup<MainMenuPopup>(PopupTypes.MAIN_MENU, (m, go) =>
 		{
@@ -54,6 +54,22 @@ public class PurchaseTests : GameTest
 		Popup<FailPopup>(PopupTypes.FAIL, (f, go) => f.titleText = Text(go, "Title"));
 		Popup<LoadingWheelPopup>(PopupTypes.LOADING_WHEEL, (l, go) => { });
 		Popup<RestorePopup>(PopupTypes.RESTORE, (r, go) => r.titleText = Text(go, "Title"));
+		Popup<MindFuckPopup>(PopupTypes.MIND_FUCK, (m, go) =>
+		{
+			m.title = Text(go, "Title");
+			m.cbText = Text(go, "CheckText");
+			m.cbText.gameObject.SetActive(false);
+			m.checkBox = Child(go, "CheckBox");
+			m.checkBox.SetActive(false);
+			Child(m.checkBox, "icon");
+		});
+		Popup<RewardFliesPopup>(PopupTypes.REWARD_FLIES, (r, go) => { r.title = Text(go, "Title"); r.message = Text(go, "Message"); });
+		EngineLoop.Prefab("Prefabs/a_button", go => { Child(go, "button_body"); Child(go, "button_body_ON"); go.AddComponent<GolButton>(); });
+	}
+
+	/// <summary>The map scene, "MenuScene", as its prefabs and scene hold it.</summary>
+	static void Map()
+	{
 		string path = MainMenuManager.GetPath();
 		for (int w = 0; w < 6; w++)
 		{
@@ -123,7 +139,8 @@ public class PurchaseTests : GameTest
 	static void StartOnMap(bool fullWorld = true)
 	{
 		for (int level = 0; level < (fullWorld ? 25 : 1); level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
-		Prefabs();
+		Popups();
+		Map();
 		Assert.Equal("MenuScene", StartGame());
 		EngineLoop.RunFrames(2);
 	}
@@ -220,5 +237,127 @@ public class PurchaseTests : GameTest
 		// The stand-in answers at once, while the shop is still opening: the fail popup is below it.
 		FailPopup fail = (FailPopup)UnityEngine.Object.FindObjectOfType(typeof(FailPopup));
 		Assert.Equal("Could not connect to Google Play", fail.titleText.text);
+	}
+
+	/// <summary>Starts the game and builds a level scene's objects that a won level's popup reads.</summary>
+	static void StartLevel(int level)
+	{
+		Popups();
+		StartGame();
+		PlayerProfile.instance.SetCurrentLevel(0, level);
+		EngineLoop.BuildScene(() =>
+		{
+			new GameObject("Input").AddComponent<InputManager>();
+			new GameObject("Game").AddComponent<GameManager>();
+			new GameObject("GameGUI").AddComponent<GameGUI>().fireflyButton = new GameObject("Firefly");
+		});
+	}
+
+	static WinPopup Win()
+	{
+		WinPopup win = null;
+		EngineLoop.BuildScene(() =>
+		{
+			GameObject go = new GameObject("Win");
+			Child(Child(go, "Panel"), "button_next");
+			Child(go, "PopupRoot").AddComponent<MeshRenderer>();
+			win = go.AddComponent<WinPopup>();
+			win.animModel = go.AddComponent<Animation>();
+		});
+		win.Open(false);
+		return win;
+	}
+
+	/// <summary>The popup goes (its button's action ran) once its fade-out is over.</summary>
+	static bool Went(WinPopup win)
+	{
+		EngineLoop.RunFrames(15);
+		return win == null;
+	}
+
+	[Fact]
+	public void AdsAfterAWinFollowTheButtonRulesAndAWatchedVideoGrantsFireflies()
+	{
+		for (int level = 0; level < 5; level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
+		StartLevel(5);
+		AdNetworks.SetReady(AdNetworks.Placement.OguryInterstitial);
+		Assert.True(Went(ButtonReact(Win(), "OnReplay")));
+		Assert.Empty(AdNetworks.shown);
+
+		PlayerProfile.CompleteLevel(0, 6, 3, 10f);
+		Assert.True(Went(ButtonReact(Win(), "OnMenu")));
+		Assert.Empty(AdNetworks.shown);
+		Assert.True(Went(ButtonReact(Win(), "OnReplay")));
+		AdNetworks.SetReady(AdNetworks.Placement.IronSourceInterstitial);
+		Assert.True(Went(ButtonReact(Win(), "OnReplay")));
+		Assert.Equal(new[] { AdNetworks.Placement.OguryInterstitial, AdNetworks.Placement.IronSourceInterstitial }, AdNetworks.shown);
+		Assert.Equal(2, AdManager.InterstitialCounter);
+
+		AdNetworks.SetReady(AdNetworks.Placement.OguryInterstitial);
+		AdNetworks.SetReady(AdNetworks.Placement.IronSourceRewardedVideo);
+		WinPopup win = ButtonReact(Win(), "OnReplay");
+		MindFuckPopup offer = Top<MindFuckPopup>();
+		Assert.False(offer.checkBox.activeSelf);
+		Send(offer, "OnOk");
+		Assert.Equal(AdNetworks.Placement.IronSourceRewardedVideo, AdNetworks.shown.Last());
+		Assert.Equal(7, FireflyManager.instance.energy);
+		AdNetworks.WatchVideo();
+		Assert.Equal(12, FireflyManager.instance.energy);
+		Assert.Equal("Thank you! You got fireflies", Top<RewardFliesPopup>().title.text);
+		Assert.True(AdManager.InterstitialFlag);
+		Assert.Equal(2, AdNetworks.shown.Count(p => p != AdNetworks.Placement.IronSourceRewardedVideo));
+
+		Billing.QueuePurchaseOutcome("ffenergypack1", Billing.PurchaseOutcome.Bought);
+		PurchaseManager.MakePurchase("FFEnergyPack1");
+		AdNetworks.SetReady(AdNetworks.Placement.IronSourceRewardedVideo);
+		ButtonReact(Win(), "OnReplay");
+		offer = Top<MindFuckPopup>();
+		Assert.True(offer.checkBox.activeSelf);
+		Send(offer, "OnCheck");
+		Send(offer, "OnCansel");
+		Assert.False(AdManager.InterstitialFlag);
+		Assert.Equal(1, AdNetworks.shown.Count(p => p == AdNetworks.Placement.IronSourceRewardedVideo));
+
+		Restart();
+		StartLevel(5);
+		Assert.True(AdManager.instance.bolsheNePokazyvat);
+		AdNetworks.SetReady(AdNetworks.Placement.IronSourceRewardedVideo);
+		win = Win();
+		Assert.NotNull(win.gameObject.GetComponentInChildren<GolButton>());
+		win.OnMindFuck();
+		AdNetworks.WatchVideo();
+		Assert.Equal(35, FireflyManager.instance.energy);
+		Assert.True(Went(ButtonReact(win, "OnReplay")));
+	}
+
+	static WinPopup ButtonReact(WinPopup win, string button)
+	{
+		Send(win, button);
+		return win;
+	}
+
+	[Fact]
+	public void RestoreUnlocksTheRestoredWorldsAndReloadsTheMap()
+	{
+		StartOnMap(false);
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Send(PopupManager.instance.ShowPopup(PopupTypes.RESTORE), "OnOK");
+		Assert.Equal("Could not connect to Google Play", Top<FailPopup>().titleText.text);
+		PopupManager.instance.HideCurrentPopup();
+
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Billing.Client.Inventory.Purchases.Add(new GooglePurchaseTemplate { SKU = "world3" });
+		MainMenuManager map = MainMenuManager.instance;
+		Assert.NotNull(map[2].lockScript);
+		Send(PopupManager.instance.ShowPopup(PopupTypes.RESTORE), "OnOK");
+		Assert.False(PopupManager.instance.isPopup);
+		Assert.True(PlayerProfile.IsWorldUnlocked(2));
+		Assert.True(EngineLoop.RunUntil(() => map == null && MainMenuManager.instance != null));
+		Assert.Null(MainMenuManager.instance[2].lockScript);
+		Assert.NotNull(MainMenuManager.instance[1].lockScript);
+
+		Restart();
+		Assert.True(PlayerProfile.IsWorldUnlocked(2));
+		Assert.False(PlayerProfile.IsWorldUnlocked(1));
 	}
 }
