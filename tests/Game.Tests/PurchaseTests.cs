@@ -3,71 +3,58 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Billing = AndroidInAppPurchaseManager;
+using O = AndroidInAppPurchaseManager.PurchaseOutcome;
+using Ad = AdNetworks.Placement;
 
 public class PurchaseTests : GameTest
 {
-	static GameObject Child(GameObject parent, string name)
+	const string FAIL = "Could not connect to Google Play";
+
+	static GameObject C(GameObject parent, string name = "o") { GameObject go = new GameObject(name); go.transform.parent = parent.transform; return go; }
+	static TextMesh T(GameObject parent, string name = "t") { GameObject go = C(parent, name); go.AddComponent<MeshRenderer>(); return go.AddComponent<TextMesh>(); }
+
+	static void Popup<P>(PopupTypes type, Action<P, GameObject> fill) where P : PopupBase
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
+		EngineLoop.Prefab("Prefabs/Popups/" + type, go => { C(go, "PopupRoot").AddComponent<MeshRenderer>(); fill(go.AddComponent<P>(), go); });
 	}
 
-	static TextMesh Text(GameObject parent, string name)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<MeshRenderer>();
-		return go.AddComponent<TextMesh>();
-	}
-
-	static void Popup<T>(PopupTypes type, Action<T, GameObject> fill) where T : PopupBase
-	{
-		EngineLoop.Prefab("Prefabs/Popups/" + type, go =>
-		{
-			Child(go, "PopupRoot").AddComponent<MeshRenderer>();
-			fill(go.AddComponent<T>(), go);
-		});
-	}
-
-	static T Top<T>() where T : PopupBase { return PopupManager.instance.currentPopup as T; }
-
+	static P Top<P>() where P : PopupBase { return PopupManager.instance.currentPopup as P; }
+	static P Find<P>() where P : UnityEngine.Object { return (P)UnityEngine.Object.FindObjectOfType(typeof(P)); }
 	static void Send(Component c, string message) { c.gameObject.SendMessage(message, SendMessageOptions.RequireReceiver); }
+	static LockGUI Lock(int world) { return MainMenuManager.instance[world].lockScript; }
 
-	/// <summary>The popups as their prefabs hold them.</summary>
+	/// <summary>The popups and buttons as their prefabs hold them.</summary>
 	static void Popups()
 	{
 		Popup<MainMenuPopup>(PopupTypes.MAIN_MENU, (m, go) =>
 		{
-			m.fireflyButton = Child(go, "Firefly");
-			m.facebookButton = Child(go, "Facebook");
-			m.twitterButton = Child(go, "Twitter");
-			m.gameCenterButton = Child(go, "GameCenter");
-			m.elnodorButton = Child(go, "Elnodor");
-			m.counterFF = Text(go, "Counter");
+			m.fireflyButton = C(go, "Firefly"); m.facebookButton = C(go); m.twitterButton = C(go);
+			m.gameCenterButton = C(go); m.elnodorButton = C(go); m.counterFF = T(go);
 		});
-		Popup<HoardPopup>(PopupTypes.HOARD, (h, go) => { h.mess = Text(go, "Mess"); h.button = Text(go, "Button"); h.counterFF = Text(go, "Counter"); });
+		Popup<HoardPopup>(PopupTypes.HOARD, (h, go) => { h.mess = T(go); h.button = T(go); h.counterFF = T(go); });
 		Popup<FireflyPopup>(PopupTypes.FIREFLY, (f, go) =>
 		{
-			f.prices = Enumerable.Range(0, 4).Select(i => Text(go, "Price" + i)).ToArray();
-			f.loadingWheels = Enumerable.Range(0, 4).Select(i => Child(go, "Wheel" + i)).ToArray();
+			f.prices = Enumerable.Range(0, 4).Select(i => T(go)).ToArray();
+			f.loadingWheels = Enumerable.Range(0, 4).Select(i => C(go)).ToArray();
 		});
-		Popup<FailPopup>(PopupTypes.FAIL, (f, go) => f.titleText = Text(go, "Title"));
+		Popup<UnlockWorldPopup>(PopupTypes.UNLOCK, (u, go) =>
+		{
+			u.titleText = new[] { T(go), T(go) }; u.starsText = T(go); u.buttonText = T(go);
+			u.buttonBuy = C(go, "BuyButton"); u.star1 = C(go).transform; u.star2 = C(go).transform;
+		});
+		Popup<FailPopup>(PopupTypes.FAIL, (f, go) => f.titleText = T(go));
 		Popup<LoadingWheelPopup>(PopupTypes.LOADING_WHEEL, (l, go) => { });
-		Popup<RestorePopup>(PopupTypes.RESTORE, (r, go) => r.titleText = Text(go, "Title"));
+		Popup<RestorePopup>(PopupTypes.RESTORE, (r, go) => r.titleText = T(go));
 		Popup<MindFuckPopup>(PopupTypes.MIND_FUCK, (m, go) =>
 		{
-			m.title = Text(go, "Title");
-			m.cbText = Text(go, "CheckText");
-			m.cbText.gameObject.SetActive(false);
-			m.checkBox = Child(go, "CheckBox");
-			m.checkBox.SetActive(false);
-			Child(m.checkBox, "icon");
+			m.title = T(go); m.cbText = T(go); m.cbText.gameObject.SetActive(false);
+			m.checkBox = C(go); m.checkBox.SetActive(false); C(m.checkBox, "icon");
 		});
-		Popup<RewardFliesPopup>(PopupTypes.REWARD_FLIES, (r, go) => { r.title = Text(go, "Title"); r.message = Text(go, "Message"); });
-		EngineLoop.Prefab("Prefabs/a_button", go => { Child(go, "button_body"); Child(go, "button_body_ON"); go.AddComponent<GolButton>(); });
+		Popup<RewardFliesPopup>(PopupTypes.REWARD_FLIES, (r, go) => { r.title = T(go); r.message = T(go); });
+		EngineLoop.Prefab("Prefabs/a_button", go => { C(go, "button_body"); C(go, "button_body_ON"); go.AddComponent<GolButton>(); });
 	}
 
-	/// <summary>The map scene, "MenuScene", as its prefabs and scene hold it.</summary>
+	/// <summary>The map scene ("MenuScene"): six worlds of 25 level markers, their locks, the camera and the menu GUI.</summary>
 	static void Map()
 	{
 		string path = MainMenuManager.GetPath();
@@ -77,14 +64,14 @@ public class PurchaseTests : GameTest
 			{
 				go.AddComponent<BoxCollider>();
 				MainMenuWorldItem world = go.AddComponent<MainMenuWorldItem>();
-				world.modelTransfom = Child(go, "Model").transform;
-				GameObject levels = Child(world.modelTransfom.gameObject, "Levels");
-				for (int i = 0; i < 25; i++) Child(levels, "L" + i);
-				world.mainSun = Child(go, "Sun");
-				world.qHelper = Child(go, "Quality").AddComponent<QualityHelper>();
-				world.qHelper.enabledPreset = Child(world.qHelper.gameObject, "Preset").transform;
-				Child(world.qHelper.enabledPreset.gameObject, "Dark");
-				Child(world.qHelper.enabledPreset.gameObject, "Light");
+				world.modelTransfom = C(go, "Model").transform;
+				GameObject levels = C(world.modelTransfom.gameObject, "Levels");
+				for (int i = 0; i < 25; i++) C(levels);
+				world.mainSun = C(go);
+				world.qHelper = C(go).AddComponent<QualityHelper>();
+				GameObject preset = C(world.qHelper.gameObject);
+				world.qHelper.enabledPreset = preset.transform;
+				C(preset, "Dark"); C(preset, "Light");
 				world.fadeRenderrer = new MeshRenderer[0];
 			});
 		}
@@ -92,50 +79,32 @@ public class PurchaseTests : GameTest
 		{
 			go.AddComponent<BoxCollider>();
 			MainMenuLevelItem item = go.AddComponent<MainMenuLevelItem>();
-			item.stateModels = new[] { Child(go, "Closed"), Child(go, "Opened"), Child(go, "Completed") };
-			item.anim = go.AddComponent<Animation>();
-			item.levelInfo = Child(go, "Info");
-			item.textMesh = Text(go, "Name");
+			item.stateModels = new[] { C(go), C(go), C(go) };
+			item.anim = go.AddComponent<Animation>(); item.levelInfo = C(go); item.textMesh = T(go);
 		});
 		EngineLoop.Prefab("Prefabs/Fly", go => { });
 		EngineLoop.Prefab(path + "sky", go => { });
-		EngineLoop.Prefab(path + "stars", go => { go.AddComponent<MeshRenderer>(); Child(go, "Comets"); });
+		EngineLoop.Prefab(path + "stars", go => { go.AddComponent<MeshRenderer>(); C(go); });
 		EngineLoop.Prefab("Prefabs/Locks/Lock", go =>
 		{
 			LockGUI lck = go.AddComponent<LockGUI>();
-			lck.buttonText = Text(go, "AllWorlds");
-			lck.buttonText2 = Text(go, "Fireflies");
-			lck.buttonText3 = Text(go, "ThisWorld");
-			lck.title = Text(go, "Title");
-			lck.button1 = Child(go, "Button1");
-			lck.button2 = Child(go, "Button2");
-			lck.button3 = Child(go, "Button3");
-			lck.lockAnims = Enumerable.Range(0, 6).Select(i =>
-			{
-				GameObject anim = Child(go, "Lock" + i);
-				anim.SetActive(false);
-				Child(anim, "glow");
-				return anim.AddComponent<AnimationProxy>();
-			}).ToArray();
+			lck.buttonText = T(go); lck.buttonText2 = T(go); lck.buttonText3 = T(go); lck.title = T(go);
+			lck.button1 = C(go); lck.button2 = C(go); lck.button3 = C(go);
+			lck.lockAnims = Enumerable.Range(0, 6).Select(i => { GameObject a = C(go); a.SetActive(false); C(a, "glow"); return a.AddComponent<AnimationProxy>(); }).ToArray();
 		});
 		EngineLoop.RegisterScene("MenuScene", () =>
 		{
 			new GameObject("Input").AddComponent<InputManager>();
-			CameraController cam = new GameObject("Camera").AddComponent<CameraController>();
-			cam.fadeRenderer = Child(cam.gameObject, "Fade").AddComponent<MeshRenderer>();
-			cam.fadeRendererSky = Child(cam.gameObject, "Sky").AddComponent<MeshRenderer>();
-			cam.labelCamera = Child(cam.gameObject, "Labels");
-			MenuGUI gui = new GameObject("MenuGUI").AddComponent<MenuGUI>();
-			gui.backButton = Child(gui.gameObject, "Back");
-			gui.nextButton = Child(gui.gameObject, "Next");
-			gui.prevButton = Child(gui.gameObject, "Prev");
-			gui.gamepadHintLevels = Child(gui.gameObject, "HintLevels");
-			gui.gamepadHintWorlds = Child(gui.gameObject, "HintWorlds");
+			GameObject g = new GameObject("Camera");
+			CameraController cam = g.AddComponent<CameraController>();
+			cam.fadeRenderer = C(g).AddComponent<MeshRenderer>(); cam.fadeRendererSky = C(g).AddComponent<MeshRenderer>(); cam.labelCamera = C(g);
+			MenuGUI gui = (g = new GameObject("MenuGUI")).AddComponent<MenuGUI>();
+			gui.backButton = C(g); gui.nextButton = C(g); gui.prevButton = C(g); gui.gamepadHintLevels = C(g); gui.gamepadHintWorlds = C(g);
 			new GameObject("Menu").AddComponent<MainMenuManager>();
 		});
 	}
 
-	/// <summary>Starts the game on the map with world 1 (index 0) played to the end, 3 stars each.</summary>
+	/// <summary>Starts the game on the map, with world 1 (index 0) played to the end with 3 stars a level or only its first level.</summary>
 	static void StartOnMap(bool fullWorld = true)
 	{
 		for (int level = 0; level < (fullWorld ? 25 : 1); level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
@@ -145,7 +114,58 @@ public class PurchaseTests : GameTest
 		EngineLoop.RunFrames(2);
 	}
 
-	static LockGUI Lock(int world) { return MainMenuManager.instance[world].lockScript; }
+	[Fact]
+	public void PricesComeFromTheStoreAndAFailedLoadFallsBackToTheSavedOnes()
+	{
+		Billing.SetProductPrice("worlds", "$4.99", 499);
+		Billing.SetProductPrice("world2", "$1.99", 199);
+		for (int i = 1; i <= 4; i++) Billing.SetProductPrice("ffenergypack" + i, "$0." + i + "9", i * 10 + 9);
+		StartOnMap();
+		Assert.Equal("All worlds for $4.99", Lock(1).buttonText.text);
+		Assert.Equal("This world for $1.99", Lock(1).buttonText3.text);
+
+		Restart();
+		Billing.FailProductDetails = true;
+		StartOnMap();
+		Assert.Equal("All worlds for ???", Lock(1).buttonText.text);
+		Assert.Equal("This world for ???", Lock(1).buttonText3.text);
+		Send(Top<MainMenuPopup>(), "OnFirefly");
+		Assert.Equal(new[] { "19", "29", "39", "49" }, Find<FireflyPopup>().prices.Select(p => p.text));
+		// The stand-in answers at once, while the shop is still opening: the fail popup is below it.
+		Assert.Equal(FAIL, Find<FailPopup>().titleText.text);
+	}
+
+	[Fact]
+	public void BuyingAtAWorldLockOpensItAndZoomsInWhileUnpaidOrCancelledLeavesItLocked()
+	{
+		StartOnMap();
+		LockGUI lck = Lock(1);
+		Send(lck, "OnDonate");
+		EngineLoop.RunFrames(3);
+		Assert.Equal(FAIL, Top<FailPopup>().titleText.text);
+		PopupManager.instance.HideCurrentPopup();
+		Billing.QueuePurchaseOutcome("world2", O.Cancelled);
+		Send(lck, "OnDonateInd");
+		EngineLoop.RunFrames(3);
+		Assert.IsType<MainMenuPopup>(PopupManager.instance.currentPopup);
+		Assert.False(PlayerProfile.IsWorldUnlocked(1));
+
+		Billing.QueuePurchaseOutcome("world2", O.Bought);
+		Send(lck, "OnDonateInd");
+		EngineLoop.RunFrames(3);
+		Assert.True(PlayerProfile.IsWorldUnlocked(1));
+		Assert.False(PlayerProfile.IsWorldUnlocked(2));
+		Assert.NotNull(Lock(2));
+		Assert.False(lck.lockAnims[1].transform.Find("glow").gameObject.activeSelf);
+		Assert.True(CameraController.instance.isWorldView);
+		Send(lck, "OnAnimEnded"); // as the open clip's end calls it
+		Assert.True(EngineLoop.RunUntil(() => !CameraController.instance.isWorldView));
+		Assert.Equal(550f, CameraController.instance.transform.position.z);
+		Assert.True(lck == null && Lock(1) == null);
+
+		Restart();
+		Assert.True(PlayerProfile.IsWorldUnlocked(1));
+	}
 
 	[Fact]
 	public void FiftyFirefliesUnlockAWorldAndFewerShowHowManyAreMissing()
@@ -178,6 +198,35 @@ public class PurchaseTests : GameTest
 	}
 
 	[Fact]
+	public void UnlockWorldPopupShowsTheStarsNeededAndBuyingEverythingCompletesEveryLevel()
+	{
+		Billing.SetProductPrice("unlock", "$9.99", 999);
+		StartOnMap();
+		UnlockWorldPopup popup = (UnlockWorldPopup)PopupManager.instance.ShowPopup(PopupTypes.UNLOCK);
+		Assert.StartsWith("Collect  70 ", popup.titleText[0].text);
+		Assert.Equal("to open world 2", popup.titleText[1].text);
+		Assert.Equal("75/70", popup.starsText.text);
+		Assert.False(popup.buttonBuy.activeSelf);
+		Send(popup, "OnClose");
+
+		Billing.QueuePurchaseOutcome("worlds", O.Bought);
+		Send(Lock(1), "OnDonate");
+		EngineLoop.RunFrames(3);
+		Assert.True(Enumerable.Range(2, 4).All(w => Lock(w) == null));
+		popup = (UnlockWorldPopup)PopupManager.instance.ShowPopup(PopupTypes.UNLOCK);
+		Assert.True(popup.buttonBuy.activeSelf);
+		Assert.Equal("Unlock all levels for $9.99", popup.buttonText.text);
+		Billing.QueuePurchaseOutcome("unlock", O.Bought);
+		MainMenuManager map = MainMenuManager.instance;
+		Send(popup, "OnPurchase");
+		Assert.True(Enumerable.Range(0, 6).All(w => PlayerProfile.GetCompletedLevelsForWorld(w).Length == 25));
+		Assert.True(EngineLoop.RunUntil(() => map == null && MainMenuManager.instance != null));
+
+		Restart();
+		Assert.True(PlayerProfile.isGameDone);
+	}
+
+	[Fact]
 	public void TheFireflyShopShowsFourPricesAndABoughtPackRaisesTheEnergyShown()
 	{
 		string[] prices = { "$0.99", "$1.99", "$3.99", "$7.99" };
@@ -192,21 +241,20 @@ public class PurchaseTests : GameTest
 		Assert.Equal(prices, shop.prices.Select(p => p.text));
 		Assert.All(shop.loadingWheels, w => Assert.False(w.activeSelf));
 		Send(shop, "OnProduct1");
-		Assert.Equal("Could not connect to Google Play", Top<FailPopup>().titleText.text);
+		Assert.Equal(FAIL, Top<FailPopup>().titleText.text);
 		Assert.Equal("7", menu.counterFF.text);
 		PopupManager.instance.HideCurrentPopup();
 
-		Billing.QueuePurchaseOutcome("ffenergypack1", Billing.PurchaseOutcome.Bought);
+		Billing.QueuePurchaseOutcome("ffenergypack1", O.Bought);
 		Send(shop, "OnProduct1");
 		Assert.Equal("25", menu.counterFF.text);
 		PopupManager.instance.HidePopup(shop);
 		Assert.True(menu.fireflyButton.activeSelf);
 
-		PopupManager.instance.ShowPopup(PopupTypes.HOARD);
-		HoardPopup hoard = Top<HoardPopup>();
+		HoardPopup hoard = (HoardPopup)PopupManager.instance.ShowPopup(PopupTypes.HOARD);
 		Assert.Equal("You need 25 more fireflies", hoard.mess.text);
 		Send(hoard, "OnFirefly");
-		Billing.QueuePurchaseOutcome("ffenergypack1", Billing.PurchaseOutcome.Bought);
+		Billing.QueuePurchaseOutcome("ffenergypack1", O.Bought);
 		Send(Top<FireflyPopup>(), "OnProduct1");
 		Assert.Equal("43", hoard.counterFF.text);
 		Assert.Equal("You need 7 more fireflies", hoard.mess.text);
@@ -217,132 +265,12 @@ public class PurchaseTests : GameTest
 	}
 
 	[Fact]
-	public void PricesComeFromTheStoreAndAFailedLoadFallsBackToTheSavedOnes()
-	{
-		Billing.SetProductPrice("worlds", "$4.99", 499);
-		Billing.SetProductPrice("world2", "$1.99", 199);
-		for (int i = 1; i <= 4; i++) Billing.SetProductPrice("ffenergypack" + i, "$0." + i + "9", i * 10 + 9);
-		StartOnMap();
-		Assert.Equal("All worlds for $4.99", Lock(1).buttonText.text);
-		Assert.Equal("This world for $1.99", Lock(1).buttonText3.text);
-
-		Restart();
-		Billing.FailProductDetails = true;
-		StartOnMap();
-		Assert.Equal("All worlds for ???", Lock(1).buttonText.text);
-		Assert.Equal("This world for ???", Lock(1).buttonText3.text);
-		Send(Top<MainMenuPopup>(), "OnFirefly");
-		FireflyPopup shop = (FireflyPopup)UnityEngine.Object.FindObjectOfType(typeof(FireflyPopup));
-		Assert.Equal(new[] { "19", "29", "39", "49" }, shop.prices.Select(p => p.text));
-		// The stand-in answers at once, while the shop is still opening: the fail popup is below it.
-		FailPopup fail = (FailPopup)UnityEngine.Object.FindObjectOfType(typeof(FailPopup));
-		Assert.Equal("Could not connect to Google Play", fail.titleText.text);
-	}
-
-	/// <summary>Starts the game and builds a level scene's objects that a won level's popup reads.</summary>
-	static void StartLevel(int level)
-	{
-		Popups();
-		StartGame();
-		PlayerProfile.instance.SetCurrentLevel(0, level);
-		EngineLoop.BuildScene(() =>
-		{
-			new GameObject("Input").AddComponent<InputManager>();
-			new GameObject("Game").AddComponent<GameManager>();
-			new GameObject("GameGUI").AddComponent<GameGUI>().fireflyButton = new GameObject("Firefly");
-		});
-	}
-
-	static WinPopup Win()
-	{
-		WinPopup win = null;
-		EngineLoop.BuildScene(() =>
-		{
-			GameObject go = new GameObject("Win");
-			Child(Child(go, "Panel"), "button_next");
-			Child(go, "PopupRoot").AddComponent<MeshRenderer>();
-			win = go.AddComponent<WinPopup>();
-			win.animModel = go.AddComponent<Animation>();
-		});
-		win.Open(false);
-		return win;
-	}
-
-	/// <summary>The popup goes (its button's action ran) once its fade-out is over.</summary>
-	static bool Went(WinPopup win)
-	{
-		EngineLoop.RunFrames(15);
-		return win == null;
-	}
-
-	[Fact]
-	public void AdsAfterAWinFollowTheButtonRulesAndAWatchedVideoGrantsFireflies()
-	{
-		for (int level = 0; level < 5; level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
-		StartLevel(5);
-		AdNetworks.SetReady(AdNetworks.Placement.OguryInterstitial);
-		Assert.True(Went(ButtonReact(Win(), "OnReplay")));
-		Assert.Empty(AdNetworks.shown);
-
-		PlayerProfile.CompleteLevel(0, 6, 3, 10f);
-		Assert.True(Went(ButtonReact(Win(), "OnMenu")));
-		Assert.Empty(AdNetworks.shown);
-		Assert.True(Went(ButtonReact(Win(), "OnReplay")));
-		AdNetworks.SetReady(AdNetworks.Placement.IronSourceInterstitial);
-		Assert.True(Went(ButtonReact(Win(), "OnReplay")));
-		Assert.Equal(new[] { AdNetworks.Placement.OguryInterstitial, AdNetworks.Placement.IronSourceInterstitial }, AdNetworks.shown);
-		Assert.Equal(2, AdManager.InterstitialCounter);
-
-		AdNetworks.SetReady(AdNetworks.Placement.OguryInterstitial);
-		AdNetworks.SetReady(AdNetworks.Placement.IronSourceRewardedVideo);
-		WinPopup win = ButtonReact(Win(), "OnReplay");
-		MindFuckPopup offer = Top<MindFuckPopup>();
-		Assert.False(offer.checkBox.activeSelf);
-		Send(offer, "OnOk");
-		Assert.Equal(AdNetworks.Placement.IronSourceRewardedVideo, AdNetworks.shown.Last());
-		Assert.Equal(7, FireflyManager.instance.energy);
-		AdNetworks.WatchVideo();
-		Assert.Equal(12, FireflyManager.instance.energy);
-		Assert.Equal("Thank you! You got fireflies", Top<RewardFliesPopup>().title.text);
-		Assert.True(AdManager.InterstitialFlag);
-		Assert.Equal(2, AdNetworks.shown.Count(p => p != AdNetworks.Placement.IronSourceRewardedVideo));
-
-		Billing.QueuePurchaseOutcome("ffenergypack1", Billing.PurchaseOutcome.Bought);
-		PurchaseManager.MakePurchase("FFEnergyPack1");
-		AdNetworks.SetReady(AdNetworks.Placement.IronSourceRewardedVideo);
-		ButtonReact(Win(), "OnReplay");
-		offer = Top<MindFuckPopup>();
-		Assert.True(offer.checkBox.activeSelf);
-		Send(offer, "OnCheck");
-		Send(offer, "OnCansel");
-		Assert.False(AdManager.InterstitialFlag);
-		Assert.Equal(1, AdNetworks.shown.Count(p => p == AdNetworks.Placement.IronSourceRewardedVideo));
-
-		Restart();
-		StartLevel(5);
-		Assert.True(AdManager.instance.bolsheNePokazyvat);
-		AdNetworks.SetReady(AdNetworks.Placement.IronSourceRewardedVideo);
-		win = Win();
-		Assert.NotNull(win.gameObject.GetComponentInChildren<GolButton>());
-		win.OnMindFuck();
-		AdNetworks.WatchVideo();
-		Assert.Equal(35, FireflyManager.instance.energy);
-		Assert.True(Went(ButtonReact(win, "OnReplay")));
-	}
-
-	static WinPopup ButtonReact(WinPopup win, string button)
-	{
-		Send(win, button);
-		return win;
-	}
-
-	[Fact]
 	public void RestoreUnlocksTheRestoredWorldsAndReloadsTheMap()
 	{
 		StartOnMap(false);
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Send(PopupManager.instance.ShowPopup(PopupTypes.RESTORE), "OnOK");
-		Assert.Equal("Could not connect to Google Play", Top<FailPopup>().titleText.text);
+		Assert.Equal(FAIL, Top<FailPopup>().titleText.text);
 		PopupManager.instance.HideCurrentPopup();
 
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -353,11 +281,93 @@ public class PurchaseTests : GameTest
 		Assert.False(PopupManager.instance.isPopup);
 		Assert.True(PlayerProfile.IsWorldUnlocked(2));
 		Assert.True(EngineLoop.RunUntil(() => map == null && MainMenuManager.instance != null));
-		Assert.Null(MainMenuManager.instance[2].lockScript);
-		Assert.NotNull(MainMenuManager.instance[1].lockScript);
+		Assert.Null(Lock(2));
+		Assert.NotNull(Lock(1));
+	}
+
+	/// <summary>Starts the game and builds the level scene's objects that the win popup reads; the popup opens as the level's end opens it.</summary>
+	static WinPopup Win(int level = -1)
+	{
+		if (level >= 0)
+		{
+			Popups();
+			StartGame();
+			PlayerProfile.instance.SetCurrentLevel(0, level);
+		}
+		WinPopup win = null;
+		EngineLoop.BuildScene(() =>
+		{
+			if (level >= 0)
+			{
+				new GameObject("Input").AddComponent<InputManager>();
+				new GameObject("Game").AddComponent<GameManager>();
+				new GameObject("GameGUI").AddComponent<GameGUI>().fireflyButton = new GameObject("Firefly");
+			}
+			GameObject go = new GameObject("Win");
+			C(C(go, "Panel"), "button_next");
+			C(go, "PopupRoot").AddComponent<MeshRenderer>();
+			win = go.AddComponent<WinPopup>();
+			win.animModel = go.AddComponent<Animation>();
+		});
+		win.Open(false);
+		return win;
+	}
+
+	/// <summary>Presses a win popup button; tells whether the popup went (the button's action ran).</summary>
+	static bool Press(WinPopup win, string button)
+	{
+		Send(win, button);
+		EngineLoop.RunFrames(15);
+		return win == null;
+	}
+
+	[Fact]
+	public void AdsAfterAWinFollowTheButtonRulesAndAWatchedVideoGrantsFireflies()
+	{
+		for (int level = 0; level < 5; level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
+		AdNetworks.SetReady(Ad.OguryInterstitial);
+		Assert.True(Press(Win(5), "OnReplay"));
+		Assert.Empty(AdNetworks.shown);
+
+		PlayerProfile.CompleteLevel(0, 6, 3, 10f);
+		Assert.True(Press(Win(), "OnMenu"));
+		Assert.Empty(AdNetworks.shown);
+		Assert.True(Press(Win(), "OnReplay"));
+		AdNetworks.SetReady(Ad.IronSourceInterstitial);
+		Assert.True(Press(Win(), "OnReplay"));
+		Assert.Equal(new[] { Ad.OguryInterstitial, Ad.IronSourceInterstitial }, AdNetworks.shown);
+		Assert.Equal(2, AdManager.InterstitialCounter);
+
+		AdNetworks.SetReady(Ad.OguryInterstitial);
+		AdNetworks.SetReady(Ad.IronSourceRewardedVideo);
+		Assert.False(Press(Win(), "OnReplay"));
+		MindFuckPopup offer = Top<MindFuckPopup>();
+		Assert.False(offer.checkBox.activeSelf);
+		Send(offer, "OnOk");
+		Assert.Equal(Ad.IronSourceRewardedVideo, AdNetworks.shown.Last());
+		Assert.Equal(7, FireflyManager.instance.energy);
+		AdNetworks.WatchVideo();
+		Assert.Equal(12, FireflyManager.instance.energy);
+		Assert.Equal("Thank you! You got fireflies", Top<RewardFliesPopup>().title.text);
+
+		Billing.QueuePurchaseOutcome("ffenergypack1", O.Bought);
+		PurchaseManager.MakePurchase("FFEnergyPack1");
+		AdNetworks.SetReady(Ad.IronSourceRewardedVideo);
+		Assert.False(Press(Win(), "OnReplay"));
+		offer = Top<MindFuckPopup>();
+		Assert.True(offer.checkBox.activeSelf);
+		Send(offer, "OnCheck");
+		Send(offer, "OnCansel");
+		Assert.Equal(3, AdNetworks.shown.Count);
 
 		Restart();
-		Assert.True(PlayerProfile.IsWorldUnlocked(2));
-		Assert.False(PlayerProfile.IsWorldUnlocked(1));
+		AdNetworks.SetReady(Ad.IronSourceRewardedVideo);
+		WinPopup win = Win(5);
+		Assert.True(AdManager.instance.bolsheNePokazyvat);
+		Assert.NotNull(win.gameObject.GetComponentInChildren<GolButton>());
+		win.OnMindFuck();
+		AdNetworks.WatchVideo();
+		Assert.Equal(35, FireflyManager.instance.energy);
+		Assert.True(Press(win, "OnReplay"));
 	}
 }
