@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The ad networks' wrapper: interstitials after a won level and rewarded videos for fireflies.
 /// A rewarded video watched to the end grants fireflies and shows the thanks popup.

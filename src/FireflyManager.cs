@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The player's firefly energy: the flies harvested on the levels (the fly-less first levels of
 /// world 1 count as harvested, a starting gift), the bought packs and the ad rewards, less what
@@ -14,7 +12,7 @@ public class FireflyManager : NonScriptableSingleton<FireflyManager> {
 	private readonly int[] _packFlies = { 18, 50, 108, 255 };
 
 	/// <summary>
-	/// Shown once level 7 of world 1 is completed or fireflies were bought or earned.
+	/// True once level 7 of world 1 is completed or fireflies were bought or earned.
 	/// </summary>
 	public static bool isFireflyAvailable {
 		get {
