@@ -18,7 +18,7 @@ public abstract class GameTest : IDisposable
 {
 	protected GameTest()
 	{
-		PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+		PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json");
 		File.Delete(PlayerPrefs.filePath);
 		Restart();
 	}

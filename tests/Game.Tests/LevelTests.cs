@@ -459,4 +459,35 @@ public class LevelTests : GameTest
 		Assert.False(plane.gameObject.activeSelf);
 		Assert.False(camera.activeSelf);
 	}
+
+	[Fact]
+	public void TheFireflyButtonSpendsEnergyToSendAFireflyAndTheLabelFollows()
+	{
+		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>());
+		FireflySpawner spawner = null;
+		Play(0, 10, () =>
+		{
+			GameGUI gui = GameGUI.instance;
+			gui.fireflyEnergy = Text("Energy", gui.transform);
+			gui.fireflyReminder = Child("Reminder", gui.transform).AddComponent<ParticleSystem>();
+			spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
+			BoxCollider zone = Child("Zone", spawner.transform).AddComponent<BoxCollider>();
+			zone.size = new Vector3(1000f, 10f, 1000f);
+			spawner.zoneCollider = zone;
+		});
+		int energy = FireflyManager.instance.energy;
+		Assert.True(energy > 0);
+		Assert.Equal(energy.ToString(), GameGUI.instance.fireflyEnergy.text);
+		FireflyController firefly = null;
+		int zones = 0;
+		spawner.FireflyEnable_Event += c => firefly = c;
+		spawner.MoveToZone_Event += () => zones++;
+
+		GameGUI.instance.OnFirefly();
+		Assert.NotNull(firefly);
+		Assert.Equal((energy - 1).ToString(), GameGUI.instance.fireflyEnergy.text);
+		Assert.Equal(energy - 1, FireflyManager.instance.energy);
+		GameGUI.instance.OnFireflyUp();
+		Assert.Equal(1, zones);
+	}
 }

@@ -297,7 +297,7 @@ public class PurchaseTests : GameTest
 		WinPopup win = null;
 		EngineLoop.BuildScene(() =>
 		{
-			if (level >= 0)
+			if (GameManager.instance == null)
 			{
 				new GameObject("Input").AddComponent<InputManager>();
 				new GameObject("Game").AddComponent<GameManager>();
