@@ -1,2 +1,12 @@
+/// <summary>
+/// How the device is held, as iPhoneInput reports it.
+/// </summary>
 public enum iPhoneOrientation {
+	Unknown,
+	Portrait,
+	PortraitUpsideDown,
+	LandscapeLeft,
+	LandscapeRight,
+	FaceUp,
+	FaceDown
 }

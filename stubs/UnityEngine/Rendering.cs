@@ -147,8 +147,45 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A perspective camera looking along its transform's forward; it only casts rays.</summary>
 	public class Camera : Behaviour
 	{
+		public float fieldOfView = 60f;
+
+		/// <summary>The first enabled, active camera tagged "MainCamera".</summary>
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject go in EngineLoop.SceneObjects())
+				{
+					if (!go.activeInHierarchy || go.tag != "MainCamera") continue;
+					foreach (Component c in go.components)
+					{
+						Camera cam = c as Camera;
+						if (cam != null && cam.enabled) return cam;
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>The ray from the camera through a screen point (pixels from the bottom left).</summary>
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			float tan = (float)System.Math.Tan(fieldOfView * 0.5f * System.Math.PI / 180.0);
+			float x = (position.x / Screen.width * 2f - 1f) * tan * Screen.width / Screen.height;
+			float y = (position.y / Screen.height * 2f - 1f) * tan;
+			return new Ray(transform.position, transform.TransformDirection(new Vector3(x, y, 1f)));
+		}
+	}
+
+	public struct Ray
+	{
+		public Vector3 origin;
+		public Vector3 direction;
+
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 
 	public class LensFlare : Behaviour

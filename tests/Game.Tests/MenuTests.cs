@@ -1,0 +1,240 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The world map, touch input and the menu popups. The menu scene, the world, level, lock and
+/// popup prefabs hold only the fields the code reads; touches go through iPhoneInput.
+/// </summary>
+public class MenuTests : GameTest
+{
+	static GameObject Child(GameObject parent, string name, Vector3 pos = default(Vector3))
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.transform.localPosition = pos;
+		return go;
+	}
+
+	static GameObject Button<T>(GameObject parent, string handler, GameObject target, Vector3 pos, float size = 40f) where T : GolButton
+	{
+		GameObject b = Child(parent, handler, pos);
+		Child(b, "button_body");
+		Child(b, "button_body_ON").SetActive(false);
+		T g = b.AddComponent<T>();
+		g.target = target;
+		g.invokeOnUp = handler;
+		g.invokeOnDown = g.helperMethod = "";
+		b.AddComponent<BoxCollider>().size = Vector3.one * size;
+		return b;
+	}
+
+	static GameObject Check(GameObject root, GameObject target, string handler, int i)
+	{
+		GameObject b = Button<CheckButton>(root, handler, target, new Vector3(-300f + 60f * i, -60f, 50f));
+		Child(b, "label").AddComponent<TextMesh>();
+		b.GetComponent<CheckButton>().checkBox = Child(b, "check");
+		return b;
+	}
+
+	/// <summary>A popup prefab: PopupRoot, its component's fields filled by type, and a button per handler.</summary>
+	static void Popup<T>(PopupTypes type, string handlers, Action<T, GameObject> extra = null) where T : PopupBase
+	{
+		EngineLoop.Prefab("Prefabs/Popups/" + type, p =>
+		{
+			T popup = p.AddComponent<T>();
+			GameObject root = Child(p, "PopupRoot");
+			root.AddComponent<MeshRenderer>();
+			foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+			{
+				Type t = f.FieldType;
+				object v = t == typeof(TextMesh) ? Child(root, f.Name).AddComponent<TextMesh>()
+					: t == typeof(GameObject) ? Child(root, f.Name)
+					: t == typeof(Transform) ? Child(root, f.Name).transform
+					: t == typeof(MeshRenderer) ? Child(root, f.Name).AddComponent<MeshRenderer>()
+					: t == typeof(TextMesh[]) ? Enumerable.Range(0, 5).Select(i => Child(root, f.Name + i).AddComponent<TextMesh>()).ToArray()
+					: t == typeof(GameObject[]) ? Enumerable.Range(0, 11).Select(i => Check(root, p, (f.Name == "LanguageButtons" ? "OnLanguage" : "On") + (i + 1), i)).ToArray()
+					: (object)null;
+				if (v != null) f.SetValue(popup, v);
+			}
+			int n = 0;
+			foreach (string h in handlers.Split(' ')) Button<GolButton>(root, h, p, new Vector3(-300f + 60f * n++, 60f, 50f));
+			if (extra != null) extra(popup, root);
+		});
+	}
+
+	/// <summary>Registers the menu scene, the map prefabs and the popups, and starts the game on the menu.</summary>
+	static void StartMenu()
+	{
+		foreach (string path in new[] { "Prefabs/MenuNorm/", "Prefabs/MenuLow/" })
+		{
+			for (int w = 0; w < 6; w++)
+			{
+				EngineLoop.Prefab(path + "w_" + w, go =>
+				{
+					MainMenuWorldItem item = go.AddComponent<MainMenuWorldItem>();
+					BoxCollider box = go.AddComponent<BoxCollider>();
+					box.center = new Vector3(0f, 10f, 0f);
+					box.size = new Vector3(474f, 320f, 10f);
+					GameObject model = Child(go, "Model");
+					GameObject levels = Child(model, "Levels");
+					item.modelTransfom = model.transform;
+					for (int k = 1; k <= 25; k++)
+					{
+						GameObject l = Child(levels, "L" + k, new Vector3(160f - 80f * ((k - 1) % 5), -120f + 60f * ((k - 1) / 5), 0f));
+						for (int s = 1; s <= 3; s++) Child(l, "L" + k + "_S0" + s);
+					}
+					item.mainSun = Child(go, "Sun");
+					item.qHelper = Child(go, "Quality").AddComponent<QualityHelper>();
+					foreach (string level in new[] { "LOW", "HIGH" })
+					{
+						GameObject preset = Child(item.qHelper.gameObject, level);
+						Child(preset, "Dark");
+						Child(preset, "Light");
+						item.qHelper.enabledPreset = preset.transform;
+					}
+					item.fadeRenderrer = new[] { Child(go, "Fade").AddComponent<MeshRenderer>() };
+					item.fadeRenderrer[0].sharedMaterial = new Material();
+				});
+			}
+			EngineLoop.Prefab(path + "level", go =>
+			{
+				MainMenuLevelItem item = go.AddComponent<MainMenuLevelItem>();
+				go.AddComponent<BoxCollider>().size = Vector3.one * 30f;
+				item.anim = go.AddComponent<Animation>();
+				item.levelInfo = Child(go, "Info");
+				item.textMesh = Child(item.levelInfo, "Text").AddComponent<TextMesh>();
+				item.stateModels = new[] { "Closed", "Opened", "Completed" }.Select(n => Child(go, n)).ToArray();
+				foreach (GameObject m in item.stateModels) m.SetActive(false);
+				item.starItemPrefab = EngineLoop.Prefab("Prefabs/StarItem", s => { });
+			});
+			EngineLoop.Prefab(path + "sky", go => { });
+			EngineLoop.Prefab(path + "stars", go => { go.AddComponent<MeshRenderer>(); Child(go, "Comets"); });
+		}
+		EngineLoop.Prefab("Prefabs/Fly", go => { });
+		EngineLoop.Prefab("Prefabs/Locks/Lock", go =>
+		{
+			LockGUI lk = go.AddComponent<LockGUI>();
+			lk.lockAnims = Enumerable.Range(0, 6).Select(i => Child(go, "Anim" + i).AddComponent<AnimationProxy>()).ToArray();
+			foreach (AnimationProxy a in lk.lockAnims) { Child(a.gameObject, "glow"); a.gameObject.SetActive(false); }
+			lk.buttonText = Child(go, "T1").AddComponent<TextMesh>();
+			lk.buttonText2 = Child(go, "T2").AddComponent<TextMesh>();
+			lk.buttonText3 = Child(go, "T3").AddComponent<TextMesh>();
+			lk.title = Child(go, "Title").AddComponent<TextMesh>();
+			lk.button1 = Child(go, "B1");
+			lk.button2 = Child(go, "B2");
+			lk.button3 = Child(go, "B3");
+		});
+		EngineLoop.Prefab("Android/q_button", go => { Child(go, "button_body"); Child(go, "button_body_ON"); GolButton g = go.AddComponent<GolButton>(); g.invokeOnUp = "OnQuality"; g.invokeOnDown = ""; go.AddComponent<BoxCollider>().size = Vector3.one * 40f; });
+		Popup<MainMenuPopup>(PopupTypes.MAIN_MENU, "OnPlay OnSettings OnGameCenter");
+		Popup<UnlockWorldPopup>(PopupTypes.UNLOCK, "OnClose", (p, root) => Child(root, "BuyButton"));
+
+		EngineLoop.RegisterScene("MenuScene", () =>
+		{
+			Child(null, "Input").AddComponent<InputManager>();
+			GameObject cam = Child(null, "MainCamera");
+			cam.tag = "MainCamera";
+			cam.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+			cam.AddComponent<Camera>();
+			CameraController cc = cam.AddComponent<CameraController>();
+			cc.fadeRenderer = Child(cam, "Fade").AddComponent<MeshRenderer>();
+			cc.fadeRendererSky = Child(cam, "SkyFade").AddComponent<MeshRenderer>();
+			cc.labelCamera = Child(cam, "Camera");
+			cc.labelCamera.AddComponent<Camera>();
+			MenuGUI gui = Child(null, "MenuGUI").AddComponent<MenuGUI>();
+			gui.backButton = Button<GolButton>(cam, "OnBack", gui.gameObject, new Vector3(-80f, 40f, 100f), 10f);
+			gui.nextButton = Button<GolButton>(cam, "OnNext", gui.gameObject, new Vector3(80f, -40f, 100f), 10f);
+			gui.prevButton = Button<GolButton>(cam, "OnPrev", gui.gameObject, new Vector3(-80f, -40f, 100f), 10f);
+			gui.gamepadHintLevels = Child(gui.gameObject, "HintLevels");
+			gui.gamepadHintWorlds = Child(gui.gameObject, "HintWorlds");
+			Child(null, "Menu").AddComponent<MainMenuManager>();
+		});
+		Assert.Equal("MenuScene", StartGame());
+		EngineLoop.RunFrames(40);
+	}
+
+	static MainMenuManager Map { get { return MainMenuManager.instance; } }
+	static Transform Cam { get { return CameraController.instance.transform; } }
+
+	static iPhoneTouch T(int id, TouchPhase phase, Vector2 pos, Vector2 prev)
+	{
+		return new iPhoneTouch { fingerId = id, phase = phase, position = pos, prevPosition = prev, deltaPosition = pos - prev };
+	}
+
+	static void Feed(params iPhoneTouch[] touches)
+	{
+		iPhoneInput.touches = touches;
+		iPhoneInput.touchCount = touches.Length;
+		EngineLoop.Frame();
+	}
+
+	/// <summary>One finger: down, moved by step for steps frames, held still for hold frames, up.</summary>
+	static void Drag(Vector2 from, Vector2 step, int steps, int hold = 0)
+	{
+		Feed(T(0, TouchPhase.Began, from, from));
+		for (int i = 0; i < steps; i++, from += step) Feed(T(0, TouchPhase.Moved, from + step, from));
+		for (int i = 0; i < hold; i++) Feed(T(0, TouchPhase.Stationary, from, from));
+		Feed(T(0, TouchPhase.Ended, from, from));
+		Feed();
+	}
+
+	/// <summary>Taps the object where the main camera sees its collider's centre.</summary>
+	static void Tap(GameObject go)
+	{
+		Camera cam = Camera.main;
+		Vector3 l = cam.transform.InverseTransformPoint(go.transform.TransformPoint(go.GetComponent<BoxCollider>().center));
+		float tan = (float)Math.Tan(Math.PI / 6);
+		Vector2 screen = new Vector2((l.x / l.z / tan * Screen.height / Screen.width + 1f) * 0.5f * Screen.width, (l.y / l.z / tan + 1f) * 0.5f * Screen.height);
+		Ray ray = cam.ScreenPointToRay(screen);
+		RaycastHit hit;
+		Assert.True(Physics.Raycast(ray.origin, ray.direction, out hit, float.MaxValue) && hit.collider.gameObject == go, "not on top: " + go.name);
+		Drag(screen, new Vector2(), 0);
+	}
+
+	/// <summary>Taps the top popup's button that sends the handler.</summary>
+	static void Press(string handler)
+	{
+		PopupBase top = PopupManager.instance.currentPopup;
+		Tap(top.transform.GetAllChildrenList().Select(t => t.GetComponent<GolButton>()).First(b => b != null && b.invokeOnUp == handler).gameObject);
+		EngineLoop.RunFrames(15);
+	}
+
+	[Fact]
+	public void TheMapIsBuiltFromSavedProgress()
+	{
+		for (int level = 0; level < 9; level++) PlayerProfile.CompleteLevel(0, level, level % 4, 20f);
+		PlayerProfile.HarvestFly(0, 8);
+		PlayerProfile.instance.SetWorldBought(2, false);
+		Restart();
+		StartMenu();
+
+		Assert.Equal(0, Map.currentWorldNum);
+		Assert.Equal(Map[0].remoteness, Cam.position);
+		Assert.True(CameraController.instance.isWorldView);
+		for (int w = 0; w < 6; w++)
+		{
+			Assert.Equal(25, Map[w].levelItems.Length);
+			Assert.Equal(w == 0 || w == 2, Map[w].lockScript == null);
+		}
+		Assert.True(Map[1].lockScript.lockAnims[1].gameObject.activeSelf);
+		MainMenuLevelItem[] items = Map[0].levelItems;
+		for (int k = 0; k < 25; k++)
+		{
+			LevelState state = k < 9 ? LevelState.COMPLETED : k == 9 ? LevelState.OPENED : LevelState.CLOSED;
+			Assert.Equal(state, items[k].levelState);
+			for (int m = 0; m < 3; m++) Assert.Equal(m == (int)state, items[k].stateModels[m].activeSelf);
+			Assert.Equal(k < 9 ? k % 4 : 0, items[k].GetStarsCount());
+			Assert.Equal(k < 9 ? k % 4 : 0, Enumerable.Range(1, 3).Count(s => items[k].transform.parent.Find(items[k].transform.parent.name + "_S0" + s).childCount == 1));
+			Assert.Equal(k == 7 || k == 9, items[k].transform.childCount == 5);
+			Assert.Equal(state != LevelState.CLOSED, items[k].levelInfo.activeSelf);
+		}
+		Assert.Equal("10", items[9].textMesh.text);
+		Assert.True(Map[1][0].transform.childCount == 5);
+		Assert.False(Map[1][0].levelInfo.activeSelf);
+		Assert.Equal("HIGH", Map[0].qHelper.enabledPreset.name);
+		Assert.False(Map[0].qHelper.enabledPreset.Find("Light").gameObject.activeSelf);
+	}
+}
