@@ -148,6 +148,7 @@ public class MenuTests : GameTest
 			gui.backButton = Button<GolButton>(cam, "OnBack", gui.gameObject, new Vector3(-80f, 40f, 100f), 10f);
 			gui.nextButton = Button<GolButton>(cam, "OnNext", gui.gameObject, new Vector3(80f, -40f, 100f), 10f);
 			gui.prevButton = Button<GolButton>(cam, "OnPrev", gui.gameObject, new Vector3(-80f, -40f, 100f), 10f);
+			gui.prevButton.SetActive(false);
 			gui.gamepadHintLevels = Child(gui.gameObject, "HintLevels");
 			gui.gamepadHintWorlds = Child(gui.gameObject, "HintWorlds");
 			Child(null, "Menu").AddComponent<MainMenuManager>();
@@ -236,5 +237,78 @@ public class MenuTests : GameTest
 		Assert.False(Map[1][0].levelInfo.activeSelf);
 		Assert.Equal("HIGH", Map[0].qHelper.enabledPreset.name);
 		Assert.False(Map[0].qHelper.enabledPreset.Find("Light").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheCameraSwipesTapsPinchesAndDrags()
+	{
+		PlayerProfile.CompleteLevel(0, 0, 3, 20f);
+		Restart();
+		MainMenuManager.EnableMainMenuOnLoad(false);
+		StartMenu();
+		Vector2 centre = new Vector2(640f, 360f);
+		MenuGUI gui = MenuGUI.instance;
+		Assert.True(gui.nextButton.activeSelf && !gui.prevButton.activeSelf);
+
+		// A short slow swipe springs back; a long one moves to the next world, a swipe right back.
+		Drag(centre, new Vector2(-5f, 0f), 4, 30);
+		EngineLoop.RunFrames(30);
+		Assert.Equal(0, Map.currentWorldNum);
+		Assert.Equal(0f, Cam.position.x, 1);
+		Drag(centre, new Vector2(-100f, 0f), 4);
+		EngineLoop.RunFrames(40);
+		Assert.Equal(1, Map.currentWorldNum);
+		Assert.Equal(Map[1].remoteness, Cam.position);
+		Drag(centre, new Vector2(100f, 0f), 4);
+		EngineLoop.RunFrames(40);
+		Assert.Equal(Map[0].remoteness, Cam.position);
+
+		// The GUI's next and previous buttons.
+		Tap(gui.nextButton);
+		EngineLoop.RunFrames(40);
+		Assert.Equal(Map[1].remoteness, Cam.position);
+		Assert.True(gui.prevButton.activeSelf);
+		Tap(gui.prevButton);
+		EngineLoop.RunFrames(40);
+		Assert.Equal(0, Map.currentWorldNum);
+
+		// A tap zooms into the world; back zooms out.
+		Drag(centre, new Vector2(), 0);
+		EngineLoop.RunFrames(40);
+		Assert.False(CameraController.instance.isWorldView);
+		Assert.Equal(CameraController.Z_POS_ZOOM_MAX, Cam.position.z);
+		Tap(gui.backButton);
+		EngineLoop.RunFrames(40);
+		Assert.True(CameraController.instance.isWorldView);
+		Assert.Equal(Map[0].remoteness, Cam.position);
+
+		// Fingers spreading zoom in, closing zoom out.
+		Vector2 a = centre - new Vector2(50f, 0f), b = centre + new Vector2(50f, 0f), d = new Vector2(40f, 0f);
+		Feed(T(0, TouchPhase.Began, a, a), T(1, TouchPhase.Began, b, b));
+		for (int i = 0; i < 3; i++, a -= d, b += d) Feed(T(0, TouchPhase.Moved, a - d, a), T(1, TouchPhase.Moved, b + d, b));
+		Assert.True(Cam.position.z < 1133f - 80f);
+		Feed();
+		EngineLoop.RunFrames(40);
+		Assert.False(CameraController.instance.isWorldView);
+		Feed(T(0, TouchPhase.Began, a, a), T(1, TouchPhase.Began, b, b));
+		for (int i = 0; i < 3; i++, a += d, b -= d) Feed(T(0, TouchPhase.Moved, a + d, a), T(1, TouchPhase.Moved, b - d, b));
+		Feed();
+		EngineLoop.RunFrames(40);
+		Assert.True(CameraController.instance.isWorldView);
+
+		// In level view a drag goes on with inertia, and springs back inside the world's bounds.
+		Drag(centre, new Vector2(), 0);
+		EngineLoop.RunFrames(40);
+		Vector3 start = Cam.position;
+		Drag(centre, new Vector2(30f, 0f), 5);
+		float released = Cam.position.x;
+		Assert.True(released > start.x + 30f);
+		EngineLoop.RunFrames(40);
+		Assert.True(Cam.position.x > released + 10f);
+		Drag(new Vector2(40f, 360f), new Vector2(20f, 0f), 60, 10);
+		Assert.True(Cam.position.x > Map[0].bounds.left + 1f);
+		EngineLoop.RunFrames(30);
+		Assert.InRange(Cam.position.x, Map[0].bounds.left - 5f, Map[0].bounds.left);
+		Assert.Equal(start.y, Cam.position.y, 1);
 	}
 }
