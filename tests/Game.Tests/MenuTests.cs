@@ -182,17 +182,21 @@ public class MenuTests : GameTest
 		Feed();
 	}
 
-	/// <summary>Taps the object where the main camera sees its collider's centre.</summary>
+	/// <summary>Where the main camera sees the centre of the object's collider.</summary>
+	static Vector2 ScreenOf(GameObject go)
+	{
+		Vector3 l = Camera.main.transform.InverseTransformPoint(go.transform.TransformPoint(go.GetComponent<BoxCollider>().center));
+		float tan = (float)Math.Tan(Math.PI / 6);
+		return new Vector2((l.x / l.z / tan * Screen.height / Screen.width + 1f) * 0.5f * Screen.width, (l.y / l.z / tan + 1f) * 0.5f * Screen.height);
+	}
+
+	/// <summary>Taps the object, which must be the first the touch's ray meets.</summary>
 	static void Tap(GameObject go)
 	{
-		Camera cam = Camera.main;
-		Vector3 l = cam.transform.InverseTransformPoint(go.transform.TransformPoint(go.GetComponent<BoxCollider>().center));
-		float tan = (float)Math.Tan(Math.PI / 6);
-		Vector2 screen = new Vector2((l.x / l.z / tan * Screen.height / Screen.width + 1f) * 0.5f * Screen.width, (l.y / l.z / tan + 1f) * 0.5f * Screen.height);
-		Ray ray = cam.ScreenPointToRay(screen);
+		Ray ray = Camera.main.ScreenPointToRay(ScreenOf(go));
 		RaycastHit hit;
 		Assert.True(Physics.Raycast(ray.origin, ray.direction, out hit, float.MaxValue) && hit.collider.gameObject == go, "not on top: " + go.name);
-		Drag(screen, new Vector2(), 0);
+		Drag(ScreenOf(go), new Vector2(), 0);
 	}
 
 	/// <summary>Taps the top popup's button that sends the handler.</summary>
@@ -310,5 +314,44 @@ public class MenuTests : GameTest
 		EngineLoop.RunFrames(30);
 		Assert.InRange(Cam.position.x, Map[0].bounds.left - 5f, Map[0].bounds.left);
 		Assert.Equal(start.y, Cam.position.y, 1);
+	}
+
+	[Fact]
+	public void TappingALevelStartsItOnlyWhenOpenAndItsWorldAvailable()
+	{
+		for (int level = 0; level < 3; level++) PlayerProfile.CompleteLevel(0, level, 3, 20f);
+		PlayerProfile.instance.SetWorldBought(1, false);
+		Restart();
+		MainMenuManager.EnableMainMenuOnLoad(false);
+		StartMenu();
+		Vector2 centre = new Vector2(640f, 360f);
+
+		// World 1 is bought but not reached by play: its opened level asks to unlock.
+		Tap(MenuGUI.instance.nextButton);
+		EngineLoop.RunFrames(40);
+		Drag(centre, new Vector2(), 0);
+		EngineLoop.RunFrames(40);
+		Tap(Map[1][0].gameObject);
+		Assert.IsType<UnlockWorldPopup>(PopupManager.instance.currentPopup);
+		Press("OnClose");
+		Assert.False(PopupManager.instance.isPopup);
+
+		Tap(MenuGUI.instance.backButton);
+		EngineLoop.RunFrames(40);
+		Tap(MenuGUI.instance.prevButton);
+		EngineLoop.RunFrames(40);
+		Drag(centre, new Vector2(), 0);
+		EngineLoop.RunFrames(40);
+		var before = PlayerProfile.currentLevel;
+		Assert.False(Map[0][10].collider.enabled);
+		Drag(ScreenOf(Map[0][10].gameObject), new Vector2(), 0);
+		EngineLoop.RunFrames(60);
+		Assert.Equal("MenuScene", Application.loadedLevelName);
+		Assert.Equal(before, PlayerProfile.currentLevel);
+
+		Tap(Map[0][1].gameObject);
+		Assert.Equal(new System.Collections.Generic.KeyValuePair<int, int>(0, 1), PlayerProfile.currentLevel);
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "GameScene", 200));
+		Assert.Equal(SceneType.MENU, SceneLoader.prevSceneType);
 	}
 }
