@@ -19,9 +19,8 @@ public class MenuTests : GameTest
 		return go;
 	}
 
-	static GameObject Button<T>(GameObject parent, string handler, GameObject target, Vector3 pos, float size = 40f) where T : GolButton
+	static GameObject Button<T>(GameObject b, string handler, GameObject target, float size = 40f) where T : GolButton
 	{
-		GameObject b = Child(parent, handler, pos);
 		Child(b, "button_body");
 		Child(b, "button_body_ON").SetActive(false);
 		T g = b.AddComponent<T>();
@@ -34,7 +33,7 @@ public class MenuTests : GameTest
 
 	static GameObject Check(GameObject root, GameObject target, string handler, int i)
 	{
-		GameObject b = Button<CheckButton>(root, handler, target, new Vector3(-300f + 60f * i, -60f, 50f));
+		GameObject b = Button<CheckButton>(Child(root, handler, new Vector3(-300f + 60f * i, -60f, 50f)), handler, target);
 		Child(b, "label").AddComponent<TextMesh>();
 		b.GetComponent<CheckButton>().checkBox = Child(b, "check");
 		return b;
@@ -61,7 +60,7 @@ public class MenuTests : GameTest
 				if (v != null) f.SetValue(popup, v);
 			}
 			int n = 0;
-			foreach (string h in handlers.Split(' ')) Button<GolButton>(root, h, p, new Vector3(-300f + 60f * n++, 60f, 50f));
+			foreach (string h in handlers.Split(' ')) Button<GolButton>(Child(root, h, new Vector3(-300f + 60f * n++, 60f, 50f)), h, p);
 			if (extra != null) extra(popup, root);
 		});
 	}
@@ -128,9 +127,31 @@ public class MenuTests : GameTest
 			lk.button2 = Child(go, "B2");
 			lk.button3 = Child(go, "B3");
 		});
-		EngineLoop.Prefab("Android/q_button", go => { Child(go, "button_body"); Child(go, "button_body_ON"); GolButton g = go.AddComponent<GolButton>(); g.invokeOnUp = "OnQuality"; g.invokeOnDown = ""; go.AddComponent<BoxCollider>().size = Vector3.one * 40f; });
+		EngineLoop.Prefab("Android/q_button", go => Button<GolButton>(go, "OnQuality", null));
+		EngineLoop.Prefab("Android/ach_button", go => Button<GolButton>(go, "OnAch", null));
+		EngineLoop.Prefab("Android/lb_button", go => Button<GolButton>(go, "OnLb", null).GetComponent<BoxCollider>().center = Vector3.right * 150f);
+		GameObject achButton = EngineLoop.Prefab("Prefabs/AchButton", go => { Button<AchievmentButton>(go, "", null, 30f); Child(go, "achievement_icon").AddComponent<MeshRenderer>(); Child(go, "achievement_icon_?"); });
+		foreach (Transform t in achButton.transform) t.gameObject.SetActive(t.name == "button_body");
 		Popup<MainMenuPopup>(PopupTypes.MAIN_MENU, "OnPlay OnSettings OnGameCenter");
 		Popup<UnlockWorldPopup>(PopupTypes.UNLOCK, "OnClose", (p, root) => Child(root, "BuyButton"));
+		Popup<SettingsPopup>(PopupTypes.SETTINGS, "OnSound OnMusic OnLanguage OnCredits OnLevels OnRestore OnProgressInfo OnBack");
+		Popup<LanguagePopup>(PopupTypes.LANGUAGE, "OnBack");
+		Popup<QualityPopup>(PopupTypes.Q_SET, "OnBack");
+		Popup<CreditsPopup>(PopupTypes.CREDITS, "OnBack");
+		Popup<LevelsPopup>(PopupTypes.LEVELS, "OnBack");
+		Popup<RestorePopup>(PopupTypes.RESTORE, "OnOK OnCancel");
+		Popup<ProgressInfoPopup>(PopupTypes.PROGRESS_INFO, "OnReset OnCancel");
+		Popup<ProgressPopup>(PopupTypes.PROGRESS, "OnOK OnCancel");
+		Popup<AchievmentsPopup>(PopupTypes.ACHIEVMENTS, "OnBack", (p, root) =>
+		{
+			p.buttonPrefab = achButton;
+			p.parent.localPosition = new Vector3(0f, -200f, 100f);
+			p.parent.localRotation = Quaternion.Euler(-90f, 0f, 0f);
+		});
+		Popup<AchievmentPopup>(PopupTypes.ACHIEVMENT, "OnLevels OnBack", (p, root) => { Child(p.achievmentIcon, "achievement_icon"); Child(p.achievmentIcon, "achievement_icon_?"); });
+		Popup<GooglePopup>(PopupTypes.G_PLUS, "OnGPlus OnBack");
+		Popup<FailPopup>(PopupTypes.FAIL, "OnOK");
+		Popup<RatePopup>(PopupTypes.RATE, "OnOk OnCancel OnLater");
 
 		EngineLoop.RegisterScene("MenuScene", () =>
 		{
@@ -145,9 +166,9 @@ public class MenuTests : GameTest
 			cc.labelCamera = Child(cam, "Camera");
 			cc.labelCamera.AddComponent<Camera>();
 			MenuGUI gui = Child(null, "MenuGUI").AddComponent<MenuGUI>();
-			gui.backButton = Button<GolButton>(cam, "OnBack", gui.gameObject, new Vector3(-80f, 40f, 100f), 10f);
-			gui.nextButton = Button<GolButton>(cam, "OnNext", gui.gameObject, new Vector3(80f, -40f, 100f), 10f);
-			gui.prevButton = Button<GolButton>(cam, "OnPrev", gui.gameObject, new Vector3(-80f, -40f, 100f), 10f);
+			gui.backButton = Button<GolButton>(Child(cam, "OnBack", new Vector3(-80f, 40f, 100f)), "OnBack", gui.gameObject, 10f);
+			gui.nextButton = Button<GolButton>(Child(cam, "OnNext", new Vector3(80f, -40f, 100f)), "OnNext", gui.gameObject, 10f);
+			gui.prevButton = Button<GolButton>(Child(cam, "OnPrev", new Vector3(-80f, -40f, 100f)), "OnPrev", gui.gameObject, 10f);
 			gui.prevButton.SetActive(false);
 			gui.gamepadHintLevels = Child(gui.gameObject, "HintLevels");
 			gui.gamepadHintWorlds = Child(gui.gameObject, "HintWorlds");
@@ -353,5 +374,121 @@ public class MenuTests : GameTest
 		Assert.Equal(new System.Collections.Generic.KeyValuePair<int, int>(0, 1), PlayerProfile.currentLevel);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "GameScene", 200));
 		Assert.Equal(SceneType.MENU, SceneLoader.prevSceneType);
+	}
+
+	[Fact]
+	public void PopupsStackAndTheirButtonsReachTheirHandlers()
+	{
+		for (int level = 0; level < 11; level++) PlayerProfile.CompleteLevel(0, level, 2, 20f);
+		Restart();
+		var shown = new System.Collections.Generic.List<bool>();
+		PopupManager.PopupFirstShownEvent += shown.Add;
+		StartMenu();
+		PopupManager pm = PopupManager.instance;
+		MainMenuPopup menu = Assert.IsType<MainMenuPopup>(pm.currentPopup);
+
+		// Play zooms to the current level; the GUI's back goes out to the worlds, then to the menu.
+		Press("OnPlay");
+		EngineLoop.RunFrames(30);
+		Assert.Equal(new[] { true, false }, shown);
+		Assert.False(CameraController.instance.isWorldView);
+		Assert.InRange(Cam.position.x, Map[0][11].transform.position.x - 5f, Map[0][11].transform.position.x + 5f);
+		Tap(MenuGUI.instance.backButton);
+		EngineLoop.RunFrames(40);
+		Tap(MenuGUI.instance.backButton);
+		menu = Assert.IsType<MainMenuPopup>(pm.currentPopup);
+
+		// Settings stacks over the menu, which loses its buttons until settings closes.
+		Press("OnSettings");
+		Assert.IsType<SettingsPopup>(pm.currentPopup);
+		Assert.False(menu.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
+		Press("OnSound");
+		Press("OnMusic");
+		Assert.False(SaveManager.GetSoundSettings(SoundType.SOUND) || SaveManager.GetSoundSettings(SoundType.MUSIC));
+		Press("OnLanguage");
+		GameObject[] langs = ((LanguagePopup)pm.currentPopup).LanguageButtons;
+		Assert.True(langs[0].GetComponent<CheckButton>().checkBox.activeSelf);
+		Press("OnLanguage2");
+		Assert.Equal("fr", LocaleManager.CurLang);
+		Assert.True(langs[1].GetComponent<CheckButton>().checkBox.activeSelf && !langs[0].GetComponent<CheckButton>().checkBox.activeSelf);
+		Press("OnLanguage1");
+		Press("OnBack");
+		Press("OnCredits");
+		Assert.False(CameraController.instance.labelCamera.activeSelf);
+		Press("OnBack");
+		Assert.True(CameraController.instance.labelCamera.activeSelf);
+		Press("OnLevels");
+		Assert.Contains("Level 11:", ((LevelsPopup)pm.currentPopup).tMesh.text);
+		Press("OnBack");
+		Press("OnRestore");
+		Assert.IsType<RestorePopup>(pm.currentPopup);
+		Press("OnCancel");
+		Press("OnBack");
+		Assert.Same(menu, pm.currentPopup);
+		Assert.True(menu.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
+
+		// Achievements: a grid of buttons, each opening its detail; Google sign-in, fail titles.
+		Press("OnGameCenter");
+		AchievmentsPopup achs = (AchievmentsPopup)pm.currentPopup;
+		AchievementDescription[] all = AchManager.instance.allAchievments;
+		Assert.Equal(all.Length, achs.parent.childCount);
+		Tap(achs.parent.GetChild(Array.FindIndex(all, x => x.name == "AchSPOTLIGHT_ICE")).gameObject);
+		Assert.Equal("Progress: 0/10", ((AchievmentPopup)pm.currentPopup).progressText.text);
+		Press("OnBack");
+		Press("OnAch");
+		Assert.IsType<GooglePopup>(pm.currentPopup);
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Press("OnGPlus");
+		Assert.Equal("No internet connection", ((FailPopup)pm.currentPopup).titleText.text);
+		Press("OnOK");
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		GooglePlayConnection.AllowConnection = true;
+		Press("OnGPlus");
+		Assert.Same(achs, pm.currentPopup);
+		Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.State);
+		Press("OnBack");
+		string[] titles = { "GooglePlayFail", "FacebookFail", "TwitterFail", "InternetFail", "GooglePlusFail" };
+		for (int i = 0; i < titles.Length; i++)
+		{
+			Assert.Equal(LocaleManager.GetText(titles[i]), ((FailPopup)pm.ShowFailPopup((FailPopupTypes)i)).titleText.text);
+			Press("OnOK");
+		}
+
+		// Rate after 10 levels of world 1: "later" waits 5 menu visits, "ok" stops it.
+		RateManager.instance.CheckRatePopup();
+		Assert.IsType<RatePopup>(pm.currentPopup);
+		Press("OnLater");
+		RateManager.instance.CheckRatePopup();
+		Assert.Same(menu, pm.currentPopup);
+		for (int i = 0; i < 5; i++) RateManager.instance.IncreaseTransitionCounter();
+		RateManager.instance.CheckRatePopup();
+		Press("OnOk");
+		Assert.Single(Application.openedUrls);
+		RateManager.instance.CheckRatePopup();
+		Assert.Same(menu, pm.currentPopup);
+
+		// A changed quality reloads the scene with the world presets of that level.
+		Press("OnSettings");
+		Press("OnQuality");
+		GameObject[] levels = ((QualityPopup)pm.currentPopup).CheckButtons;
+		Assert.True(levels[2].GetComponent<CheckButton>().checkBox.activeSelf);
+		Press("On1");
+		Assert.Equal(HardwareLevel.LOW, Platform.hardwareLevel);
+		MainMenuManager old = Map;
+		Press("OnBack");
+		Assert.True(EngineLoop.RunUntil(() => Map != old && Map != null && Application.loadedLevelName == "MenuScene", 200));
+		Assert.Equal("LOW", Map[0].qHelper.enabledPreset.name);
+		EngineLoop.RunFrames(40);
+
+		// Reset progress through the info and confirm popups restarts at the opening scene.
+		CameraController.instance.OutZoom();
+		EngineLoop.RunFrames(40);
+		Press("OnSettings");
+		Press("OnProgressInfo");
+		Press("OnReset");
+		Press("OnOK");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CSOpening", 200));
+		Restart();
+		Assert.True(PlayerProfile.isFirstLaunch);
 	}
 }
