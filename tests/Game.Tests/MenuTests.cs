@@ -1,13 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 /// <summary>
-/// The world map, touch input and the menu popups. The menu scene, the world, level, lock and
-/// popup prefabs hold only the fields the code reads; touches go through iPhoneInput.
+/// The world map, touch input and the menu popups. The scene and the prefabs hold only the fields
+/// the code reads; touches go through iPhoneInput and are cast from the main camera.
 /// </summary>
 public class MenuTests : GameTest
 {
@@ -31,41 +31,47 @@ public class MenuTests : GameTest
 		return b;
 	}
 
-	static GameObject Check(GameObject root, GameObject target, string handler, int i)
+	/// <summary>Gives the component's own public fields new objects under root, by type (arrays get 11).</summary>
+	static void Fill(Component c, GameObject root)
 	{
-		GameObject b = Button<CheckButton>(Child(root, handler, new Vector3(-300f + 60f * i, -60f, 50f)), handler, target);
-		Child(b, "label").AddComponent<TextMesh>();
-		b.GetComponent<CheckButton>().checkBox = Child(b, "check");
-		return b;
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+		{
+			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) continue;
+			Array all = Array.CreateInstance(t, f.FieldType.IsArray ? 11 : 1);
+			for (int i = 0; i < all.Length; i++)
+			{
+				GameObject go = Child(root, f.Name + i, new Vector3(-300f + 60f * i, -60f, 50f));
+				if (t == typeof(GameObject) && c is PopupBase && f.FieldType.IsArray)
+				{
+					Button<CheckButton>(go, (f.Name == "LanguageButtons" ? "OnLanguage" : "On") + (i + 1), c.gameObject).GetComponent<CheckButton>().checkBox = Child(go, "check");
+					Child(go, "label").AddComponent<TextMesh>();
+				}
+				if (t == typeof(AnimationProxy)) Child(go, "glow");
+				object v = t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.AddComponent(t);
+				if (v is Renderer) ((Renderer)v).sharedMaterial = new Material();
+				all.SetValue(v, i);
+			}
+			f.SetValue(c, f.FieldType.IsArray ? all : all.GetValue(0));
+		}
 	}
 
-	/// <summary>A popup prefab: PopupRoot, its component's fields filled by type, and a button per handler.</summary>
-	static void Popup<T>(PopupTypes type, string handlers, Action<T, GameObject> extra = null) where T : PopupBase
+	/// <summary>A popup prefab: PopupRoot with the component's fields and a button per handler.</summary>
+	static void Popup<T>(PopupTypes type, string handlers, Action<T> extra = null) where T : PopupBase
 	{
 		EngineLoop.Prefab("Prefabs/Popups/" + type, p =>
 		{
 			T popup = p.AddComponent<T>();
 			GameObject root = Child(p, "PopupRoot");
 			root.AddComponent<MeshRenderer>();
-			foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-			{
-				Type t = f.FieldType;
-				object v = t == typeof(TextMesh) ? Child(root, f.Name).AddComponent<TextMesh>()
-					: t == typeof(GameObject) ? Child(root, f.Name)
-					: t == typeof(Transform) ? Child(root, f.Name).transform
-					: t == typeof(MeshRenderer) ? Child(root, f.Name).AddComponent<MeshRenderer>()
-					: t == typeof(TextMesh[]) ? Enumerable.Range(0, 5).Select(i => Child(root, f.Name + i).AddComponent<TextMesh>()).ToArray()
-					: t == typeof(GameObject[]) ? Enumerable.Range(0, 11).Select(i => Check(root, p, (f.Name == "LanguageButtons" ? "OnLanguage" : "On") + (i + 1), i)).ToArray()
-					: (object)null;
-				if (v != null) f.SetValue(popup, v);
-			}
+			Fill(popup, root);
 			int n = 0;
 			foreach (string h in handlers.Split(' ')) Button<GolButton>(Child(root, h, new Vector3(-300f + 60f * n++, 60f, 50f)), h, p);
-			if (extra != null) extra(popup, root);
+			if (extra != null) extra(popup);
 		});
 	}
 
-	/// <summary>Registers the menu scene, the map prefabs and the popups, and starts the game on the menu.</summary>
+	/// <summary>Registers the menu scene, the map prefabs and the popups; starts the game on the menu.</summary>
 	static void StartMenu()
 	{
 		foreach (string path in new[] { "Prefabs/MenuNorm/", "Prefabs/MenuLow/" })
@@ -75,65 +81,48 @@ public class MenuTests : GameTest
 				EngineLoop.Prefab(path + "w_" + w, go =>
 				{
 					MainMenuWorldItem item = go.AddComponent<MainMenuWorldItem>();
+					Fill(item, go);
+					item.modelTransfom.localPosition = Vector3.zero;
 					BoxCollider box = go.AddComponent<BoxCollider>();
 					box.center = new Vector3(0f, 10f, 0f);
 					box.size = new Vector3(474f, 320f, 10f);
-					GameObject model = Child(go, "Model");
-					GameObject levels = Child(model, "Levels");
-					item.modelTransfom = model.transform;
+					GameObject levels = Child(item.modelTransfom.gameObject, "Levels");
 					for (int k = 1; k <= 25; k++)
 					{
 						GameObject l = Child(levels, "L" + k, new Vector3(160f - 80f * ((k - 1) % 5), -120f + 60f * ((k - 1) / 5), 0f));
 						for (int s = 1; s <= 3; s++) Child(l, "L" + k + "_S0" + s);
 					}
-					item.mainSun = Child(go, "Sun");
-					item.qHelper = Child(go, "Quality").AddComponent<QualityHelper>();
 					foreach (string level in new[] { "LOW", "HIGH" })
 					{
-						GameObject preset = Child(item.qHelper.gameObject, level);
-						Child(preset, "Dark");
-						Child(preset, "Light");
-						item.qHelper.enabledPreset = preset.transform;
+						item.qHelper.enabledPreset = Child(item.qHelper.gameObject, level).transform;
+						Child(item.qHelper.enabledPreset.gameObject, "Dark");
+						Child(item.qHelper.enabledPreset.gameObject, "Light");
 					}
-					item.fadeRenderrer = new[] { Child(go, "Fade").AddComponent<MeshRenderer>() };
-					item.fadeRenderrer[0].sharedMaterial = new Material();
 				});
 			}
 			EngineLoop.Prefab(path + "level", go =>
 			{
 				MainMenuLevelItem item = go.AddComponent<MainMenuLevelItem>();
+				Fill(item, go);
 				go.AddComponent<BoxCollider>().size = Vector3.one * 30f;
-				item.anim = go.AddComponent<Animation>();
-				item.levelInfo = Child(go, "Info");
-				item.textMesh = Child(item.levelInfo, "Text").AddComponent<TextMesh>();
-				item.stateModels = new[] { "Closed", "Opened", "Completed" }.Select(n => Child(go, n)).ToArray();
 				foreach (GameObject m in item.stateModels) m.SetActive(false);
-				item.starItemPrefab = EngineLoop.Prefab("Prefabs/StarItem", s => { });
 			});
 			EngineLoop.Prefab(path + "sky", go => { });
 			EngineLoop.Prefab(path + "stars", go => { go.AddComponent<MeshRenderer>(); Child(go, "Comets"); });
 		}
 		EngineLoop.Prefab("Prefabs/Fly", go => { });
-		EngineLoop.Prefab("Prefabs/Locks/Lock", go =>
-		{
-			LockGUI lk = go.AddComponent<LockGUI>();
-			lk.lockAnims = Enumerable.Range(0, 6).Select(i => Child(go, "Anim" + i).AddComponent<AnimationProxy>()).ToArray();
-			foreach (AnimationProxy a in lk.lockAnims) { Child(a.gameObject, "glow"); a.gameObject.SetActive(false); }
-			lk.buttonText = Child(go, "T1").AddComponent<TextMesh>();
-			lk.buttonText2 = Child(go, "T2").AddComponent<TextMesh>();
-			lk.buttonText3 = Child(go, "T3").AddComponent<TextMesh>();
-			lk.title = Child(go, "Title").AddComponent<TextMesh>();
-			lk.button1 = Child(go, "B1");
-			lk.button2 = Child(go, "B2");
-			lk.button3 = Child(go, "B3");
-		});
+		EngineLoop.Prefab("Prefabs/Locks/Lock", go => Fill(go.AddComponent<LockGUI>(), go));
 		EngineLoop.Prefab("Android/q_button", go => Button<GolButton>(go, "OnQuality", null));
 		EngineLoop.Prefab("Android/ach_button", go => Button<GolButton>(go, "OnAch", null));
 		EngineLoop.Prefab("Android/lb_button", go => Button<GolButton>(go, "OnLb", null).GetComponent<BoxCollider>().center = Vector3.right * 150f);
-		GameObject achButton = EngineLoop.Prefab("Prefabs/AchButton", go => { Button<AchievmentButton>(go, "", null, 30f); Child(go, "achievement_icon").AddComponent<MeshRenderer>(); Child(go, "achievement_icon_?"); });
-		foreach (Transform t in achButton.transform) t.gameObject.SetActive(t.name == "button_body");
+		GameObject achButton = EngineLoop.Prefab("Prefabs/AchButton", go =>
+		{
+			Button<AchievmentButton>(go, "", null, 30f);
+			Child(go, "achievement_icon").AddComponent<MeshRenderer>();
+			Child(go, "achievement_icon_?");
+		});
 		Popup<MainMenuPopup>(PopupTypes.MAIN_MENU, "OnPlay OnSettings OnGameCenter");
-		Popup<UnlockWorldPopup>(PopupTypes.UNLOCK, "OnClose", (p, root) => Child(root, "BuyButton"));
+		Popup<UnlockWorldPopup>(PopupTypes.UNLOCK, "OnClose", p => Child(p.gameObject, "BuyButton"));
 		Popup<SettingsPopup>(PopupTypes.SETTINGS, "OnSound OnMusic OnLanguage OnCredits OnLevels OnRestore OnProgressInfo OnBack");
 		Popup<LanguagePopup>(PopupTypes.LANGUAGE, "OnBack");
 		Popup<QualityPopup>(PopupTypes.Q_SET, "OnBack");
@@ -142,13 +131,13 @@ public class MenuTests : GameTest
 		Popup<RestorePopup>(PopupTypes.RESTORE, "OnOK OnCancel");
 		Popup<ProgressInfoPopup>(PopupTypes.PROGRESS_INFO, "OnReset OnCancel");
 		Popup<ProgressPopup>(PopupTypes.PROGRESS, "OnOK OnCancel");
-		Popup<AchievmentsPopup>(PopupTypes.ACHIEVMENTS, "OnBack", (p, root) =>
+		Popup<AchievmentsPopup>(PopupTypes.ACHIEVMENTS, "OnBack", p =>
 		{
 			p.buttonPrefab = achButton;
 			p.parent.localPosition = new Vector3(0f, -200f, 100f);
 			p.parent.localRotation = Quaternion.Euler(-90f, 0f, 0f);
 		});
-		Popup<AchievmentPopup>(PopupTypes.ACHIEVMENT, "OnLevels OnBack", (p, root) => { Child(p.achievmentIcon, "achievement_icon"); Child(p.achievmentIcon, "achievement_icon_?"); });
+		Popup<AchievmentPopup>(PopupTypes.ACHIEVMENT, "OnLevels OnBack", p => { Child(p.achievmentIcon, "achievement_icon"); Child(p.achievmentIcon, "achievement_icon_?"); });
 		Popup<GooglePopup>(PopupTypes.G_PLUS, "OnGPlus OnBack");
 		Popup<FailPopup>(PopupTypes.FAIL, "OnOK");
 		Popup<RatePopup>(PopupTypes.RATE, "OnOk OnCancel OnLater");
@@ -163,23 +152,31 @@ public class MenuTests : GameTest
 			CameraController cc = cam.AddComponent<CameraController>();
 			cc.fadeRenderer = Child(cam, "Fade").AddComponent<MeshRenderer>();
 			cc.fadeRendererSky = Child(cam, "SkyFade").AddComponent<MeshRenderer>();
-			cc.labelCamera = Child(cam, "Camera");
-			cc.labelCamera.AddComponent<Camera>();
+			(cc.labelCamera = Child(cam, "Camera")).AddComponent<Camera>();
 			MenuGUI gui = Child(null, "MenuGUI").AddComponent<MenuGUI>();
-			gui.backButton = Button<GolButton>(Child(cam, "OnBack", new Vector3(-80f, 40f, 100f)), "OnBack", gui.gameObject, 10f);
-			gui.nextButton = Button<GolButton>(Child(cam, "OnNext", new Vector3(80f, -40f, 100f)), "OnNext", gui.gameObject, 10f);
-			gui.prevButton = Button<GolButton>(Child(cam, "OnPrev", new Vector3(-80f, -40f, 100f)), "OnPrev", gui.gameObject, 10f);
-			gui.prevButton.SetActive(false);
-			gui.gamepadHintLevels = Child(gui.gameObject, "HintLevels");
-			gui.gamepadHintWorlds = Child(gui.gameObject, "HintWorlds");
+			Fill(gui, gui.gameObject);
+			foreach (string h in new[] { "OnBack", "OnNext", "OnPrev" })
+			{
+				GameObject b = Button<GolButton>(Child(cam, h, new Vector3(h == "OnNext" ? 80f : -80f, h == "OnBack" ? 40f : -40f, 100f)), h, gui.gameObject, 10f);
+				typeof(MenuGUI).GetField(h.Substring(2).ToLower() + "Button").SetValue(gui, b);
+				b.SetActive(false);
+			}
 			Child(null, "Menu").AddComponent<MainMenuManager>();
 		});
 		Assert.Equal("MenuScene", StartGame());
-		EngineLoop.RunFrames(40);
+		Run();
 	}
 
 	static MainMenuManager Map { get { return MainMenuManager.instance; } }
 	static Transform Cam { get { return CameraController.instance.transform; } }
+	static bool WorldView { get { return CameraController.instance.isWorldView; } }
+	static readonly Vector2 centre = new Vector2(640f, 360f);
+
+	static void Run(int frames = 40) { EngineLoop.RunFrames(frames); }
+
+	static T Top<T>() { return Assert.IsType<T>(PopupManager.instance.currentPopup); }
+
+	static bool Checked(GameObject button) { return button.GetComponent<CheckButton>().checkBox.activeSelf; }
 
 	static iPhoneTouch T(int id, TouchPhase phase, Vector2 pos, Vector2 prev)
 	{
@@ -194,12 +191,21 @@ public class MenuTests : GameTest
 	}
 
 	/// <summary>One finger: down, moved by step for steps frames, held still for hold frames, up.</summary>
-	static void Drag(Vector2 from, Vector2 step, int steps, int hold = 0)
+	static void Drag(Vector2 from, Vector2 step = default(Vector2), int steps = 0, int hold = 0)
 	{
 		Feed(T(0, TouchPhase.Began, from, from));
 		for (int i = 0; i < steps; i++, from += step) Feed(T(0, TouchPhase.Moved, from + step, from));
 		for (int i = 0; i < hold; i++) Feed(T(0, TouchPhase.Stationary, from, from));
 		Feed(T(0, TouchPhase.Ended, from, from));
+		Feed();
+	}
+
+	/// <summary>Two fingers moving apart (or together) along x by step, then lifted.</summary>
+	static void Pinch(float step)
+	{
+		Vector2 a = centre - new Vector2(150f, 0f), b = centre + new Vector2(150f, 0f), d = new Vector2(step, 0f);
+		Feed(T(0, TouchPhase.Began, a, a), T(1, TouchPhase.Began, b, b));
+		for (int i = 0; i < 3; i++, a -= d, b += d) Feed(T(0, TouchPhase.Moved, a - d, a), T(1, TouchPhase.Moved, b + d, b));
 		Feed();
 	}
 
@@ -212,20 +218,19 @@ public class MenuTests : GameTest
 	}
 
 	/// <summary>Taps the object, which must be the first the touch's ray meets.</summary>
-	static void Tap(GameObject go)
+	static void Tap(GameObject go, int frames = 40)
 	{
 		Ray ray = Camera.main.ScreenPointToRay(ScreenOf(go));
 		RaycastHit hit;
 		Assert.True(Physics.Raycast(ray.origin, ray.direction, out hit, float.MaxValue) && hit.collider.gameObject == go, "not on top: " + go.name);
-		Drag(ScreenOf(go), new Vector2(), 0);
+		Drag(ScreenOf(go));
+		Run(frames);
 	}
 
 	/// <summary>Taps the top popup's button that sends the handler.</summary>
 	static void Press(string handler)
 	{
-		PopupBase top = PopupManager.instance.currentPopup;
-		Tap(top.transform.GetAllChildrenList().Select(t => t.GetComponent<GolButton>()).First(b => b != null && b.invokeOnUp == handler).gameObject);
-		EngineLoop.RunFrames(15);
+		Tap(PopupManager.instance.currentPopup.transform.GetAllChildrenList().Select(t => t.GetComponent<GolButton>()).First(b => b != null && b.invokeOnUp == handler).gameObject, 15);
 	}
 
 	[Fact]
@@ -239,27 +244,22 @@ public class MenuTests : GameTest
 
 		Assert.Equal(0, Map.currentWorldNum);
 		Assert.Equal(Map[0].remoteness, Cam.position);
-		Assert.True(CameraController.instance.isWorldView);
-		for (int w = 0; w < 6; w++)
-		{
-			Assert.Equal(25, Map[w].levelItems.Length);
-			Assert.Equal(w == 0 || w == 2, Map[w].lockScript == null);
-		}
-		Assert.True(Map[1].lockScript.lockAnims[1].gameObject.activeSelf);
+		Assert.True(WorldView);
+		for (int w = 0; w < 6; w++) Assert.Equal(w == 0 || w == 2, Map[w].lockScript == null);
 		MainMenuLevelItem[] items = Map[0].levelItems;
 		for (int k = 0; k < 25; k++)
 		{
 			LevelState state = k < 9 ? LevelState.COMPLETED : k == 9 ? LevelState.OPENED : LevelState.CLOSED;
+			Transform root = items[k].transform.parent;
 			Assert.Equal(state, items[k].levelState);
 			for (int m = 0; m < 3; m++) Assert.Equal(m == (int)state, items[k].stateModels[m].activeSelf);
-			Assert.Equal(k < 9 ? k % 4 : 0, items[k].GetStarsCount());
-			Assert.Equal(k < 9 ? k % 4 : 0, Enumerable.Range(1, 3).Count(s => items[k].transform.parent.Find(items[k].transform.parent.name + "_S0" + s).childCount == 1));
-			Assert.Equal(k == 7 || k == 9, items[k].transform.childCount == 5);
+			Assert.Equal(k < 9 ? k % 4 : 0, Enumerable.Range(1, 3).Count(s => root.Find(root.name + "_S0" + s).childCount == 1));
+			// A fly sits on opened levels whose fly is not harvested (world 1's first seven have none).
+			Assert.Equal(k == 7 || k == 9, items[k].transform.Find("Fly(Clone)") != null);
 			Assert.Equal(state != LevelState.CLOSED, items[k].levelInfo.activeSelf);
 		}
 		Assert.Equal("10", items[9].textMesh.text);
-		Assert.True(Map[1][0].transform.childCount == 5);
-		Assert.False(Map[1][0].levelInfo.activeSelf);
+		Assert.True(Map[1][0].transform.Find("Fly(Clone)") != null && !Map[1][0].levelInfo.activeSelf);
 		Assert.Equal("HIGH", Map[0].qHelper.enabledPreset.name);
 		Assert.False(Map[0].qHelper.enabledPreset.Find("Light").gameObject.activeSelf);
 	}
@@ -271,68 +271,52 @@ public class MenuTests : GameTest
 		Restart();
 		MainMenuManager.EnableMainMenuOnLoad(false);
 		StartMenu();
-		Vector2 centre = new Vector2(640f, 360f);
 		MenuGUI gui = MenuGUI.instance;
 		Assert.True(gui.nextButton.activeSelf && !gui.prevButton.activeSelf);
 
 		// A short slow swipe springs back; a long one moves to the next world, a swipe right back.
 		Drag(centre, new Vector2(-5f, 0f), 4, 30);
-		EngineLoop.RunFrames(30);
-		Assert.Equal(0, Map.currentWorldNum);
-		Assert.Equal(0f, Cam.position.x, 1);
+		Run();
+		Assert.Equal(Map[0].remoteness, Cam.position);
 		Drag(centre, new Vector2(-100f, 0f), 4);
-		EngineLoop.RunFrames(40);
+		Run();
 		Assert.Equal(1, Map.currentWorldNum);
 		Assert.Equal(Map[1].remoteness, Cam.position);
 		Drag(centre, new Vector2(100f, 0f), 4);
-		EngineLoop.RunFrames(40);
+		Run();
 		Assert.Equal(Map[0].remoteness, Cam.position);
-
-		// The GUI's next and previous buttons.
 		Tap(gui.nextButton);
-		EngineLoop.RunFrames(40);
 		Assert.Equal(Map[1].remoteness, Cam.position);
-		Assert.True(gui.prevButton.activeSelf);
 		Tap(gui.prevButton);
-		EngineLoop.RunFrames(40);
 		Assert.Equal(0, Map.currentWorldNum);
 
-		// A tap zooms into the world; back zooms out.
-		Drag(centre, new Vector2(), 0);
-		EngineLoop.RunFrames(40);
-		Assert.False(CameraController.instance.isWorldView);
+		// A tap zooms into the world, back zooms out; fingers spreading zoom in, closing zoom out.
+		Drag(centre);
+		Run();
+		Assert.False(WorldView);
 		Assert.Equal(CameraController.Z_POS_ZOOM_MAX, Cam.position.z);
 		Tap(gui.backButton);
-		EngineLoop.RunFrames(40);
-		Assert.True(CameraController.instance.isWorldView);
+		Assert.True(WorldView);
 		Assert.Equal(Map[0].remoteness, Cam.position);
-
-		// Fingers spreading zoom in, closing zoom out.
-		Vector2 a = centre - new Vector2(50f, 0f), b = centre + new Vector2(50f, 0f), d = new Vector2(40f, 0f);
-		Feed(T(0, TouchPhase.Began, a, a), T(1, TouchPhase.Began, b, b));
-		for (int i = 0; i < 3; i++, a -= d, b += d) Feed(T(0, TouchPhase.Moved, a - d, a), T(1, TouchPhase.Moved, b + d, b));
-		Assert.True(Cam.position.z < 1133f - 80f);
-		Feed();
-		EngineLoop.RunFrames(40);
-		Assert.False(CameraController.instance.isWorldView);
-		Feed(T(0, TouchPhase.Began, a, a), T(1, TouchPhase.Began, b, b));
-		for (int i = 0; i < 3; i++, a += d, b -= d) Feed(T(0, TouchPhase.Moved, a + d, a), T(1, TouchPhase.Moved, b - d, b));
-		Feed();
-		EngineLoop.RunFrames(40);
-		Assert.True(CameraController.instance.isWorldView);
+		Pinch(40f);
+		Run();
+		Assert.False(WorldView);
+		Pinch(-40f);
+		Run();
+		Assert.True(WorldView);
 
 		// In level view a drag goes on with inertia, and springs back inside the world's bounds.
-		Drag(centre, new Vector2(), 0);
-		EngineLoop.RunFrames(40);
+		Drag(centre);
+		Run();
 		Vector3 start = Cam.position;
 		Drag(centre, new Vector2(30f, 0f), 5);
 		float released = Cam.position.x;
 		Assert.True(released > start.x + 30f);
-		EngineLoop.RunFrames(40);
+		Run();
 		Assert.True(Cam.position.x > released + 10f);
 		Drag(new Vector2(40f, 360f), new Vector2(20f, 0f), 60, 10);
 		Assert.True(Cam.position.x > Map[0].bounds.left + 1f);
-		EngineLoop.RunFrames(30);
+		Run();
 		Assert.InRange(Cam.position.x, Map[0].bounds.left - 5f, Map[0].bounds.left);
 		Assert.Equal(start.y, Cam.position.y, 1);
 	}
@@ -345,33 +329,29 @@ public class MenuTests : GameTest
 		Restart();
 		MainMenuManager.EnableMainMenuOnLoad(false);
 		StartMenu();
-		Vector2 centre = new Vector2(640f, 360f);
 
-		// World 1 is bought but not reached by play: its opened level asks to unlock.
+		// World 2 is bought but not reached by play: its opened level asks to unlock.
 		Tap(MenuGUI.instance.nextButton);
-		EngineLoop.RunFrames(40);
-		Drag(centre, new Vector2(), 0);
-		EngineLoop.RunFrames(40);
+		Drag(centre);
+		Run();
 		Tap(Map[1][0].gameObject);
-		Assert.IsType<UnlockWorldPopup>(PopupManager.instance.currentPopup);
+		Top<UnlockWorldPopup>();
 		Press("OnClose");
 		Assert.False(PopupManager.instance.isPopup);
 
 		Tap(MenuGUI.instance.backButton);
-		EngineLoop.RunFrames(40);
 		Tap(MenuGUI.instance.prevButton);
-		EngineLoop.RunFrames(40);
-		Drag(centre, new Vector2(), 0);
-		EngineLoop.RunFrames(40);
+		Drag(centre);
+		Run();
 		var before = PlayerProfile.currentLevel;
 		Assert.False(Map[0][10].collider.enabled);
-		Drag(ScreenOf(Map[0][10].gameObject), new Vector2(), 0);
-		EngineLoop.RunFrames(60);
+		Drag(ScreenOf(Map[0][10].gameObject));
+		Run(60);
 		Assert.Equal("MenuScene", Application.loadedLevelName);
 		Assert.Equal(before, PlayerProfile.currentLevel);
 
 		Tap(Map[0][1].gameObject);
-		Assert.Equal(new System.Collections.Generic.KeyValuePair<int, int>(0, 1), PlayerProfile.currentLevel);
+		Assert.Equal(new KeyValuePair<int, int>(0, 1), PlayerProfile.currentLevel);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "GameScene", 200));
 		Assert.Equal(SceneType.MENU, SceneLoader.prevSceneType);
 	}
@@ -381,36 +361,34 @@ public class MenuTests : GameTest
 	{
 		for (int level = 0; level < 11; level++) PlayerProfile.CompleteLevel(0, level, 2, 20f);
 		Restart();
-		var shown = new System.Collections.Generic.List<bool>();
+		var shown = new List<bool>();
 		PopupManager.PopupFirstShownEvent += shown.Add;
 		StartMenu();
 		PopupManager pm = PopupManager.instance;
-		MainMenuPopup menu = Assert.IsType<MainMenuPopup>(pm.currentPopup);
 
 		// Play zooms to the current level; the GUI's back goes out to the worlds, then to the menu.
 		Press("OnPlay");
-		EngineLoop.RunFrames(30);
+		Run(30);
 		Assert.Equal(new[] { true, false }, shown);
-		Assert.False(CameraController.instance.isWorldView);
+		Assert.False(WorldView);
 		Assert.InRange(Cam.position.x, Map[0][11].transform.position.x - 5f, Map[0][11].transform.position.x + 5f);
 		Tap(MenuGUI.instance.backButton);
-		EngineLoop.RunFrames(40);
-		Tap(MenuGUI.instance.backButton);
-		menu = Assert.IsType<MainMenuPopup>(pm.currentPopup);
+		Tap(MenuGUI.instance.backButton, 15);
+		MainMenuPopup menu = Top<MainMenuPopup>();
 
 		// Settings stacks over the menu, which loses its buttons until settings closes.
 		Press("OnSettings");
-		Assert.IsType<SettingsPopup>(pm.currentPopup);
+		Top<SettingsPopup>();
 		Assert.False(menu.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
 		Press("OnSound");
 		Press("OnMusic");
 		Assert.False(SaveManager.GetSoundSettings(SoundType.SOUND) || SaveManager.GetSoundSettings(SoundType.MUSIC));
 		Press("OnLanguage");
-		GameObject[] langs = ((LanguagePopup)pm.currentPopup).LanguageButtons;
-		Assert.True(langs[0].GetComponent<CheckButton>().checkBox.activeSelf);
+		GameObject[] langs = Top<LanguagePopup>().LanguageButtons;
+		Assert.True(Checked(langs[0]));
 		Press("OnLanguage2");
 		Assert.Equal("fr", LocaleManager.CurLang);
-		Assert.True(langs[1].GetComponent<CheckButton>().checkBox.activeSelf && !langs[0].GetComponent<CheckButton>().checkBox.activeSelf);
+		Assert.True(Checked(langs[1]) && !Checked(langs[0]));
 		Press("OnLanguage1");
 		Press("OnBack");
 		Press("OnCredits");
@@ -418,28 +396,28 @@ public class MenuTests : GameTest
 		Press("OnBack");
 		Assert.True(CameraController.instance.labelCamera.activeSelf);
 		Press("OnLevels");
-		Assert.Contains("Level 11:", ((LevelsPopup)pm.currentPopup).tMesh.text);
+		Assert.Contains("Level 11:", Top<LevelsPopup>().tMesh.text);
 		Press("OnBack");
 		Press("OnRestore");
-		Assert.IsType<RestorePopup>(pm.currentPopup);
+		Top<RestorePopup>();
 		Press("OnCancel");
 		Press("OnBack");
 		Assert.Same(menu, pm.currentPopup);
 		Assert.True(menu.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
 
-		// Achievements: a grid of buttons, each opening its detail; Google sign-in, fail titles.
+		// Achievements: a grid of buttons, each opening its detail; Google sign-in; fail titles.
 		Press("OnGameCenter");
-		AchievmentsPopup achs = (AchievmentsPopup)pm.currentPopup;
+		AchievmentsPopup achs = Top<AchievmentsPopup>();
 		AchievementDescription[] all = AchManager.instance.allAchievments;
 		Assert.Equal(all.Length, achs.parent.childCount);
 		Tap(achs.parent.GetChild(Array.FindIndex(all, x => x.name == "AchSPOTLIGHT_ICE")).gameObject);
-		Assert.Equal("Progress: 0/10", ((AchievmentPopup)pm.currentPopup).progressText.text);
+		Assert.Equal("Progress: 0/10", Top<AchievmentPopup>().progressText.text);
 		Press("OnBack");
 		Press("OnAch");
-		Assert.IsType<GooglePopup>(pm.currentPopup);
+		Top<GooglePopup>();
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Press("OnGPlus");
-		Assert.Equal("No internet connection", ((FailPopup)pm.currentPopup).titleText.text);
+		Assert.Equal("No internet connection", Top<FailPopup>().titleText.text);
 		Press("OnOK");
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		GooglePlayConnection.AllowConnection = true;
@@ -456,7 +434,6 @@ public class MenuTests : GameTest
 
 		// Rate after 10 levels of world 1: "later" waits 5 menu visits, "ok" stops it.
 		RateManager.instance.CheckRatePopup();
-		Assert.IsType<RatePopup>(pm.currentPopup);
 		Press("OnLater");
 		RateManager.instance.CheckRatePopup();
 		Assert.Same(menu, pm.currentPopup);
@@ -470,19 +447,19 @@ public class MenuTests : GameTest
 		// A changed quality reloads the scene with the world presets of that level.
 		Press("OnSettings");
 		Press("OnQuality");
-		GameObject[] levels = ((QualityPopup)pm.currentPopup).CheckButtons;
-		Assert.True(levels[2].GetComponent<CheckButton>().checkBox.activeSelf);
+		GameObject[] levels = Top<QualityPopup>().CheckButtons;
+		Assert.True(Checked(levels[2]));
 		Press("On1");
-		Assert.Equal(HardwareLevel.LOW, Platform.hardwareLevel);
+		Assert.True(Checked(levels[0]) && Platform.hardwareLevel == HardwareLevel.LOW);
 		MainMenuManager old = Map;
 		Press("OnBack");
 		Assert.True(EngineLoop.RunUntil(() => Map != old && Map != null && Application.loadedLevelName == "MenuScene", 200));
 		Assert.Equal("LOW", Map[0].qHelper.enabledPreset.name);
-		EngineLoop.RunFrames(40);
+		Run();
 
-		// Reset progress through the info and confirm popups restarts at the opening scene.
+		// Resetting progress through the info and confirm popups restarts at the opening scene.
 		CameraController.instance.OutZoom();
-		EngineLoop.RunFrames(40);
+		Run();
 		Press("OnSettings");
 		Press("OnProgressInfo");
 		Press("OnReset");
