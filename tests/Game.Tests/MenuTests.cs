@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using P = PopupTypes;
 
 /// <summary>
 /// The world map, touch input and the menu popups. The scene and the prefabs hold only the fields
@@ -31,7 +32,7 @@ public class MenuTests : GameTest
 		return b;
 	}
 
-	/// <summary>Gives the component's own public fields new objects under root, by type (arrays get 11).</summary>
+	// Gives the component's own public fields new objects under root, by type (arrays get 11).
 	static void Fill(Component c, GameObject root)
 	{
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
@@ -56,7 +57,7 @@ public class MenuTests : GameTest
 		}
 	}
 
-	/// <summary>A popup prefab: PopupRoot with the component's fields and a button per handler.</summary>
+	// A popup prefab: PopupRoot with the component's fields and a button per handler.
 	static void Popup<T>(PopupTypes type, string handlers, Action<T> extra = null) where T : PopupBase
 	{
 		EngineLoop.Prefab("Prefabs/Popups/" + type, p =>
@@ -71,7 +72,7 @@ public class MenuTests : GameTest
 		});
 	}
 
-	/// <summary>Registers the menu scene, the map prefabs and the popups; starts the game on the menu.</summary>
+	// Registers the menu scene, the map prefabs and the popups; starts the game on the menu.
 	static void StartMenu()
 	{
 		foreach (string path in new[] { "Prefabs/MenuNorm/", "Prefabs/MenuLow/" })
@@ -121,26 +122,26 @@ public class MenuTests : GameTest
 			Child(go, "achievement_icon").AddComponent<MeshRenderer>();
 			Child(go, "achievement_icon_?");
 		});
-		Popup<MainMenuPopup>(PopupTypes.MAIN_MENU, "OnPlay OnSettings OnGameCenter");
-		Popup<UnlockWorldPopup>(PopupTypes.UNLOCK, "OnClose", p => Child(p.gameObject, "BuyButton"));
-		Popup<SettingsPopup>(PopupTypes.SETTINGS, "OnSound OnMusic OnLanguage OnCredits OnLevels OnRestore OnProgressInfo OnBack");
-		Popup<LanguagePopup>(PopupTypes.LANGUAGE, "OnBack");
-		Popup<QualityPopup>(PopupTypes.Q_SET, "OnBack");
-		Popup<CreditsPopup>(PopupTypes.CREDITS, "OnBack");
-		Popup<LevelsPopup>(PopupTypes.LEVELS, "OnBack");
-		Popup<RestorePopup>(PopupTypes.RESTORE, "OnOK OnCancel");
-		Popup<ProgressInfoPopup>(PopupTypes.PROGRESS_INFO, "OnReset OnCancel");
-		Popup<ProgressPopup>(PopupTypes.PROGRESS, "OnOK OnCancel");
-		Popup<AchievmentsPopup>(PopupTypes.ACHIEVMENTS, "OnBack", p =>
+		Popup<MainMenuPopup>(P.MAIN_MENU, "OnPlay OnSettings OnGameCenter");
+		Popup<UnlockWorldPopup>(P.UNLOCK, "OnClose", p => Child(p.gameObject, "BuyButton"));
+		Popup<SettingsPopup>(P.SETTINGS, "OnSound OnMusic OnLanguage OnCredits OnLevels OnRestore OnProgressInfo OnBack");
+		Popup<LanguagePopup>(P.LANGUAGE, "OnBack");
+		Popup<QualityPopup>(P.Q_SET, "OnBack");
+		Popup<CreditsPopup>(P.CREDITS, "OnBack");
+		Popup<LevelsPopup>(P.LEVELS, "OnBack");
+		Popup<RestorePopup>(P.RESTORE, "OnOK OnCancel");
+		Popup<ProgressInfoPopup>(P.PROGRESS_INFO, "OnReset OnCancel");
+		Popup<ProgressPopup>(P.PROGRESS, "OnOK OnCancel");
+		Popup<AchievmentsPopup>(P.ACHIEVMENTS, "OnBack", p =>
 		{
 			p.buttonPrefab = achButton;
 			p.parent.localPosition = new Vector3(0f, -200f, 100f);
 			p.parent.localRotation = Quaternion.Euler(-90f, 0f, 0f);
 		});
-		Popup<AchievmentPopup>(PopupTypes.ACHIEVMENT, "OnLevels OnBack", p => { Child(p.achievmentIcon, "achievement_icon"); Child(p.achievmentIcon, "achievement_icon_?"); });
-		Popup<GooglePopup>(PopupTypes.G_PLUS, "OnGPlus OnBack");
-		Popup<FailPopup>(PopupTypes.FAIL, "OnOK");
-		Popup<RatePopup>(PopupTypes.RATE, "OnOk OnCancel OnLater");
+		Popup<AchievmentPopup>(P.ACHIEVMENT, "OnLevels OnBack", p => { Child(p.achievmentIcon, "achievement_icon"); Child(p.achievmentIcon, "achievement_icon_?"); });
+		Popup<GooglePopup>(P.G_PLUS, "OnGPlus OnBack");
+		Popup<FailPopup>(P.FAIL, "OnOK");
+		Popup<RatePopup>(P.RATE, "OnOk OnCancel OnLater");
 
 		EngineLoop.RegisterScene("MenuScene", () =>
 		{
@@ -190,7 +191,7 @@ public class MenuTests : GameTest
 		EngineLoop.Frame();
 	}
 
-	/// <summary>One finger: down, moved by step for steps frames, held still for hold frames, up.</summary>
+	// One finger: down, moved by step for steps frames, held still for hold frames, up.
 	static void Drag(Vector2 from, Vector2 step = default(Vector2), int steps = 0, int hold = 0)
 	{
 		Feed(T(0, TouchPhase.Began, from, from));
@@ -200,7 +201,7 @@ public class MenuTests : GameTest
 		Feed();
 	}
 
-	/// <summary>Two fingers moving apart (or together) along x by step, then lifted.</summary>
+	// Two fingers moving apart (or together) along x by step, then lifted.
 	static void Pinch(float step)
 	{
 		Vector2 a = centre - new Vector2(150f, 0f), b = centre + new Vector2(150f, 0f), d = new Vector2(step, 0f);
@@ -209,7 +210,7 @@ public class MenuTests : GameTest
 		Feed();
 	}
 
-	/// <summary>Where the main camera sees the centre of the object's collider.</summary>
+	// Where the main camera sees the centre of the object's collider.
 	static Vector2 ScreenOf(GameObject go)
 	{
 		Vector3 l = Camera.main.transform.InverseTransformPoint(go.transform.TransformPoint(go.GetComponent<BoxCollider>().center));
@@ -217,7 +218,7 @@ public class MenuTests : GameTest
 		return new Vector2((l.x / l.z / tan * Screen.height / Screen.width + 1f) * 0.5f * Screen.width, (l.y / l.z / tan + 1f) * 0.5f * Screen.height);
 	}
 
-	/// <summary>Taps the object, which must be the first the touch's ray meets.</summary>
+	// Taps the object, which must be the first the touch's ray meets.
 	static void Tap(GameObject go, int frames = 40)
 	{
 		Ray ray = Camera.main.ScreenPointToRay(ScreenOf(go));
@@ -227,10 +228,11 @@ public class MenuTests : GameTest
 		Run(frames);
 	}
 
-	/// <summary>Taps the top popup's button that sends the handler.</summary>
-	static void Press(string handler)
+	// Taps the top popup's button that sends the handler.
+	static void Press(params string[] handlers)
 	{
-		Tap(PopupManager.instance.currentPopup.transform.GetAllChildrenList().Select(t => t.GetComponent<GolButton>()).First(b => b != null && b.invokeOnUp == handler).gameObject, 15);
+		foreach (string h in handlers)
+			Tap(PopupManager.instance.currentPopup.transform.GetAllChildrenList().Select(t => t.GetComponent<GolButton>()).First(b => b != null && b.invokeOnUp == h).gameObject, 15);
 	}
 
 	[Fact]
@@ -380,8 +382,7 @@ public class MenuTests : GameTest
 		Press("OnSettings");
 		Top<SettingsPopup>();
 		Assert.False(menu.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
-		Press("OnSound");
-		Press("OnMusic");
+		Press("OnSound", "OnMusic");
 		Assert.False(SaveManager.GetSoundSettings(SoundType.SOUND) || SaveManager.GetSoundSettings(SoundType.MUSIC));
 		Press("OnLanguage");
 		GameObject[] langs = Top<LanguagePopup>().LanguageButtons;
@@ -389,19 +390,15 @@ public class MenuTests : GameTest
 		Press("OnLanguage2");
 		Assert.Equal("fr", LocaleManager.CurLang);
 		Assert.True(Checked(langs[1]) && !Checked(langs[0]));
-		Press("OnLanguage1");
-		Press("OnBack");
-		Press("OnCredits");
+		Press("OnLanguage1", "OnBack", "OnCredits");
 		Assert.False(CameraController.instance.labelCamera.activeSelf);
 		Press("OnBack");
 		Assert.True(CameraController.instance.labelCamera.activeSelf);
 		Press("OnLevels");
 		Assert.Contains("Level 11:", Top<LevelsPopup>().tMesh.text);
-		Press("OnBack");
-		Press("OnRestore");
+		Press("OnBack", "OnRestore");
 		Top<RestorePopup>();
-		Press("OnCancel");
-		Press("OnBack");
+		Press("OnCancel", "OnBack");
 		Assert.Same(menu, pm.currentPopup);
 		Assert.True(menu.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
 
@@ -412,8 +409,7 @@ public class MenuTests : GameTest
 		Assert.Equal(all.Length, achs.parent.childCount);
 		Tap(achs.parent.GetChild(Array.FindIndex(all, x => x.name == "AchSPOTLIGHT_ICE")).gameObject);
 		Assert.Equal("Progress: 0/10", Top<AchievmentPopup>().progressText.text);
-		Press("OnBack");
-		Press("OnAch");
+		Press("OnBack", "OnAch");
 		Top<GooglePopup>();
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Press("OnGPlus");
@@ -445,8 +441,7 @@ public class MenuTests : GameTest
 		Assert.Same(menu, pm.currentPopup);
 
 		// A changed quality reloads the scene with the world presets of that level.
-		Press("OnSettings");
-		Press("OnQuality");
+		Press("OnSettings", "OnQuality");
 		GameObject[] levels = Top<QualityPopup>().CheckButtons;
 		Assert.True(Checked(levels[2]));
 		Press("On1");
@@ -460,10 +455,7 @@ public class MenuTests : GameTest
 		// Resetting progress through the info and confirm popups restarts at the opening scene.
 		CameraController.instance.OutZoom();
 		Run();
-		Press("OnSettings");
-		Press("OnProgressInfo");
-		Press("OnReset");
-		Press("OnOK");
+		Press("OnSettings", "OnProgressInfo", "OnReset", "OnOK");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CSOpening", 200));
 		Restart();
 		Assert.True(PlayerProfile.isFirstLaunch);
