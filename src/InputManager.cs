@@ -201,8 +201,8 @@ public class InputManager : SingleScript<InputManager> {
 			_touchedButton = null;
 			if (button == null)
 				return;
-			// Released on the button it presses it, elsewhere it only lets it go.
-			if (ButtonOf(hit) == button && Allowed(button)) {
+			// Released on the button it presses it; elsewhere, or cancelled, it only lets it go.
+			if (t.phase == TouchPhase.Ended && ButtonOf(hit) == button && Allowed(button)) {
 				button.OnTouchUp();
 			}
 			if (button)

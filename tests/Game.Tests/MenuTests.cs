@@ -352,7 +352,12 @@ public class MenuTests : GameTest
 		Assert.Equal("MenuScene", Application.loadedLevelName);
 		Assert.Equal(before, PlayerProfile.currentLevel);
 
-		Tap(Map[0][1].gameObject);
+		// The chosen level fades into the level scene; input is off meanwhile.
+		Tap(Map[0][1].gameObject, 1);
+		int began = 0;
+		InputManager.instance.TouchBegan_Event += (t, hit) => began++;
+		Drag(ScreenOf(Map[0][2].gameObject));
+		Assert.Equal(0, began);
 		Assert.Equal(new KeyValuePair<int, int>(0, 1), PlayerProfile.currentLevel);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "GameScene", 200));
 		Assert.Equal(SceneType.MENU, SceneLoader.prevSceneType);
@@ -368,7 +373,11 @@ public class MenuTests : GameTest
 		StartMenu();
 		PopupManager pm = PopupManager.instance;
 
-		// Play zooms to the current level; the GUI's back goes out to the worlds, then to the menu.
+		// Under a popup the map hears no touches. Play zooms to the current level; the GUI's back
+		// goes out to the worlds, then to the menu.
+		Drag(centre);
+		Run();
+		Assert.True(WorldView);
 		Press("OnPlay");
 		Run(30);
 		Assert.Equal(new[] { true, false }, shown);
