@@ -81,7 +81,8 @@ public class InputManager : SingleScript<InputManager> {
 			iPhoneTouch t2 = iPhoneInput.touches[1];
 			if (!_isMulti) {
 				_isMulti = true;
-				// A second finger ends the single touch: its button is let go and its moves are not followed.
+				// A second finger ends the single touch: its button is let go and its moves are not
+				// followed.
 				FreeButton();
 				_touchId = -1;
 				if (MapAllowed() && MultiTouchBegan_Event != null)
