@@ -238,32 +238,36 @@ public class MenuTests : GameTest
 	[Fact]
 	public void TheMapIsBuiltFromSavedProgress()
 	{
-		for (int level = 0; level < 9; level++) PlayerProfile.CompleteLevel(0, level, level % 4, 20f);
-		PlayerProfile.HarvestFly(0, 8);
+		for (int level = 0; level < 25; level++) PlayerProfile.CompleteLevel(0, level, 3, 20f);
+		for (int level = 0; level < 9; level++) PlayerProfile.CompleteLevel(1, level, level % 4, 20f);
+		PlayerProfile.HarvestFly(1, 8);
 		PlayerProfile.instance.SetWorldBought(2, false);
 		Restart();
 		StartMenu();
 
-		Assert.Equal(0, Map.currentWorldNum);
-		Assert.Equal(Map[0].remoteness, Cam.position);
+		// World 1 is full, so the camera looks at world 2; locks stand on worlds not bought.
+		Assert.Equal(1, Map.currentWorldNum);
+		Assert.Equal(Map[1].remoteness, Cam.position);
 		Assert.True(WorldView);
 		for (int w = 0; w < 6; w++) Assert.Equal(w == 0 || w == 2, Map[w].lockScript == null);
-		MainMenuLevelItem[] items = Map[0].levelItems;
+		MainMenuLevelItem[] items = Map[1].levelItems;
 		for (int k = 0; k < 25; k++)
 		{
 			LevelState state = k < 9 ? LevelState.COMPLETED : k == 9 ? LevelState.OPENED : LevelState.CLOSED;
 			Transform root = items[k].transform.parent;
 			Assert.Equal(state, items[k].levelState);
+			Assert.Equal(LevelState.COMPLETED, Map[0][k].levelState);
 			for (int m = 0; m < 3; m++) Assert.Equal(m == (int)state, items[k].stateModels[m].activeSelf);
 			Assert.Equal(k < 9 ? k % 4 : 0, Enumerable.Range(1, 3).Count(s => root.Find(root.name + "_S0" + s).childCount == 1));
-			// A fly sits on opened levels whose fly is not harvested (world 1's first seven have none).
-			Assert.Equal(k == 7 || k == 9, items[k].transform.Find("Fly(Clone)") != null);
+			// A fly sits on opened levels whose fly is not harvested.
+			Assert.Equal(k <= 9 && k != 8, items[k].transform.Find("Fly(Clone)") != null);
 			Assert.Equal(state != LevelState.CLOSED, items[k].levelInfo.activeSelf);
 		}
 		Assert.Equal("10", items[9].textMesh.text);
-		Assert.True(Map[1][0].transform.Find("Fly(Clone)") != null && !Map[1][0].levelInfo.activeSelf);
-		Assert.Equal("HIGH", Map[0].qHelper.enabledPreset.name);
-		Assert.False(Map[0].qHelper.enabledPreset.Find("Light").gameObject.activeSelf);
+		Assert.True(Map[2][0].transform.Find("Fly(Clone)") != null && !Map[2][0].levelInfo.activeSelf);
+		Assert.Equal("HIGH", Map[1].qHelper.enabledPreset.name);
+		Assert.False(Map[0].qHelper.enabledPreset.Find("Dark").gameObject.activeSelf);
+		Assert.False(Map[1].qHelper.enabledPreset.Find("Light").gameObject.activeSelf);
 	}
 
 	[Fact]
