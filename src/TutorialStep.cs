@@ -9,7 +9,7 @@ using UnityEngine;
 /// its target's object raises it: the completion of an activation, or its state turning
 /// ACTIVATED (ACTIVATION_START) or leaving ACTIVATED (DEACTIVATION_START). A custom target is an
 /// object made while playing: the events with no target of their own listen to it, and the
-/// hint's model stays over it while shown.
+/// hint's model stays over it while visible.
 /// </summary>
 public class TutorialStep : CustomBehaviour {
 	public string stepName;
@@ -137,7 +137,7 @@ public class TutorialStep : CustomBehaviour {
 	}
 
 	private void FollowCustomTarget() {
-		if (_isActive && _customTarget != null && resources != null
+		if (_customTarget != null && resources != null
 			&& resources.modelObject != null && resources.modelObject.activeSelf) {
 
 			Transform model = resources.modelObject.transform;

@@ -29,7 +29,8 @@ public class CutsceneTests : GameTest
 	/// <summary>Starts the game and loads a level scene that the builder fills.</summary>
 	static void Play(int world, int level, Action build)
 	{
-		StartGame();
+		if (Application.loadedLevelName == null) StartGame();
+		bool built = false;
 		foreach (string sound in new[] { "ObjLightUp", "LastBud", "BudOff", "StarAct" })
 		{
 			EngineLoop.RegisterResource("Sounds/" + sound, new AudioClip { length = 10f });
@@ -43,11 +44,13 @@ public class CutsceneTests : GameTest
 			GameGUI gui = new GameObject("GameGUI").AddComponent<GameGUI>();
 			gui.fireflyButton = Child("FireflyButton", gui.transform);
 			gui.fireflyEnergy = Child("Energy", gui.transform).AddComponent<TextMesh>();
+			gui.fireflyReminder = Child("Reminder", gui.transform).AddComponent<ParticleSystem>();
 			build();
+			built = true;
 		});
 		NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(world, level);
 		SceneLoader.LoadScene(SceneType.LEVEL);
-		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "GameScene"));
+		Assert.True(EngineLoop.RunUntil(() => built));
 	}
 
 	/// <summary>The creature at the origin, its beam along +X.</summary>
@@ -65,7 +68,8 @@ public class CutsceneTests : GameTest
 			box.size = new Vector3(2f, 10f, 10f);
 			beam.haloPartilcles = Child("Halo", root.transform);
 		}).GetComponent<BeamObject>();
-		player.playerAnimation = Model(go.transform, "idle", "wakeUP");
+		player.playerAnimation = Model(go.transform, "idle", "wakeUP", "pulse", "sneeze", "color");
+		player.animPaticles = new[] { Child("P0", go.transform).AddComponent<ParticleSystem>(), Child("P1", go.transform).AddComponent<ParticleSystem>(), Child("P2", go.transform).AddComponent<ParticleSystem>() };
 		player.beamActParticles = Child("BeamAct", go.transform).AddComponent<ParticleSystem>();
 		player.UVMover = Child("UV", go.transform).AddComponent<TextureMover>();
 		Collider(go.transform, control, null);
@@ -238,5 +242,117 @@ public class CutsceneTests : GameTest
 		EngineLoop.RunFrames(5);
 		Assert.Equal(LevelObjectState.ACTIVATED, bud.objectState);
 		Assert.True(Shown(a2));
+	}
+
+	/// <summary>A speech bubble whose plane is 100 x 100.</summary>
+	static BubbleHelper Bubble(Transform parent)
+	{
+		BubbleHelper bubble = Child("Bubble", parent).AddComponent<BubbleHelper>();
+		bubble.textMesh = Child("Text", bubble.transform).AddComponent<TextMesh>();
+		GameObject plane = Child("Plane", bubble.transform);
+		plane.AddComponent<MeshRenderer>();
+		plane.AddComponent<MeshFilter>().mesh.vertices = new[] { new Vector3(-50f, 0f, -50f), new Vector3(50f, 0f, 50f) };
+		bubble.bubble = plane.transform;
+		return bubble;
+	}
+
+	[Fact]
+	public void TheLevelTutorialsBlockTheBudUntilTheirStepsAreDoneAndTeachTheFireflies()
+	{
+		Player player = null;
+		MirrorObject mirror = null;
+		BudObject bud = null;
+		TutorialSet1_4 set = null;
+		Play(0, 3, () =>
+		{
+			player = Creature();
+			bud = MirrorAndBud(out mirror);
+			set = Set<TutorialSet1_4>(TutorialStartCondition.INSTANTLY, Step(player.transform, "Step4-1",
+				On(bud, TutorialEventType.ACTIVATION_START, TutorialEventGoal.DEACTIVATE, false, "BlockBud"),
+				On(bud, TutorialEventType.ACTIVATION_COMPLETE, TutorialEventGoal.DEACTIVATE, true, "CheckStep4_5")));
+			set.bud = bud;
+			set.staticMirror = Receiver<MirrorObject>("StaticMirror", new Vector3(300f, 0f, 300f), new Vector3(-1f, 0f, 1f));
+			set.step4_5 = Step(set.transform, "Step4-5", On(bud, TutorialEventType.DEACTIVATION_START, TutorialEventGoal.DEACTIVATE, true, "CheckStep4_4"));
+			set.step4_4 = Step(set.transform, "Step4-4", On(bud, TutorialEventType.ACTIVATION_COMPLETE, TutorialEventGoal.DEACTIVATE, true, "CheckStep4_6"));
+			set.step4_6 = Step(set.transform, "Step4-6");
+			set.textHelper4_6 = Bubble(set.step4_6.resources.modelObject.transform);
+		});
+		bool won = false;
+		GameManager.instance.LevelComplete_Event += () => won = true;
+		EngineLoop.Frame();
+		Assert.True(Shown(set.tutorialSteps[0]));
+
+		// The lit bud is blocked and the step telling so shows: its tap does not finish.
+		Touch(player.controlProxy);
+		EngineLoop.RunFrames(5);
+		Assert.True(bud.isFinishBlocked);
+		Assert.False(Shown(set.tutorialSteps[0]));
+		EngineLoop.RunFrames(20);
+		Assert.True(Shown(set.step4_5));
+		Touch(bud.controlProxy);
+		EngineLoop.RunFrames(3);
+		Assert.False(won);
+
+		// The bud going dark while the static mirror is dark shows step 4-4; lit again, 4-6 says
+		// to tap it in a bubble sized to the text, the finish is free and the tutorial is done.
+		Touch(mirror.controlProxy, 180f);
+		EngineLoop.RunFrames(5);
+		Assert.True(Shown(set.step4_4) && !Shown(set.step4_5));
+		Touch(mirror.controlProxy, -180f);
+		EngineLoop.RunFrames(25);
+		Assert.True(Shown(set.step4_6) && !Shown(set.step4_4));
+		Assert.False(bud.isFinishBlocked);
+		Assert.True(SingleScript<AchManager>.instance.IsAchievementDone("AchTutorCompleted"));
+		Assert.Equal("Tap the bud to finish the level", set.textHelper4_6.textMesh.text);
+		Assert.Equal(new Vector3((31f + 20f) / (100f - 5f), 10f / (100f - 10f), 1f), set.textHelper4_6.bubble.localScale);
+		Touch(bud.controlProxy);
+		EngineLoop.Frame();
+		Assert.True(won);
+		Assert.False(set.gameObject.activeSelf);
+
+		// Level 7 with free energy: the firefly steps.
+		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>());
+		FireflySpawner spawner = null;
+		TutorialStep[] steps = new TutorialStep[5];
+		Action level7 = () =>
+		{
+			Creature();
+			spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
+			spawner.zoneCollider = Child("Zone", spawner.transform).AddComponent<BoxCollider>();
+			for (int i = 0; i < 5; i++) steps[i] = Step(spawner.transform, "Step7-" + (i + 1));
+			for (int i = 0; i < 4; i++) steps[i].nextStep = steps[i + 1];
+			steps[1].instTransition = true;
+			steps[1].resources.hideDelay = 2f;
+			Set<TutorialSet1_7>(TutorialStartCondition.AFTER_PLAYER, steps);
+		};
+		Play(0, 6, level7);
+		EngineLoop.Frame();
+		Assert.True(Shown(steps[0]));
+
+		// The firefly comes: the button and the zone go, the firefly shows with the hint over it
+		// that follows it, and the explanation.
+		GameGUI.instance.OnFirefly();
+		FireflyController firefly = (FireflyController)UnityEngine.Object.FindObjectOfType(typeof(FireflyController));
+		Assert.False(GameGUI.instance.fireflyButton.activeSelf || spawner.zoneCollider.enabled);
+		Assert.True(Shown(steps[1]) && Shown(steps[2]) && !Shown(steps[0]));
+		firefly.OnTouchMoved(new iPhoneTouch { phase = TouchPhase.Moved, deltaPosition = new Vector2(40f, 20f) }, true);
+		EngineLoop.Frame();
+		Vector3 hint = steps[1].resources.modelObject.transform.position;
+		Assert.Equal(firefly.transform.position.x, hint.x);
+		Assert.Equal(firefly.transform.position.z, hint.z);
+		EngineLoop.RunFrames(60);
+		Assert.False(Shown(steps[1]));
+
+		// Five seconds on: the button is back for step 7-4.
+		EngineLoop.RunFrames(100);
+		Assert.True(Shown(steps[3]) && !Shown(steps[2]));
+		Assert.True(GameGUI.instance.fireflyButton.activeSelf);
+
+		// Without free energy the level has no firefly tutorial.
+		FireflyManager.IncreaseWasted(FireflyManager.instance.energy);
+		Play(0, 6, level7);
+		EngineLoop.RunFrames(2);
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TutorialSet1_7)));
+		Assert.False(steps[0].resources.modelObject);
 	}
 }
