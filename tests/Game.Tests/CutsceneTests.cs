@@ -355,4 +355,61 @@ public class CutsceneTests : GameTest
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TutorialSet1_7)));
 		Assert.False(steps[0].resources.modelObject);
 	}
+
+	[Fact]
+	public void TheFirstLevelsStarsFlyFromTheBudToTheirPlacesBeforePlayBeginsOnFirstLaunchOnly()
+	{
+		BudObject bud = null;
+		CSFirstLevel cs = null;
+		TutorialStep step = null;
+		Vector3[] places = { new Vector3(50f, 0f, 50f), new Vector3(150f, 0f, 50f), new Vector3(200f, 0f, 150f) };
+		Action build = () =>
+		{
+			Creature();
+			MirrorObject mirror;
+			bud = MirrorAndBud(out mirror);
+			cs = new GameObject("CSFirstLevel").AddComponent<CSFirstLevel>();
+			cs.bud = bud;
+			cs.budCS = Child("BudCS", null, bud.transform.position);
+			cs.stars = Array.ConvertAll(places, p =>
+			{
+				StarController star = Child("Star", null, p).AddComponent<StarController>();
+				star.animModel = Model(star.transform, "idle", "active");
+				star.actParticles = star.gameObject.AddComponent<ParticleSystem>();
+				return star;
+			});
+			step = Step(cs.transform, "Step1-1");
+			cs.tutor = Set<TutorialSetDefault>(TutorialStartCondition.AFTER_ACTIVATION, step);
+			cs.tutor.activationHelper = bud.gameObject;
+		};
+		Play(0, 0, build);
+		EngineLoop.Frame();
+		StarController last = cs.stars[2];
+		Assert.False(bud.gameObject.activeSelf || GameGUI.instance.gameObject.activeSelf || Shown(step));
+		Assert.Equal(bud.starPlaces[2].position, last.transform.position);
+		Assert.Equal(Vector3.one * 0.55f, last.transform.localScale);
+		Assert.Equal(Quaternion.Euler(0f, BudObject.FIN_STAR_ROT[2], 0f), last.transform.rotation);
+
+		// The stars break out after 4.3 s and fly to their places; the level wakes once the last
+		// halo has died.
+		EngineLoop.RunFrames(120);
+		Assert.Equal(bud.starPlaces[2].position, last.transform.position);
+		Assert.True(EngineLoop.RunUntil(() => last.transform.localScale == Vector3.one, 200));
+		for (int i = 0; i < 3; i++) Assert.Equal(places[i], cs.stars[i].transform.position);
+		Assert.Equal(Quaternion.identity, last.transform.rotation);
+		Assert.True(last.animModel.isPlayingNow("idle"));
+		EngineLoop.RunFrames(20);
+		Assert.False(bud.gameObject.activeSelf);
+		EngineLoop.RunFrames(5);
+		Assert.True(bud.gameObject.activeSelf && GameGUI.instance.gameObject.activeSelf && Shown(step));
+		Assert.False(cs.budCS.activeSelf);
+
+		// Later launches play at once.
+		PlayerProfile.CompleteLevel(0, 0, 3, 10f);
+		Play(0, 0, build);
+		EngineLoop.RunFrames(2);
+		Assert.True(bud.gameObject.activeSelf && GameGUI.instance.gameObject.activeSelf && Shown(step));
+		Assert.False(cs || cs.budCS);
+		Assert.Equal(places[2], cs.stars[2].transform.position);
+	}
 }
