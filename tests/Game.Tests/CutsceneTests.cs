@@ -412,4 +412,76 @@ public class CutsceneTests : GameTest
 		Assert.False(cs || cs.budCS);
 		Assert.Equal(places[2], cs.stars[2].transform.position);
 	}
+
+	static void CompletePrefab<T>(PopupTypes type, Action<T> setUp) where T : PopupBase
+	{
+		EngineLoop.Prefab("Prefabs/Popups/" + type, p =>
+		{
+			Child("PopupRoot", p.transform).AddComponent<MeshRenderer>();
+			Child("facebook", p.transform);
+			Child("twitter", p.transform);
+			setUp(p.AddComponent<T>());
+		});
+	}
+
+	[Fact]
+	public void ACompletedWorldGrowsItsSunShowsTheCompletionAndTheCameraFliesToTheNextWorld()
+	{
+		EngineLoop.Prefab("Prefabs/SunBorn", p => Child("Particles", p.transform).AddComponent<ParticleSystem>());
+		CompletePrefab<CompletePopup>(PopupTypes.COMPLETE, c => { c.titleLabel = c.gameObject.AddComponent<TextMesh>(); c.shareLabel = c.titleLabel; });
+		CompletePrefab<CompleteGamePopup>(PopupTypes.COMPLETE_GAME, c => { c.titleText = c.messageText2 = c.shareLabel = c.gameObject.AddComponent<TextMesh>(); });
+		PlayerProfile.CompleteLevel(0, 0, 3, 10f);
+		CSCompleteWorld cs = null;
+		MenuTests.StartMenu(() =>
+		{
+			cs = new GameObject("CSCompleteWorld").AddComponent<CSCompleteWorld>();
+			cs.cam = GameObject.Find("MainCamera").transform;
+		});
+		for (int level = 1; level < 25; level++) PlayerProfile.CompleteLevel(0, level, 3, 10f);
+
+		Func<int, OpenWorld, PopupBase> menu = (world, open) =>
+		{
+			NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(world, 24);
+			CSCompleteWorld.SetStart(open);
+			MainMenuManager.EnableMainMenuOnLoad(false);
+			CSCompleteWorld old = cs;
+			SceneLoader.LoadScene(SceneType.MENU);
+			Assert.True(EngineLoop.RunUntil(() => cs != old));
+			EngineLoop.RunFrames(2);
+			return PopupManager.instance.currentPopup;
+		};
+
+		// MOVE_N_OPEN: the sun grows and after it the completion shows; closing it flies the
+		// camera to the next world, which is locked: it stops at its remoteness.
+		menu(0, OpenWorld.MOVE_N_OPEN);
+		Material sky = CameraController.instance.fadeRendererSky.material;
+		Assert.Equal(1f, sky.GetFloat("_Trans"));
+		Assert.NotNull(GameObject.Find("SunBorn(Clone)"));
+		EngineLoop.RunFrames(95);
+		Assert.Equal(0f, sky.GetFloat("_Trans"));
+		Assert.True(MainMenuManager.instance.currentWorld.mainSun.activeSelf);
+		Assert.Null(GameObject.Find("SunBorn(Clone)"));
+		Assert.Null(PopupManager.instance.currentPopup);
+		EngineLoop.RunFrames(35);
+		CompletePopup complete = Assert.IsType<CompletePopup>(PopupManager.instance.currentPopup);
+		Assert.Equal(LocaleManager.GetText("World1Name"), complete.titleLabel.text);
+		complete.OnOK();
+		Assert.True(EngineLoop.RunUntil(() => cs.cam.position == MainMenuManager.instance[1].remoteness, 200));
+		Assert.Equal(1, MainMenuManager.instance.currentWorldNum);
+		Assert.Equal(OpenWorld.NONE, CSCompleteWorld.worldCompleted);
+
+		// JUST_MOVE only flies there.
+		Assert.Null(menu(0, OpenWorld.JUST_MOVE));
+		Assert.True(EngineLoop.RunUntil(() => cs.cam.position == MainMenuManager.instance[1].remoteness, 200));
+		Assert.Null(PopupManager.instance.currentPopup);
+
+		// After the last world the game is complete.
+		menu(5, OpenWorld.MOVE_N_OPEN);
+		Assert.True(EngineLoop.RunUntil(() => PopupManager.instance.currentPopup is CompleteGamePopup, 200));
+		Assert.True(SingleScript<AchManager>.instance.IsAchievementDone("AchGameCompleted"));
+		((CompleteGamePopup)PopupManager.instance.currentPopup).OnOK();
+		EngineLoop.RunFrames(30);
+		Assert.Equal(5, MainMenuManager.instance.currentWorldNum);
+		Assert.Equal(MainMenuManager.instance[5].remoteness, cs.cam.position);
+	}
 }

@@ -72,8 +72,9 @@ public class MenuTests : GameTest
 		});
 	}
 
-	// Registers the menu scene, the map prefabs and the popups; starts the game on the menu.
-	static void StartMenu()
+	// Registers the menu scene (with the extra objects, if any), the map prefabs and the popups;
+	// starts the game on the menu.
+	internal static void StartMenu(Action extra = null)
 	{
 		foreach (string path in new[] { "Prefabs/MenuNorm/", "Prefabs/MenuLow/" })
 		{
@@ -163,6 +164,7 @@ public class MenuTests : GameTest
 				b.SetActive(false);
 			}
 			Child(null, "Menu").AddComponent<MainMenuManager>();
+			if (extra != null) extra();
 		});
 		Assert.Equal("MenuScene", StartGame());
 		Run();
