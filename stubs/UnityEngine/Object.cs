@@ -149,6 +149,7 @@ namespace UnityEngine
 					f.SetValue(to, CopyValue(f.GetValue(from), map, engine));
 				}
 			}
+			if (to is Animation) ((Animation)to).CopyStates((Animation)from);
 		}
 
 		static object CopyValue(object value, Dictionary<Object, Object> map, bool engine)

@@ -218,8 +218,18 @@ namespace UnityEngine
 	/// <summary>Plays clips by name: a clip's time runs with the frames until its length is reached.</summary>
 	public class Animation : Behaviour
 	{
-		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
+		Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
 		public AnimationClip clip;
+
+		/// <summary>As the engine's, a clone's clips are its own: Instantiate copies their states.</summary>
+		internal void CopyStates(Animation source)
+		{
+			_states = new Dictionary<string, AnimationState>();
+			foreach (AnimationState s in source._states.Values)
+			{
+				_states[s.name] = new AnimationState { name = s.name, enabled = s.enabled, length = s.length, speed = s.speed, time = s.time };
+			}
+		}
 
 		public AnimationState this[string name]
 		{

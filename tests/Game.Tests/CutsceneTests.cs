@@ -484,4 +484,116 @@ public class CutsceneTests : GameTest
 		Assert.Equal(5, MainMenuManager.instance.currentWorldNum);
 		Assert.Equal(MainMenuManager.instance[5].remoteness, cs.cam.position);
 	}
+
+	[Fact]
+	public void TheOpeningCutscenePlaysFromTheMainMenuAndATapLeadsToTheFirstLevel()
+	{
+		var tex = new System.Collections.Generic.Dictionary<string, Texture>();
+		foreach (string t in new[] { "w1/full", "w2/avail", "w1/24", "w2/unavail", "w1/0", "w1/23" }) EngineLoop.RegisterResource("Textures/Shadows/" + t, tex[t] = new Texture());
+		foreach (string path in new[] { "Prefabs/MenuNorm/", "Prefabs/MenuLow/" })
+		{
+			for (int w = 0; w < 2; w++) EngineLoop.Prefab(path + "w_" + w, go =>
+			{
+				MainMenuWorldItem item = go.AddComponent<MainMenuWorldItem>();
+				item.modelTransfom = Child("Model", go.transform).transform;
+				Transform levels = Child("Levels", item.modelTransfom).transform;
+				for (int k = 1; k <= 25; k++) Child("L" + k, levels, new Vector3(k * 10f, 0f, 0f));
+				item.qHelper = Child("Quality", go.transform).AddComponent<QualityHelper>();
+				item.qHelper.enabledPreset = Child("Preset", item.qHelper.transform).transform;
+				Child("Dark", item.qHelper.enabledPreset);
+				Child("Light", item.qHelper.enabledPreset);
+			});
+			EngineLoop.Prefab(path + "sky", go => { });
+			EngineLoop.Prefab(path + "stars", go => { go.AddComponent<MeshRenderer>(); Child("Comets", go.transform, default(Vector3), false); });
+		}
+		EngineLoop.Prefab("Prefabs/Popups/" + PopupTypes.MAIN_MENU, p =>
+		{
+			Child("PopupRoot", p.transform).AddComponent<MeshRenderer>();
+			MainMenuPopup menu = p.AddComponent<MainMenuPopup>();
+			menu.fireflyButton = menu.facebookButton = menu.twitterButton = menu.elnodorButton = Child("Button", p.transform);
+			menu.gameCenterButton = Child("GameCenter", p.transform);
+			menu.counterFF = p.AddComponent<TextMesh>();
+		});
+		GameObject bud = EngineLoop.Prefab("Prefabs/CSBud", go =>
+		{
+			CSOpenHelper helper = go.AddComponent<CSOpenHelper>();
+			helper.ModelCS = Child("ModelCS", go.transform);
+			helper.ModelMain = Child("ModelMain", go.transform, default(Vector3), false);
+			helper.anim = Model(go.transform, "close", "pulse");
+		});
+		CSOpenCutscene cs = null;
+		EngineLoop.RegisterScene("CSOpening", () =>
+		{
+			new GameObject("Input").AddComponent<InputManager>();
+			GameObject go = new GameObject("CSOpen");
+			go.transform.position = new Vector3(0f, 0f, 100f);
+			cs = go.AddComponent<CSOpenCutscene>();
+			cs.cam = Child("Camera", go.transform);
+			cs.lookPoint = Child("LookPoint", null, new Vector3(0f, 0f, 500f)).transform;
+			cs.vzryv = go.AddComponent<ParticleSystem>();
+			cs.levelItemPrefab = bud;
+			cs.fadeRenderer = Child("Fade", go.transform, default(Vector3), false).AddComponent<MeshRenderer>();
+			cs.farFadeRenderer = Child("FarFade", go.transform).AddComponent<MeshRenderer>();
+			cs.boxCollider = go.AddComponent<BoxCollider>();
+			cs.boxCollider.size = new Vector3(100f, 100f, 10f);
+			cs.boxCollider.enabled = false;
+			cs.cameraMove = Model(cs.cam.transform, "Take 001");
+			cs.cameraMove.GetComponent<Animation>()["Take 001"].length = 25f;
+			cs.tutor = Child("Tutor", go.transform, default(Vector3), false);
+		});
+		bool level = false;
+		EngineLoop.RegisterScene("GameScene", () => level = true);
+		Material lightmap = null;
+
+		// First launch: the worlds are built and the main menu shows.
+		Assert.Equal("CSOpening", StartGame());
+		EngineLoop.Frame();
+		lightmap = ResourcesManager.instance.worldMaterials[0];
+		Assert.Same(tex["w1/full"], lightmap.GetTexture("_LightMap"));
+		var buds = new System.Collections.Generic.List<CSOpenHelper>();
+		foreach (Transform t in GameObject.Find("Levels1").transform) buds.Add(t.GetComponent<CSOpenHelper>());
+		Assert.Equal(25, buds.Count);
+		Transform preset = GameObject.Find("w_0(Clone)").GetComponent<MainMenuWorldItem>().qHelper.enabledPreset;
+		Assert.False(preset.Find("Dark").gameObject.activeSelf);
+		MainMenuPopup popup = Assert.IsType<MainMenuPopup>(PopupManager.instance.currentPopup);
+
+		// Play: the explosion, the darkening at 8 s, the buds closing one by one from 9.3 s.
+		popup.OnPlay();
+		Assert.True(cs.vzryv.isPlaying && cs.isPlaing);
+		Assert.True(cs.cameraMove.isPlayingNow("Take 001"));
+		EngineLoop.RunFrames(245);
+		Assert.True(preset.Find("Dark").gameObject.activeSelf && !preset.Find("Light").gameObject.activeSelf);
+		Assert.Same(tex["w1/24"], lightmap.GetTexture("_LightMap"));
+		EngineLoop.RunFrames(40);
+		Assert.True(buds[24].anim.isPlayingNow("close"));
+		Assert.False(buds[23].anim.isPlaying);
+		EngineLoop.RunFrames(30);
+		Assert.True(buds[24].ModelMain.activeSelf && !buds[24].ModelCS.activeSelf);
+		Assert.Same(tex["w1/23"], lightmap.GetTexture("_LightMap"));
+
+		// The last but one closes, then the last pulses.
+		Assert.True(EngineLoop.RunUntil(() => buds[1].ModelMain.activeSelf, 400));
+		Assert.Same(tex["w1/0"], lightmap.GetTexture("_LightMap"));
+		Assert.True(buds.TrueForAll(b => b.ModelMain.activeSelf != (b == buds[0])));
+		EngineLoop.Frame();
+		Assert.True(buds[0].anim.isPlayingNow("pulse"));
+
+		// The camera's flight ends: a tap is taken and the tutor shows 1.5 s later.
+		Assert.True(EngineLoop.RunUntil(() => cs.isFinished, 200));
+		Assert.True(cs.boxCollider.enabled);
+		EngineLoop.RunFrames(46);
+		Assert.True(cs.tutor.activeSelf);
+
+		// A tap fades out and loads level 1 of world 1.
+		Input.mousePosition = new Vector3(0f, 0f, 0f);
+		Input.mousePressed = true;
+		EngineLoop.Frame();
+		Input.mousePressed = false;
+		EngineLoop.Frame();
+		Assert.False(cs.tutor.activeSelf);
+		Assert.True(cs.fadeRenderer.gameObject.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => level, 100));
+		Assert.Equal(1f, cs.fadeRenderer.material.GetColor("_Color").a);
+		Assert.Equal(new System.Collections.Generic.KeyValuePair<int, int>(0, 0), PlayerProfile.currentLevel);
+	}
 }
