@@ -490,30 +490,7 @@ public class CutsceneTests : GameTest
 	{
 		var tex = new System.Collections.Generic.Dictionary<string, Texture>();
 		foreach (string t in new[] { "w1/full", "w2/avail", "w1/24", "w2/unavail", "w1/0", "w1/23" }) EngineLoop.RegisterResource("Textures/Shadows/" + t, tex[t] = new Texture());
-		foreach (string path in new[] { "Prefabs/MenuNorm/", "Prefabs/MenuLow/" })
-		{
-			for (int w = 0; w < 2; w++) EngineLoop.Prefab(path + "w_" + w, go =>
-			{
-				MainMenuWorldItem item = go.AddComponent<MainMenuWorldItem>();
-				item.modelTransfom = Child("Model", go.transform).transform;
-				Transform levels = Child("Levels", item.modelTransfom).transform;
-				for (int k = 1; k <= 25; k++) Child("L" + k, levels, new Vector3(k * 10f, 0f, 0f));
-				item.qHelper = Child("Quality", go.transform).AddComponent<QualityHelper>();
-				item.qHelper.enabledPreset = Child("Preset", item.qHelper.transform).transform;
-				Child("Dark", item.qHelper.enabledPreset);
-				Child("Light", item.qHelper.enabledPreset);
-			});
-			EngineLoop.Prefab(path + "sky", go => { });
-			EngineLoop.Prefab(path + "stars", go => { go.AddComponent<MeshRenderer>(); Child("Comets", go.transform, default(Vector3), false); });
-		}
-		EngineLoop.Prefab("Prefabs/Popups/" + PopupTypes.MAIN_MENU, p =>
-		{
-			Child("PopupRoot", p.transform).AddComponent<MeshRenderer>();
-			MainMenuPopup menu = p.AddComponent<MainMenuPopup>();
-			menu.fireflyButton = menu.facebookButton = menu.twitterButton = menu.elnodorButton = Child("Button", p.transform);
-			menu.gameCenterButton = Child("GameCenter", p.transform);
-			menu.counterFF = p.AddComponent<TextMesh>();
-		});
+		MenuTests.MenuPrefabs();
 		GameObject bud = EngineLoop.Prefab("Prefabs/CSBud", go =>
 		{
 			CSOpenHelper helper = go.AddComponent<CSOpenHelper>();
@@ -526,7 +503,7 @@ public class CutsceneTests : GameTest
 		{
 			new GameObject("Input").AddComponent<InputManager>();
 			GameObject go = new GameObject("CSOpen");
-			go.transform.position = new Vector3(0f, 0f, 100f);
+			go.transform.position = new Vector3(0f, 1000f, 100f);
 			cs = go.AddComponent<CSOpenCutscene>();
 			cs.cam = Child("Camera", go.transform);
 			cs.lookPoint = Child("LookPoint", null, new Vector3(0f, 0f, 500f)).transform;
@@ -585,7 +562,7 @@ public class CutsceneTests : GameTest
 		Assert.True(cs.tutor.activeSelf);
 
 		// A tap fades out and loads level 1 of world 1.
-		Input.mousePosition = new Vector3(0f, 0f, 0f);
+		Input.mousePosition = new Vector3(0f, 1000f, 0f);
 		Input.mousePressed = true;
 		EngineLoop.Frame();
 		Input.mousePressed = false;

@@ -72,9 +72,8 @@ public class MenuTests : GameTest
 		});
 	}
 
-	// Registers the menu scene (with the extra objects, if any), the map prefabs and the popups;
-	// starts the game on the menu.
-	internal static void StartMenu(Action extra = null)
+	// Registers the map prefabs and the popups.
+	internal static void MenuPrefabs()
 	{
 		foreach (string path in new[] { "Prefabs/MenuNorm/", "Prefabs/MenuLow/" })
 		{
@@ -143,7 +142,13 @@ public class MenuTests : GameTest
 		Popup<GooglePopup>(P.G_PLUS, "OnGPlus OnBack");
 		Popup<FailPopup>(P.FAIL, "OnOK");
 		Popup<RatePopup>(P.RATE, "OnOk OnCancel OnLater");
+	}
 
+	// Registers the menu scene (with the extra objects, if any), the map prefabs and the popups;
+	// starts the game on the menu.
+	internal static void StartMenu(Action extra = null)
+	{
+		MenuPrefabs();
 		EngineLoop.RegisterScene("MenuScene", () =>
 		{
 			Child(null, "Input").AddComponent<InputManager>();
