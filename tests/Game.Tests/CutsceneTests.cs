@@ -5,11 +5,9 @@ using UnityEngine;
 using Xunit;
 using E = TutorialEventType;
 using G = TutorialEventGoal;
+using C = TutorialStartCondition;
 
-/// <summary>
-/// Cut-scenes and tutorials. The scenes' objects are built in code (only the fields the code
-/// reads); a level scene is loaded through SceneLoader after the first scene.
-/// </summary>
+/// <summary>Cut-scenes and tutorials, the scenes' objects built in code (only the fields the code reads).</summary>
 public class CutsceneTests : GameTest
 {
 	static GameObject Child(string name, Transform parent, Vector3 pos = default(Vector3), bool active = true)
@@ -20,6 +18,11 @@ public class CutsceneTests : GameTest
 		go.SetActive(active);
 		return go;
 	}
+
+	static void Run(int frames) { EngineLoop.RunFrames(frames); }
+
+	/// <summary>A point on the level's plane.</summary>
+	static Vector3 V(float x, float z) { return new Vector3(x, 0f, z); }
 
 	static T Add<T>(Transform parent) where T : Component { return Child(typeof(T).Name, parent).AddComponent<T>(); }
 
@@ -41,7 +44,7 @@ public class CutsceneTests : GameTest
 			new GameObject("Input").AddComponent<InputManager>();
 			new GameObject("GameManager").AddComponent<GameManager>();
 			LevelDummyHolder dummy = new GameObject("LevelDummy").AddComponent<LevelDummyHolder>();
-			dummy.InitialPlayerDirection = Child("Direction", dummy.transform, new Vector3(100f, 0f, 0f)).transform;
+			dummy.InitialPlayerDirection = Child("Direction", dummy.transform, V(100f, 0f)).transform;
 			GameGUI gui = new GameObject("GameGUI").AddComponent<GameGUI>();
 			gui.fireflyButton = Child("FireflyButton", gui.transform);
 			gui.fireflyEnergy = Add<TextMesh>(gui.transform);
@@ -102,8 +105,8 @@ public class CutsceneTests : GameTest
 	/// <summary>A mirror at (100, 0, 0) sending the beam to +Z, on the bud at (100, 0, 100).</summary>
 	static BudObject MirrorAndBud(out MirrorObject mirror)
 	{
-		mirror = Receiver<MirrorObject>(new Vector3(100f, 0f, 0f), new Vector3(-1f, 0f, 1f));
-		BudObject bud = Receiver<BudObject>(new Vector3(100f, 0f, 100f), new Vector3(0f, 0f, -1f));
+		mirror = Receiver<MirrorObject>(V(100f, 0f), V(-1f, 1f));
+		BudObject bud = Receiver<BudObject>(V(100f, 100f), V(0f, -1f));
 		bud.starPlaces = new Transform[3];
 		for (int i = 0; i < 3; i++) bud.starPlaces[i] = Child("Place", bud.transform, bud.transform.position + new Vector3(i * 5f - 5f, 0f, 0f)).transform;
 		return bud;
@@ -121,7 +124,6 @@ public class CutsceneTests : GameTest
 		return new TutorialEvent { eventTarget = target.gameObject, eventType = type, eventGoal = goal, isCompleteEvent = complete, additionalCall = call };
 	}
 
-	/// <summary>A step whose hint is a hidden child object.</summary>
 	static TutorialStep Step(Transform parent, string name, params TutorialEvent[] events)
 	{
 		TutorialStep step = Child(name, parent).AddComponent<TutorialStep>();
@@ -131,7 +133,7 @@ public class CutsceneTests : GameTest
 		return step;
 	}
 
-	static T Set<T>(TutorialStartCondition start, params TutorialStep[] steps) where T : TutorialSetBase
+	static T Set<T>(C start, params TutorialStep[] steps) where T : TutorialSetBase
 	{
 		T set = new GameObject(typeof(T).Name).AddComponent<T>();
 		set.startContition = start;
@@ -142,7 +144,6 @@ public class CutsceneTests : GameTest
 
 	static bool Shown(TutorialStep step) { return step.resources.modelObject.activeSelf; }
 
-	/// <summary>A hand that points from the beam (or its reflection) to the target.</summary>
 	static Transform Hand(TutorialStep step, Vector3 target, bool mirror)
 	{
 		GameObject model = step.resources.modelObject;
@@ -173,56 +174,56 @@ public class CutsceneTests : GameTest
 			a1.remindStep = remind;
 			a1.resources.hideDelay = 1f;
 			a1.nextStep = a2 = Step(null, "A2", On(bud, E.DEACTIVATION_START, G.DEACTIVATE), On(bud, E.ACTIVATION_START, G.REACTIVATE));
-			Set<TutorialSetDefault>(TutorialStartCondition.INSTANTLY, a1);
+			Set<TutorialSetDefault>(C.INSTANTLY, a1);
 			b1 = Step(null, "B1");
 			b1.resources.hideDelay = 10f;
 			b1.instTransition = true;
 			b1.nextStep = b2 = Step(null, "B2", On(bud, E.ACTIVATION_COMPLETE, G.DEACTIVATE, true));
-			Set<TutorialSetDefault>(TutorialStartCondition.AFTER_PLAYER, b1);
+			Set<TutorialSetDefault>(C.AFTER_PLAYER, b1);
 			c1 = Step(null, "C1");
 			c1.resources.showDelay = 1f;
-			Set<TutorialSetDefault>(TutorialStartCondition.AFTER_ACTIVATION, c1).activationHelper = bud.gameObject;
+			Set<TutorialSetDefault>(C.AFTER_ACTIVATION, c1).activationHelper = bud.gameObject;
 		});
-		Transform hand1 = Hand(a1, new Vector3(100f, 0f, -100f), false), hand2 = Hand(a2, new Vector3(50f, 0f, 150f), true);
+		Transform hand1 = Hand(a1, V(100f, -100f), false), hand2 = Hand(a2, V(50f, 150f), true);
 		EngineLoop.Frame();
 		// At once A: its hand stands on the creature along the beam, turned to the right.
 		Assert.True(Shown(a1) && a1.isActive && !Shown(b1) && !Shown(c1));
 		Assert.Equal(Vector3.zero, hand1.position);
-		Assert.Equal(new Vector3(1f, 0f, 0f), hand1.forward);
+		Assert.Equal(V(1f, 0f), hand1.forward);
 		Assert.True(hand1.GetComponent<Animation>().IsPlaying("Right"));
 
 		// The remind step shows after the remind time.
-		EngineLoop.RunFrames(80);
+		Run(80);
 		Assert.False(Shown(remind));
-		EngineLoop.RunFrames(15);
+		Run(15);
 		Assert.True(Shown(remind) && remind.isActive);
 
 		// Waking: the mirror lit hides the remind; B starts and passes at once to B2, B1 staying
 		// until its hide delay.
 		Touch(player.controlProxy);
-		EngineLoop.RunFrames(3);
+		Run(3);
 		Assert.False(Shown(remind));
 		Assert.True(Shown(b1) && Shown(b2) && !b1.isActive && b2.isActive && Shown(a1));
 
 		// The mirror's activation completes A1 (hidden after its delay) and shows A2, whose hand
 		// stands on the mirror along the reflection, turned to the left; the bud's completes B2,
 		// which hides B1 at once, and starts C, shown after its delay.
-		EngineLoop.RunFrames(20);
+		Run(20);
 		Assert.True(Shown(a1) && !a1.isActive && Shown(a2) && a2.isActive);
 		Assert.Equal(player.initialBeam.currentHitInfo.point.x, hand2.position.x);
-		Assert.Equal(new Vector3(0f, 0f, 1f), hand2.forward);
+		Assert.Equal(V(0f, 1f), hand2.forward);
 		Assert.True(hand2.GetComponent<Animation>().IsPlaying("Left"));
 		Assert.False(Shown(b1) || Shown(b2) || Shown(c1));
 		Assert.True(c1.isActive);
-		EngineLoop.RunFrames(30);
+		Run(30);
 		Assert.True(!Shown(a1) && Shown(c1));
 
 		// The bud going dark hides A2; lit again, A2 shows again.
 		Touch(mirror.controlProxy, 180f);
-		EngineLoop.RunFrames(5);
+		Run(5);
 		Assert.True(bud.objectState == LevelObjectState.DISCOVERED && !Shown(a2));
 		Touch(mirror.controlProxy, -180f);
-		EngineLoop.RunFrames(5);
+		Run(5);
 		Assert.True(bud.objectState == LevelObjectState.ACTIVATED && Shown(a2));
 	}
 
@@ -237,20 +238,17 @@ public class CutsceneTests : GameTest
 		{
 			player = Creature();
 			bud = MirrorAndBud(out mirror);
-			set = Set<TutorialSet1_4>(TutorialStartCondition.INSTANTLY, Step(null, "Step4-1",
+			set = Set<TutorialSet1_4>(C.INSTANTLY, Step(null, "Step4-1",
 				On(bud, E.ACTIVATION_START, G.DEACTIVATE, false, "BlockBud"), On(bud, E.ACTIVATION_COMPLETE, G.DEACTIVATE, true, "CheckStep4_5")));
 			set.bud = bud;
-			set.staticMirror = Receiver<MirrorObject>(new Vector3(300f, 0f, 300f), new Vector3(-1f, 0f, 1f));
+			set.staticMirror = Receiver<MirrorObject>(V(300f, 300f), V(-1f, 1f));
 			set.step4_5 = Step(set.transform, "Step4-5", On(bud, E.DEACTIVATION_START, G.DEACTIVATE, true, "CheckStep4_4"));
 			set.step4_4 = Step(set.transform, "Step4-4", On(bud, E.ACTIVATION_COMPLETE, G.DEACTIVATE, true, "CheckStep4_6"));
 			set.step4_6 = Step(set.transform, "Step4-6");
-			// A speech bubble whose plane is 100 x 100.
-			set.textHelper4_6 = Add<BubbleHelper>(set.step4_6.resources.modelObject.transform);
-			set.textHelper4_6.textMesh = Add<TextMesh>(set.textHelper4_6.transform);
-			MeshFilter plane = Add<MeshFilter>(set.textHelper4_6.transform);
-			plane.gameObject.AddComponent<MeshRenderer>();
-			plane.mesh.vertices = new[] { new Vector3(-50f, 0f, -50f), new Vector3(50f, 0f, 50f) };
-			set.textHelper4_6.bubble = plane.transform;
+			BubbleHelper bubble = set.textHelper4_6 = Add<BubbleHelper>(set.step4_6.resources.modelObject.transform);
+			bubble.textMesh = Add<TextMesh>(bubble.transform);
+			bubble.bubble = Add<MeshRenderer>(bubble.transform).transform; // its plane is 100 x 100
+			bubble.bubble.gameObject.AddComponent<MeshFilter>().mesh.vertices = new[] { V(-50f, -50f), V(50f, 50f) };
 		});
 		bool won = false;
 		GameManager.instance.LevelComplete_Event += () => won = true;
@@ -259,21 +257,21 @@ public class CutsceneTests : GameTest
 
 		// The lit bud is blocked and step 4-5 shows: a tap does not finish.
 		Touch(player.controlProxy);
-		EngineLoop.RunFrames(5);
+		Run(5);
 		Assert.True(bud.isFinishBlocked && !Shown(set.tutorialSteps[0]));
-		EngineLoop.RunFrames(20);
+		Run(20);
 		Assert.True(Shown(set.step4_5));
 		Touch(bud.controlProxy);
-		EngineLoop.RunFrames(3);
+		Run(3);
 		Assert.False(won);
 
 		// The bud going dark while the static mirror is dark shows step 4-4; lit again, 4-6 says
 		// to tap it in a bubble sized to the text, the finish is free and the tutorial is done.
 		Touch(mirror.controlProxy, 180f);
-		EngineLoop.RunFrames(5);
+		Run(5);
 		Assert.True(Shown(set.step4_4) && !Shown(set.step4_5));
 		Touch(mirror.controlProxy, -180f);
-		EngineLoop.RunFrames(25);
+		Run(25);
 		Assert.True(Shown(set.step4_6) && !Shown(set.step4_4) && !bud.isFinishBlocked);
 		Assert.True(SingleScript<AchManager>.instance.IsAchievementDone("AchTutorCompleted"));
 		Assert.Equal("Tap the bud to finish the level", set.textHelper4_6.textMesh.text);
@@ -295,7 +293,7 @@ public class CutsceneTests : GameTest
 			for (int i = 0; i < 4; i++) steps[i].nextStep = steps[i + 1];
 			steps[1].instTransition = true;
 			steps[1].resources.hideDelay = 2f;
-			Set<TutorialSet1_7>(TutorialStartCondition.AFTER_PLAYER, steps);
+			Set<TutorialSet1_7>(C.AFTER_PLAYER, steps);
 		};
 		Play(0, 6, level7);
 		EngineLoop.Frame();
@@ -311,15 +309,15 @@ public class CutsceneTests : GameTest
 		EngineLoop.Frame();
 		Vector3 hint = steps[1].resources.modelObject.transform.position;
 		Assert.Equal(firefly.transform.position, new Vector3(hint.x, firefly.transform.position.y, hint.z));
-		EngineLoop.RunFrames(60);
+		Run(60);
 		Assert.False(Shown(steps[1]));
-		EngineLoop.RunFrames(100);
+		Run(100);
 		Assert.True(Shown(steps[3]) && !Shown(steps[2]) && GameGUI.instance.fireflyButton.activeSelf);
 
 		// Without free energy the level has no firefly tutorial.
 		FireflyManager.IncreaseWasted(FireflyManager.instance.energy);
 		Play(0, 6, level7);
-		EngineLoop.RunFrames(2);
+		Run(2);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TutorialSet1_7)));
 		Assert.False(steps[0].resources.modelObject);
 	}
@@ -330,7 +328,7 @@ public class CutsceneTests : GameTest
 		BudObject bud = null;
 		CSFirstLevel cs = null;
 		TutorialStep step = null;
-		Vector3[] places = { new Vector3(50f, 0f, 50f), new Vector3(150f, 0f, 50f), new Vector3(200f, 0f, 150f) };
+		Vector3[] places = { V(50f, 50f), V(150f, 50f), V(200f, 150f) };
 		Action build = () =>
 		{
 			Creature();
@@ -346,7 +344,7 @@ public class CutsceneTests : GameTest
 				star.actParticles = star.gameObject.AddComponent<ParticleSystem>();
 				return star;
 			});
-			cs.tutor = Set<TutorialSetDefault>(TutorialStartCondition.AFTER_ACTIVATION, step = Step(null, "Step1-1"));
+			cs.tutor = Set<TutorialSetDefault>(C.AFTER_ACTIVATION, step = Step(null, "Step1-1"));
 			cs.tutor.activationHelper = bud.gameObject;
 		};
 		Play(0, 0, build);
@@ -359,21 +357,21 @@ public class CutsceneTests : GameTest
 
 		// The stars break out after 4.3 s and fly to their places; the level wakes once the last
 		// halo has died, 0.75 s later.
-		EngineLoop.RunFrames(120);
+		Run(120);
 		Assert.Equal(bud.starPlaces[2].position, last.position);
 		Assert.True(EngineLoop.RunUntil(() => last.localScale == Vector3.one, 200));
 		for (int i = 0; i < 3; i++) Assert.Equal(places[i], cs.stars[i].transform.position);
 		Assert.Equal(Quaternion.identity, last.rotation);
 		Assert.True(cs.stars[2].animModel.isPlayingNow("idle"));
-		EngineLoop.RunFrames(20);
+		Run(20);
 		Assert.False(bud.gameObject.activeSelf);
-		EngineLoop.RunFrames(5);
+		Run(5);
 		Assert.True(bud.gameObject.activeSelf && GameGUI.instance.gameObject.activeSelf && Shown(step) && !cs.budCS.activeSelf);
 
 		// Later launches play at once.
 		PlayerProfile.CompleteLevel(0, 0, 3, 10f);
 		Play(0, 0, build);
-		EngineLoop.RunFrames(2);
+		Run(2);
 		Assert.True(bud.gameObject.activeSelf && GameGUI.instance.gameObject.activeSelf && Shown(step));
 		Assert.False(cs || cs.budCS);
 		Assert.Equal(places[2], cs.stars[2].transform.position);
@@ -404,7 +402,7 @@ public class CutsceneTests : GameTest
 			CSCompleteWorld old = cs;
 			SceneLoader.LoadScene(SceneType.MENU);
 			Assert.True(EngineLoop.RunUntil(() => cs != old));
-			EngineLoop.RunFrames(2);
+			Run(2);
 			return PopupManager.instance.currentPopup;
 		};
 		Func<int, bool> at = world => EngineLoop.RunUntil(() => cs.cam.position == MainMenuManager.instance[world].remoteness, 200);
@@ -414,11 +412,11 @@ public class CutsceneTests : GameTest
 		menu(0, OpenWorld.MOVE_N_OPEN);
 		Material sky = CameraController.instance.fadeRendererSky.material;
 		Assert.True(sky.GetFloat("_Trans") == 1f && GameObject.Find("SunBorn(Clone)"));
-		EngineLoop.RunFrames(95);
+		Run(95);
 		Assert.True(sky.GetFloat("_Trans") == 0f && MainMenuManager.instance.currentWorld.mainSun.activeSelf);
 		Assert.Null(GameObject.Find("SunBorn(Clone)"));
 		Assert.Null(PopupManager.instance.currentPopup);
-		EngineLoop.RunFrames(35);
+		Run(35);
 		CompletePopup complete = Assert.IsType<CompletePopup>(PopupManager.instance.currentPopup);
 		Assert.Equal("World 1", complete.titleLabel.text);
 		complete.OnOK();
@@ -477,10 +475,9 @@ public class CutsceneTests : GameTest
 		Assert.Equal("CSOpening", StartGame());
 		EngineLoop.Frame();
 		Material lightmap = ResourcesManager.instance.worldMaterials[0];
-		Assert.Same(tex["w1/full"], lightmap.GetTexture("_LightMap"));
 		var buds = new List<CSOpenHelper>();
 		foreach (Transform t in GameObject.Find("Levels1").transform) buds.Add(t.GetComponent<CSOpenHelper>());
-		Assert.Equal(25, buds.Count);
+		Assert.True(buds.Count == 25 && lightmap.GetTexture("_LightMap") == tex["w1/full"]);
 		Transform preset = GameObject.Find("w_0(Clone)").GetComponent<MainMenuWorldItem>().qHelper.enabledPreset;
 		Assert.False(preset.Find("Dark").gameObject.activeSelf);
 
@@ -488,14 +485,13 @@ public class CutsceneTests : GameTest
 		// swapping its model and the lightmap.
 		Assert.IsType<MainMenuPopup>(PopupManager.instance.currentPopup).OnPlay();
 		Assert.True(cs.vzryv.isPlaying && cs.isPlaing && cs.cameraMove.isPlayingNow("Take 001"));
-		EngineLoop.RunFrames(245);
+		Run(245);
 		Assert.True(preset.Find("Dark").gameObject.activeSelf && !preset.Find("Light").gameObject.activeSelf);
 		Assert.Same(tex["w1/24"], lightmap.GetTexture("_LightMap"));
-		EngineLoop.RunFrames(40);
+		Run(40);
 		Assert.True(buds[24].anim.isPlayingNow("close") && !buds[23].anim.isPlaying);
-		EngineLoop.RunFrames(30);
-		Assert.True(buds[24].ModelMain.activeSelf && !buds[24].ModelCS.activeSelf);
-		Assert.Same(tex["w1/23"], lightmap.GetTexture("_LightMap"));
+		Run(30);
+		Assert.True(buds[24].ModelMain.activeSelf && !buds[24].ModelCS.activeSelf && lightmap.GetTexture("_LightMap") == tex["w1/23"]);
 		Assert.True(EngineLoop.RunUntil(() => buds[1].ModelMain.activeSelf, 400));
 		Assert.Same(tex["w1/0"], lightmap.GetTexture("_LightMap"));
 		Assert.True(buds.TrueForAll(b => b.ModelMain.activeSelf != (b == buds[0])));
@@ -505,7 +501,7 @@ public class CutsceneTests : GameTest
 		// The camera's flight ends: a tap is taken and the tutor shows 1.5 s later.
 		Assert.True(EngineLoop.RunUntil(() => cs.isFinished, 200));
 		Assert.True(cs.boxCollider.enabled);
-		EngineLoop.RunFrames(46);
+		Run(46);
 		Assert.True(cs.tutor.activeSelf);
 
 		// A tap fades out and loads level 1 of world 1.
