@@ -37,7 +37,6 @@ public class CutsceneTests : GameTest
 	static void Play(int world, int level, Action build)
 	{
 		if (Application.loadedLevelName == null) StartGame();
-		foreach (string s in new[] { "ObjLightUp", "LastBud", "BudOff", "StarAct" }) EngineLoop.RegisterResource("Sounds/" + s, new AudioClip { length = 10f });
 		bool built = false;
 		EngineLoop.RegisterScene("GameScene", () =>
 		{
