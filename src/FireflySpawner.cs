@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class FireflySpawner : CustomBehaviour {
 	private const string FIREFLY_PREFAB = "Prefabs/Firefly";
-	private const float RAY_HEIGHT = 1000f;
 
 	public Collider zoneCollider;
 
@@ -67,14 +66,15 @@ public class FireflySpawner : CustomBehaviour {
 	}
 
 	/// <summary>
-	/// The zone is the collider a ray straight down through the point meets.
+	/// The zone is the box of the zone's collider, seen from above; it counts even while the
+	/// collider is switched off (the firefly tutorial switches it off until the firefly is there).
 	/// </summary>
 	private bool IsInZone(Vector3 point) {
-		if (zoneCollider == null || !zoneCollider.enabled) {
+		BoxCollider box = zoneCollider as BoxCollider;
+		if (box == null) {
 			return false;
 		}
-		RaycastHit hit;
-		Vector3 from = new Vector3(point.x, RAY_HEIGHT, point.z);
-		return Physics.Raycast(from, new Vector3(0f, -1f, 0f), out hit, float.PositiveInfinity, 1 << zoneCollider.gameObject.layer) && hit.collider == zoneCollider;
+		Vector3 local = box.transform.InverseTransformPoint(point) - box.center;
+		return System.Math.Abs(local.x) <= box.size.x * 0.5f && System.Math.Abs(local.z) <= box.size.z * 0.5f;
 	}
 }

@@ -287,7 +287,9 @@ public class CutsceneTests : GameTest
 		{
 			Creature();
 			spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
-			spawner.zoneCollider = Add<BoxCollider>(spawner.transform);
+			BoxCollider zone = Add<BoxCollider>(spawner.transform);
+			zone.size = new Vector3(1000f, 10f, 1000f);
+			spawner.zoneCollider = zone;
 			for (int i = 0; i < 5; i++) steps[i] = Step(null, "Step7-" + (i + 1));
 			for (int i = 0; i < 4; i++) steps[i].nextStep = steps[i + 1];
 			steps[1].instTransition = true;
@@ -312,6 +314,10 @@ public class CutsceneTests : GameTest
 		Assert.False(Shown(steps[1]));
 		Run(100);
 		Assert.True(Shown(steps[3]) && !Shown(steps[2]) && GameGUI.instance.fireflyButton.activeSelf);
+		// Let go over the zone: the last step shows and the zone is back.
+		GameGUI.instance.OnFireflyUp();
+		Run(2);
+		Assert.True(Shown(steps[4]) && !Shown(steps[3]) && spawner.zoneCollider.enabled);
 
 		// Without free energy the level has no firefly tutorial.
 		FireflyManager.IncreaseWasted(FireflyManager.instance.energy);
