@@ -257,5 +257,20 @@ namespace UnityEngine
 
 		public Vector3 min { get { return center - size * 0.5f; } }
 		public Vector3 max { get { return center + size * 0.5f; } }
+
+		/// <summary>The world box around a local box seen through a transform.</summary>
+		internal static Bounds Through(Transform t, Bounds local)
+		{
+			Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+			Vector3 hi = new Vector3(float.MinValue, float.MinValue, float.MinValue);
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 corner = local.center + Vector3.Scale(local.size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+				Vector3 w = t.TransformPoint(corner);
+				lo = new Vector3(Math.Min(lo.x, w.x), Math.Min(lo.y, w.y), Math.Min(lo.z, w.z));
+				hi = new Vector3(Math.Max(hi.x, w.x), Math.Max(hi.y, w.y), Math.Max(hi.z, w.z));
+			}
+			return new Bounds((lo + hi) * 0.5f, hi - lo);
+		}
 	}
 }

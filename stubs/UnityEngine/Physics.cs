@@ -46,22 +46,7 @@ namespace UnityEngine
 			return tMin < 0f ? 0f : tMin;
 		}
 
-		internal Bounds worldBounds
-		{
-			get
-			{
-				Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-				Vector3 hi = new Vector3(float.MinValue, float.MinValue, float.MinValue);
-				for (int i = 0; i < 8; i++)
-				{
-					Vector3 corner = center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-					Vector3 w = transform.TransformPoint(corner);
-					lo = new Vector3(Math.Min(lo.x, w.x), Math.Min(lo.y, w.y), Math.Min(lo.z, w.z));
-					hi = new Vector3(Math.Max(hi.x, w.x), Math.Max(hi.y, w.y), Math.Max(hi.z, w.z));
-				}
-				return new Bounds((lo + hi) * 0.5f, hi - lo);
-			}
-		}
+		internal Bounds worldBounds { get { return Bounds.Through(transform, new Bounds(center, size)); } }
 	}
 
 	public struct RaycastHit

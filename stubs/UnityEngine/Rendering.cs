@@ -110,24 +110,23 @@ namespace UnityEngine
 			set { _shared = value; _instanced = true; }
 		}
 
-		/// <summary>World bounds from the text or mesh on the object, scaled by the transform.</summary>
+		/// <summary>World bounds of the text or mesh on the object, through the transform's scale and rotation.</summary>
 		public Bounds bounds
 		{
 			get
 			{
 				TextMesh text = GetComponent<TextMesh>();
 				MeshFilter filter = GetComponent<MeshFilter>();
-				Vector3 size = Vector3.zero;
+				Bounds local = new Bounds();
 				if (text != null)
 				{
-					size = new Vector3((text.text ?? "").Length * text.characterSize, text.characterSize * 2f, 0f);
+					local.size = new Vector3((text.text ?? "").Length * text.characterSize, text.characterSize * 2f, 0f);
 				}
 				else if (filter != null && filter.sharedMesh != null)
 				{
-					size = filter.sharedMesh.bounds.size;
+					local = filter.sharedMesh.bounds;
 				}
-				Vector3 scale = transform.lossyScale;
-				return new Bounds(transform.position, new Vector3(System.Math.Abs(size.x * scale.x), System.Math.Abs(size.y * scale.y), System.Math.Abs(size.z * scale.z)));
+				return Bounds.Through(transform, local);
 			}
 		}
 	}
