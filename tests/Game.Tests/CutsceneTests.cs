@@ -10,14 +10,7 @@ using C = TutorialStartCondition;
 /// <summary>Cut-scenes and tutorials, the scenes' objects built in code (only the fields the code reads).</summary>
 public class CutsceneTests : GameTest
 {
-	static GameObject Child(string name, Transform parent, Vector3 pos = default(Vector3), bool active = true)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.position = pos;
-		go.SetActive(active);
-		return go;
-	}
+	static GameObject Child(string name, Transform parent, Vector3 pos = default(Vector3), bool active = true) { return LevelTests.Child(name, parent, pos, active); }
 
 	static void Run(int frames) { EngineLoop.RunFrames(frames); }
 
@@ -25,14 +18,6 @@ public class CutsceneTests : GameTest
 	static Vector3 V(float x, float z) { return new Vector3(x, 0f, z); }
 
 	static T Add<T>(Transform parent) where T : Component { return Child(typeof(T).Name, parent).AddComponent<T>(); }
-
-	static AnimationProxy Model(Transform parent, params string[] clips)
-	{
-		GameObject go = Child("Model", parent, parent.position);
-		Animation anim = go.AddComponent<Animation>();
-		foreach (string clip in clips) anim.AddClip(new AnimationClip { length = 1f }, clip);
-		return go.AddComponent<AnimationProxy>();
-	}
 
 	static void Play(int world, int level, Action build)
 	{
@@ -56,48 +41,10 @@ public class CutsceneTests : GameTest
 		Assert.True(EngineLoop.RunUntil(() => built));
 	}
 
-	/// <summary>The creature at the origin, its beam along +X.</summary>
-	static Player Creature()
-	{
-		GameObject go = new GameObject("Player");
-		ControlProxy control = go.AddComponent<ControlProxy>();
-		Player player = go.AddComponent<Player>();
-		player.pureBeam = EngineLoop.Prefab("Prefabs/PureBeam", root =>
-		{
-			BeamObject beam = root.AddComponent<BeamObject>();
-			BoxCollider box = Add<BoxCollider>(root.transform);
-			box.isTrigger = true;
-			box.size = new Vector3(2f, 10f, 10f);
-			beam.beamCollider = box.gameObject;
-			beam.haloPartilcles = Child("Halo", root.transform);
-		}).GetComponent<BeamObject>();
-		player.playerAnimation = Model(go.transform, "idle", "wakeUP");
-		player.beamActParticles = Add<ParticleSystem>(go.transform);
-		player.UVMover = Add<TextureMover>(go.transform);
-		Collider(go.transform, control, null);
-		return player;
-	}
-
-	static void Collider(Transform owner, InputListener listener, BeamReciever reciever)
-	{
-		GameObject go = Child("Collider", owner, owner.position + new Vector3(0f, 30f, 0f));
-		go.transform.rotation = owner.rotation;
-		go.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, reciever is MirrorObject ? 2f : 20f);
-		go.AddComponent<InputListenerHolder>().listener = listener;
-		if (reciever == null) return;
-		go.layer = 8;
-		go.AddComponent<BeamRecieverHolder>().reciever = reciever;
-	}
-
 	static T Receiver<T>(Vector3 position, Vector3 facing) where T : BeamReciever
 	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.transform.position = position;
-		go.transform.rotation = Quaternion.LookRotation(facing);
-		ControlProxy control = go.AddComponent<ControlProxy>();
-		T obj = go.AddComponent<T>();
-		Collider(go.transform, control, obj);
-		if (obj is MirrorObject) control.rotateTarget = go.transform;
+		T obj = LevelTests.Receiver<T>(typeof(T).Name, position, facing, new Vector3(20f, 20f, typeof(T) == typeof(MirrorObject) ? 2f : 20f));
+		if (obj is MirrorObject) obj.GetComponent<ControlProxy>().rotateTarget = obj.transform;
 		return obj;
 	}
 
@@ -109,13 +56,6 @@ public class CutsceneTests : GameTest
 		bud.starPlaces = new Transform[3];
 		for (int i = 0; i < 3; i++) bud.starPlaces[i] = Child("Place", bud.transform, bud.transform.position + new Vector3(i * 5f - 5f, 0f, 0f)).transform;
 		return bud;
-	}
-
-	static void Touch(InputListener listener, float dragX = 0f)
-	{
-		listener.OnTouchBegan(new iPhoneTouch { phase = TouchPhase.Began }, new RaycastHit());
-		if (dragX != 0f) listener.OnTouchMoved(new iPhoneTouch { phase = TouchPhase.Moved, deltaPosition = new Vector2(dragX, 0f) }, true);
-		listener.OnTouchEnded(new iPhoneTouch { phase = TouchPhase.Ended });
 	}
 
 	static TutorialEvent On(LevelObject target, E type, G goal, bool complete = false, string call = "")
@@ -166,7 +106,7 @@ public class CutsceneTests : GameTest
 		TutorialStep a1 = null, remind = null, a2 = null, b1 = null, b2 = null, c1 = null;
 		Play(0, 2, () =>
 		{
-			player = Creature();
+			player = LevelTests.Creature();
 			bud = MirrorAndBud(out mirror);
 			remind = Step(null, "Remind", On(mirror, E.ACTIVATION_START, G.DEACTIVATE));
 			a1 = Step(null, "A1", On(mirror, E.ACTIVATION_COMPLETE, G.DEACTIVATE, true));
@@ -199,7 +139,7 @@ public class CutsceneTests : GameTest
 
 		// Waking: the mirror lit hides the remind; B starts and passes at once to B2, B1 staying
 		// until its hide delay.
-		Touch(player.controlProxy);
+		LevelTests.Touch(player.controlProxy);
 		Run(3);
 		Assert.False(Shown(remind));
 		Assert.True(Shown(b1) && Shown(b2) && !b1.isActive && b2.isActive && Shown(a1));
@@ -218,10 +158,10 @@ public class CutsceneTests : GameTest
 		Assert.True(!Shown(a1) && Shown(c1));
 
 		// The bud going dark hides A2; lit again, A2 shows again.
-		Touch(mirror.controlProxy, 180f);
+		LevelTests.Touch(mirror.controlProxy, 180f);
 		Run(5);
 		Assert.True(bud.objectState == LevelObjectState.DISCOVERED && !Shown(a2));
-		Touch(mirror.controlProxy, -180f);
+		LevelTests.Touch(mirror.controlProxy, -180f);
 		Run(5);
 		Assert.True(bud.objectState == LevelObjectState.ACTIVATED && Shown(a2));
 	}
@@ -235,7 +175,7 @@ public class CutsceneTests : GameTest
 		TutorialSet1_4 set = null;
 		Play(0, 3, () =>
 		{
-			player = Creature();
+			player = LevelTests.Creature();
 			bud = MirrorAndBud(out mirror);
 			set = Set<TutorialSet1_4>(C.INSTANTLY, Step(null, "Step4-1",
 				On(bud, E.ACTIVATION_START, G.DEACTIVATE, false, "BlockBud"), On(bud, E.ACTIVATION_COMPLETE, G.DEACTIVATE, true, "CheckStep4_5")));
@@ -255,27 +195,27 @@ public class CutsceneTests : GameTest
 		Assert.True(Shown(set.tutorialSteps[0]));
 
 		// The lit bud is blocked and step 4-5 shows: a tap does not finish.
-		Touch(player.controlProxy);
+		LevelTests.Touch(player.controlProxy);
 		Run(5);
 		Assert.True(bud.isFinishBlocked && !Shown(set.tutorialSteps[0]));
 		Run(20);
 		Assert.True(Shown(set.step4_5));
-		Touch(bud.controlProxy);
+		LevelTests.Touch(bud.controlProxy);
 		Run(3);
 		Assert.False(won);
 
 		// The bud going dark while the static mirror is dark shows step 4-4; lit again, 4-6 says
 		// to tap it in a bubble sized to the text, the finish is free and the tutorial is done.
-		Touch(mirror.controlProxy, 180f);
+		LevelTests.Touch(mirror.controlProxy, 180f);
 		Run(5);
 		Assert.True(Shown(set.step4_4) && !Shown(set.step4_5));
-		Touch(mirror.controlProxy, -180f);
+		LevelTests.Touch(mirror.controlProxy, -180f);
 		Run(25);
 		Assert.True(Shown(set.step4_6) && !Shown(set.step4_4) && !bud.isFinishBlocked);
 		Assert.True(SingleScript<AchManager>.instance.IsAchievementDone("AchTutorCompleted"));
 		Assert.Equal("Tap the bud to finish the level", set.textHelper4_6.textMesh.text);
 		Assert.Equal(new Vector3((31f + 20f) / (100f - 5f), 10f / (100f - 10f), 1f), set.textHelper4_6.bubble.localScale);
-		Touch(bud.controlProxy);
+		LevelTests.Touch(bud.controlProxy);
 		EngineLoop.Frame();
 		Assert.True(won && !set.gameObject.activeSelf);
 
@@ -285,7 +225,7 @@ public class CutsceneTests : GameTest
 		TutorialStep[] steps = new TutorialStep[5];
 		Action level7 = () =>
 		{
-			Creature();
+			LevelTests.Creature();
 			spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
 			BoxCollider zone = Add<BoxCollider>(spawner.transform);
 			zone.size = new Vector3(1000f, 10f, 1000f);
@@ -336,7 +276,7 @@ public class CutsceneTests : GameTest
 		Vector3[] places = { V(50f, 50f), V(150f, 50f), V(200f, 150f) };
 		Action build = () =>
 		{
-			Creature();
+			LevelTests.Creature();
 			MirrorObject mirror;
 			bud = MirrorAndBud(out mirror);
 			cs = new GameObject("CSFirstLevel").AddComponent<CSFirstLevel>();
@@ -345,7 +285,7 @@ public class CutsceneTests : GameTest
 			cs.stars = Array.ConvertAll(places, p =>
 			{
 				StarController star = Child("Star", null, p).AddComponent<StarController>();
-				star.animModel = Model(star.transform, "idle", "active");
+				star.animModel = LevelTests.Model(star.transform, "idle", "active");
 				star.actParticles = star.gameObject.AddComponent<ParticleSystem>();
 				return star;
 			});
@@ -453,7 +393,7 @@ public class CutsceneTests : GameTest
 			CSOpenHelper helper = go.AddComponent<CSOpenHelper>();
 			helper.ModelCS = Child("ModelCS", go.transform);
 			helper.ModelMain = Child("ModelMain", go.transform, default(Vector3), false);
-			helper.anim = Model(go.transform, "close", "pulse");
+			helper.anim = LevelTests.Model(go.transform, "close", "pulse");
 		});
 		CSOpenCutscene cs = null;
 		bool level = false;
@@ -471,7 +411,7 @@ public class CutsceneTests : GameTest
 			cs.farFadeRenderer = Add<MeshRenderer>(go.transform);
 			(cs.boxCollider = go.AddComponent<BoxCollider>()).size = new Vector3(100f, 100f, 10f);
 			cs.boxCollider.enabled = false;
-			cs.cameraMove = Model(cs.cam.transform, "Take 001");
+			cs.cameraMove = LevelTests.Model(cs.cam.transform, "Take 001");
 			cs.cameraMove.GetComponent<Animation>()["Take 001"].length = 25f;
 			cs.tutor = Child("Tutor", go.transform, default(Vector3), false);
 		});

@@ -37,15 +37,16 @@ public class LevelTests : GameTest
 		EngineLoop.Frame();
 	}
 
-	static GameObject Child(string name, Transform parent, Vector3 position = default(Vector3))
+	internal static GameObject Child(string name, Transform parent, Vector3 position = default(Vector3), bool active = true)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
 		go.transform.position = position;
+		go.SetActive(active);
 		return go;
 	}
 
-	static AnimationProxy Model(Transform parent, params string[] clips)
+	internal static AnimationProxy Model(Transform parent, params string[] clips)
 	{
 		GameObject go = Child("Model", parent, parent.position);
 		Animation anim = go.AddComponent<Animation>();
@@ -54,7 +55,7 @@ public class LevelTests : GameTest
 	}
 
 	/// <summary>The creature at the origin, its beam along +X.</summary>
-	static Player Creature()
+	internal static Player Creature()
 	{
 		GameObject go = new GameObject("Player");
 		ControlProxy control = go.AddComponent<ControlProxy>();
@@ -90,7 +91,7 @@ public class LevelTests : GameTest
 		}
 	}
 
-	static T Receiver<T>(string name, Vector3 position, Vector3 facing, Vector3 size) where T : BeamReciever
+	internal static T Receiver<T>(string name, Vector3 position, Vector3 facing, Vector3 size) where T : BeamReciever
 	{
 		GameObject go = new GameObject(name);
 		go.transform.position = position;
@@ -131,7 +132,7 @@ public class LevelTests : GameTest
 		return star;
 	}
 
-	static void Touch(InputListener listener, float dragX = 0f)
+	internal static void Touch(InputListener listener, float dragX = 0f)
 	{
 		var t = new iPhoneTouch { phase = TouchPhase.Began };
 		listener.OnTouchBegan(t, new RaycastHit());
