@@ -90,7 +90,7 @@ public class PurchaseTests : GameTest
 			LockGUI lck = go.AddComponent<LockGUI>();
 			lck.buttonText = T(go); lck.buttonText2 = T(go); lck.buttonText3 = T(go); lck.title = T(go);
 			lck.button1 = C(go); lck.button2 = C(go); lck.button3 = C(go);
-			lck.lockAnims = Enumerable.Range(0, 6).Select(i => { GameObject a = C(go); a.SetActive(false); C(a, "glow"); return a.AddComponent<AnimationProxy>(); }).ToArray();
+			lck.lockAnims = Enumerable.Range(0, 6).Select(i => { GameObject a = C(go); a.SetActive(false); C(a, "glow"); a.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, "Open"); return a.AddComponent<AnimationProxy>(); }).ToArray();
 		});
 		EngineLoop.RegisterScene("MenuScene", () =>
 		{
@@ -158,7 +158,6 @@ public class PurchaseTests : GameTest
 		Assert.NotNull(Lock(2));
 		Assert.False(lck.lockAnims[1].transform.Find("glow").gameObject.activeSelf);
 		Assert.True(CameraController.instance.isWorldView);
-		Send(lck, "OnAnimEnded"); // as the open clip's end calls it
 		Assert.True(EngineLoop.RunUntil(() => !CameraController.instance.isWorldView));
 		Assert.Equal(550f, CameraController.instance.transform.position.z);
 		Assert.True(lck == null && Lock(1) == null);
