@@ -25,6 +25,11 @@ public class LevelTests : GameTest
 		{
 			_loads++;
 			new GameObject("Input").AddComponent<InputManager>();
+			GameObject cam = new GameObject("MainCamera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			cam.transform.position = new Vector3(100f, 800f, 0f);
+			cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 			new GameObject("GameManager").AddComponent<GameManager>();
 			new GameObject("LevelDummy").AddComponent<LevelDummyHolder>();
 			GameGUI gui = new GameObject("GameGUI").AddComponent<GameGUI>();
@@ -230,10 +235,10 @@ public class LevelTests : GameTest
 		Assert.False(player.initialBeam.gameObject.activeSelf);
 		Assert.Equal(0f, GameManager.instance.playTime);
 
-		Touch(player.controlProxy);
+		MenuTests.Tap(player.transform.Find("PlayerCollider").gameObject, 0);
 		Assert.True(player.notSleeping);
 		Assert.True(player.playerAnimation.isPlayingNow("wakeUP"));
-		EngineLoop.RunFrames(30);
+		EngineLoop.RunFrames(27);
 		Assert.True(player.initialBeam.gameObject.activeSelf);
 		Assert.Equal(bud, player.initialBeam.targetObject);
 		Assert.Equal(LevelObjectState.ACTIVATED, bud.objectState);

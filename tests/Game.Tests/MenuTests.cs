@@ -226,7 +226,7 @@ public class MenuTests : GameTest
 	}
 
 	// Taps the object, which must be the first the touch's ray meets.
-	static void Tap(GameObject go, int frames = 40)
+	internal static void Tap(GameObject go, int frames = 40)
 	{
 		Ray ray = Camera.main.ScreenPointToRay(ScreenOf(go));
 		RaycastHit hit;
