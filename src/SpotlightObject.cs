@@ -185,7 +185,7 @@ public class SpotlightObject : BeamReciever {
 
     #region Activation
     /// <summary>
-    /// Animation and sound run only in the ACT state; other states skip them silently.
+    /// Animation and sound run only in the ACTIVATED state; other states skip them silently.
     /// </summary>
     private void AnimPlay() {
         if (_objectState == LevelObjectState.ACTIVATED) {
