@@ -22,7 +22,7 @@ namespace UnityEngine
 		static readonly List<GameObject> pendingAwake = new List<GameObject>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<string> sceneOrder = new List<string>();
-		static readonly Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static string _pendingLevel;
 		static AsyncOperation _pendingOperation;
 
@@ -232,9 +232,8 @@ namespace UnityEngine
 
 		static MethodInfo Find(Type type, string name, int argCount)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
 			MethodInfo[] found;
-			if (!methods.TryGetValue(key, out found))
+			if (!methods.TryGetValue((type, name), out found))
 			{
 				var list = new List<MethodInfo>();
 				for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -248,7 +247,7 @@ namespace UnityEngine
 					}
 				}
 				found = list.ToArray();
-				methods[key] = found;
+				methods[(type, name)] = found;
 			}
 			return found.FirstOrDefault(x => x.GetParameters().Length == argCount) ?? found.FirstOrDefault(x => x.GetParameters().Length == 0);
 		}
@@ -358,17 +357,18 @@ namespace UnityEngine
 					BoxCollider a = boxes[i];
 					BoxCollider b = boxes[j];
 					if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject || !Physics.Overlap(a, b)) continue;
-					SendTrigger(a.gameObject, b);
-					SendTrigger(b.gameObject, a);
+					Send(a.gameObject, "OnTriggerStay", b);
+					Send(b.gameObject, "OnTriggerStay", a);
 				}
 			}
 		}
 
-		static void SendTrigger(GameObject go, Collider other)
+		/// <summary>Calls a message on the active scripts of one object.</summary>
+		internal static void Send(GameObject go, string message, params object[] args)
 		{
 			foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
 			{
-				if (IsActive(b)) Call(b, "OnTriggerStay", other);
+				if (IsActive(b)) Call(b, message, args);
 			}
 		}
 
