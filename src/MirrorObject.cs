@@ -32,11 +32,7 @@ public class MirrorObject : BeamReciever {
 	}
 
 	public override void ProcessBeam(BeamObject beam) {
-		if (beam.reflection == null) {
-			StartBeam(beam);
-			return;
-		}
-		UpdateReflection(beam);
+		StartBeam(beam);
 	}
 
 	public override void ReleaseBeam(BeamObject beam) {
