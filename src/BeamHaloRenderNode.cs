@@ -4,8 +4,6 @@ using UnityEngine;
 /// The glow mesh along a beam's ray.
 /// </summary>
 public class BeamHaloRenderNode : RenderNode {
-	private const float HALO_ALPHA = 0.5f;
-
 	private Vector3[] _shape;
 	private float _width;
 
@@ -17,17 +15,15 @@ public class BeamHaloRenderNode : RenderNode {
 	}
 
 	public void SetColor(BeamColor c) {
-		Color color = ValuesConverter.GetColour(c);
-		color.a = HALO_ALPHA;
-		SetTint(color);
+		SetHaloTint(ValuesConverter.GetColour(c));
 	}
 
 	public void SetDarkColor() {
-		SetTint(new Color(0f, 0f, 0f, HALO_ALPHA));
+		SetHaloTint(Color.black);
 	}
 
 	public void SetDefaultColor() {
-		SetTint(new Color(1f, 1f, 1f, HALO_ALPHA));
+		SetHaloTint(Color.white);
 	}
 
 	public void SetShape(Vector3[] shape) {

@@ -5,8 +5,6 @@ using UnityEngine;
 /// side of the square; a size of 0 hides it.
 /// </summary>
 public class RectangularRenderNode : RenderNode {
-	private const float HALO_ALPHA = 0.5f;
-
 	public RectangularRenderNode(Vector3 position) : this(position, null, BeamObject.HEIGHT_POSITION) {
 	}
 
@@ -25,17 +23,15 @@ public class RectangularRenderNode : RenderNode {
 	}
 
 	public void SetColor(BeamColor c) {
-		Color color = ValuesConverter.GetColour(c);
-		color.a = HALO_ALPHA;
-		SetTint(color);
+		SetHaloTint(ValuesConverter.GetColour(c));
 	}
 
 	public void SetDarkColor() {
-		SetTint(new Color(0f, 0f, 0f, HALO_ALPHA));
+		SetHaloTint(Color.black);
 	}
 
 	public void SetDefaultColor() {
-		SetTint(new Color(1f, 1f, 1f, HALO_ALPHA));
+		SetHaloTint(Color.white);
 	}
 
 	/// <summary>

@@ -5,6 +5,8 @@ using UnityEngine;
 /// The node holds its mesh, colour and size on that object; nothing is drawn here.
 /// </summary>
 public abstract class RenderNode {
+	private const float HALO_ALPHA = 0.5f;
+
 	protected GameObject _gameObject;
 	protected MeshFilter _meshFilter;
 	protected MeshRenderer _meshRenderer;
@@ -34,6 +36,14 @@ public abstract class RenderNode {
 		if (_meshRenderer != null) {
 			_meshRenderer.material.SetColor("_Color", color);
 		}
+	}
+
+	/// <summary>
+	/// Halos are drawn half transparent in the given colour.
+	/// </summary>
+	protected void SetHaloTint(Color color) {
+		color.a = HALO_ALPHA;
+		SetTint(color);
 	}
 
 	/// <summary>
