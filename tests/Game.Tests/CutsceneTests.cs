@@ -19,28 +19,6 @@ public class CutsceneTests : GameTest
 
 	static T Add<T>(Transform parent) where T : Component { return Child(typeof(T).Name, parent).AddComponent<T>(); }
 
-	static void Play(int world, int level, Action build)
-	{
-		if (Application.loadedLevelName == null) StartGame();
-		bool built = false;
-		EngineLoop.RegisterScene("GameScene", () =>
-		{
-			new GameObject("Input").AddComponent<InputManager>();
-			new GameObject("GameManager").AddComponent<GameManager>();
-			LevelDummyHolder dummy = new GameObject("LevelDummy").AddComponent<LevelDummyHolder>();
-			dummy.InitialPlayerDirection = Child("Direction", dummy.transform, V(100f, 0f)).transform;
-			GameGUI gui = new GameObject("GameGUI").AddComponent<GameGUI>();
-			gui.fireflyButton = Child("FireflyButton", gui.transform);
-			gui.fireflyEnergy = Add<TextMesh>(gui.transform);
-			gui.fireflyReminder = Add<ParticleSystem>(gui.transform);
-			build();
-			built = true;
-		});
-		NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(world, level);
-		SceneLoader.LoadScene(SceneType.LEVEL);
-		Assert.True(EngineLoop.RunUntil(() => built));
-	}
-
 	static T Receiver<T>(Vector3 position, Vector3 facing) where T : BeamReciever
 	{
 		T obj = LevelTests.Receiver<T>(typeof(T).Name, position, facing, new Vector3(20f, 20f, typeof(T) == typeof(MirrorObject) ? 2f : 20f));
@@ -104,7 +82,7 @@ public class CutsceneTests : GameTest
 		MirrorObject mirror = null;
 		BudObject bud = null;
 		TutorialStep a1 = null, remind = null, a2 = null, b1 = null, b2 = null, c1 = null;
-		Play(0, 2, () =>
+		LevelTests.Load(0, 2, () =>
 		{
 			player = LevelTests.Creature();
 			bud = MirrorAndBud(out mirror);
@@ -173,7 +151,7 @@ public class CutsceneTests : GameTest
 		MirrorObject mirror = null;
 		BudObject bud = null;
 		TutorialSet1_4 set = null;
-		Play(0, 3, () =>
+		LevelTests.Load(0, 3, () =>
 		{
 			player = LevelTests.Creature();
 			bud = MirrorAndBud(out mirror);
@@ -236,7 +214,7 @@ public class CutsceneTests : GameTest
 			steps[1].resources.hideDelay = 2f;
 			Set<TutorialSet1_7>(C.AFTER_PLAYER, steps);
 		};
-		Play(0, 6, level7);
+		LevelTests.Load(0, 6, level7);
 		EngineLoop.Frame();
 		Assert.True(Shown(steps[0]));
 
@@ -261,7 +239,7 @@ public class CutsceneTests : GameTest
 
 		// Without free energy the level has no firefly tutorial.
 		FireflyManager.IncreaseWasted(FireflyManager.instance.energy);
-		Play(0, 6, level7);
+		LevelTests.Load(0, 6, level7);
 		Run(2);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TutorialSet1_7)));
 		Assert.False(steps[0].resources.modelObject);
@@ -292,7 +270,7 @@ public class CutsceneTests : GameTest
 			cs.tutor = Set<TutorialSetDefault>(C.AFTER_ACTIVATION, step = Step(null, "Step1-1"));
 			cs.tutor.activationHelper = bud.gameObject;
 		};
-		Play(0, 0, build);
+		LevelTests.Load(0, 0, build);
 		EngineLoop.Frame();
 		Transform last = cs.stars[2].transform;
 		Assert.False(bud.gameObject.activeSelf || GameGUI.instance.gameObject.activeSelf || Shown(step));
@@ -315,7 +293,7 @@ public class CutsceneTests : GameTest
 
 		// Later launches play at once.
 		PlayerProfile.CompleteLevel(0, 0, 3, 10f);
-		Play(0, 0, build);
+		LevelTests.Load(0, 0, build);
 		Run(2);
 		Assert.True(bud.gameObject.activeSelf && GameGUI.instance.gameObject.activeSelf && Shown(step));
 		Assert.False(cs || cs.budCS);

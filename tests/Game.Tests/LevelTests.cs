@@ -10,17 +10,29 @@ using Xunit;
 /// </summary>
 public class LevelTests : GameTest
 {
-	int _loads;
+	/// <summary>How many times the level scene was built since the game started.</summary>
+	static int _loads;
+
+	/// <summary>Loads the level and runs its first frame (the scripts' Start).</summary>
+	static void Play(int world, int level, Action build)
+	{
+		Load(world, level, build);
+		EngineLoop.Frame();
+	}
 
 	/// <summary>Starts the game, registers the level scene and loads it as the map would.</summary>
-	void Play(int world, int level, Action build)
+	internal static void Load(int world, int level, Action build)
 	{
-		if (Application.loadedLevelName == null) StartGame();
-		int loads = _loads;
+		if (Application.loadedLevelName == null)
+		{
+			_loads = 0;
+			StartGame();
+		}
 		foreach (string sound in new[] { "ObjLightUp", "HoardOpen", "StarAct", "ScoreCount" })
 		{
 			EngineLoop.RegisterResource("Sounds/" + sound, new AudioClip { length = 10f });
 		}
+		int loads = _loads;
 		EngineLoop.RegisterScene("GameScene", () =>
 		{
 			_loads++;
@@ -31,15 +43,17 @@ public class LevelTests : GameTest
 			cam.transform.position = new Vector3(100f, 800f, 0f);
 			cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 			new GameObject("GameManager").AddComponent<GameManager>();
-			new GameObject("LevelDummy").AddComponent<LevelDummyHolder>();
+			LevelDummyHolder dummy = new GameObject("LevelDummy").AddComponent<LevelDummyHolder>();
+			dummy.InitialPlayerDirection = Child("Direction", dummy.transform, new Vector3(100f, 0f, 0f)).transform;
 			GameGUI gui = new GameObject("GameGUI").AddComponent<GameGUI>();
 			gui.fireflyButton = Child("FireflyButton", gui.transform);
+			gui.fireflyEnergy = Text("Energy", gui.transform);
+			gui.fireflyReminder = Child("Reminder", gui.transform).AddComponent<ParticleSystem>();
 			build();
 		});
 		NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(world, level);
 		SceneLoader.LoadScene(SceneType.LEVEL);
 		Assert.True(EngineLoop.RunUntil(() => _loads > loads && Application.loadedLevelName == "GameScene"));
-		EngineLoop.Frame();
 	}
 
 	internal static GameObject Child(string name, Transform parent, Vector3 position = default(Vector3), bool active = true)
@@ -473,9 +487,6 @@ public class LevelTests : GameTest
 		FireflySpawner spawner = null;
 		Play(0, 10, () =>
 		{
-			GameGUI gui = GameGUI.instance;
-			gui.fireflyEnergy = Text("Energy", gui.transform);
-			gui.fireflyReminder = Child("Reminder", gui.transform).AddComponent<ParticleSystem>();
 			spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
 			BoxCollider zone = Child("Zone", spawner.transform).AddComponent<BoxCollider>();
 			zone.size = new Vector3(1000f, 10f, 1000f);
