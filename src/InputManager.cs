@@ -2,8 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Reads the touches of iPhoneInput each frame, casts them from the main camera and hands them to
-/// the touched GolButton, or to the registered listeners and to the subscribers of its events.
+/// Reads the touches of iPhoneInput each frame, casts them from the scene's cameras and hands
+/// them to the touched GolButton, or to the registered listeners and to the subscribers of its
+/// events.
 /// While a popup is shown only buttons get touches; SetEnable(false) stops all of it.
 /// </summary>
 public class InputManager : SingleScript<InputManager> {
@@ -214,6 +215,9 @@ public class InputManager : SingleScript<InputManager> {
 		InputListener l = ListenerOf(hit);
 		if (l != null && Allowed(l))
 			l.OnTouchEnded(t);
+		// The listener the touch began on hears its end too, wherever the finger lifts.
+		if (_touchedListener && _touchedListener != l && Allowed(_touchedListener))
+			_touchedListener.OnTouchEnded(t);
 		if (MapAllowed() && TouchEnded_Event != null)
 			TouchEnded_Event(t);
 		_touchedListener = null;
@@ -249,13 +253,20 @@ public class InputManager : SingleScript<InputManager> {
 		return _listeners.FindAll(x => x.enabled && x.gameObject.activeInHierarchy);
 	}
 
+	/// <summary>
+	/// Casts from the enabled cameras, the one drawn on top first, each against the layers it
+	/// shows: the popups' camera is drawn over the map's.
+	/// </summary>
 	static bool Cast(Vector2 position, out RaycastHit hit) {
 		hit = default(RaycastHit);
-		Camera cam = Camera.main;
-		if (cam == null)
-			return false;
-		Ray ray = cam.ScreenPointToRay(position);
-		return Physics.Raycast(ray.origin, ray.direction, out hit, float.MaxValue);
+		Camera[] cameras = Camera.allCameras;
+		System.Array.Sort(cameras, (a, b) => b.depth.CompareTo(a.depth));
+		foreach (Camera cam in cameras) {
+			Ray ray = cam.ScreenPointToRay(position);
+			if (Physics.Raycast(ray.origin, ray.direction, out hit, float.MaxValue, cam.cullingMask))
+				return true;
+		}
+		return false;
 	}
 
 	static GolButton ButtonOf(RaycastHit hit) {

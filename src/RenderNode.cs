@@ -23,13 +23,12 @@ public abstract class RenderNode {
 	}
 
 	/// <summary>
-	/// Destroys the node's object; the node is not used afterwards.
+	/// Destroys the node's object at the end of the frame; until then the node may still be set.
 	/// </summary>
 	public void CleanUp() {
 		if (_gameObject != null) {
 			Object.Destroy(_gameObject);
 		}
-		_gameObject = null;
 	}
 
 	protected void SetTint(Color color) {

@@ -42,8 +42,9 @@ namespace UnityEngine
 				tMin = Math.Max(tMin, Math.Min(t1, t2));
 				tMax = Math.Min(tMax, Math.Max(t1, t2));
 			}
-			if (tMax < tMin || tMax < 0f) return -1f;
-			return tMin < 0f ? 0f : tMin;
+			// As the engine's, a box that holds the ray's origin is not hit.
+			if (tMax < tMin || tMin < 0f) return -1f;
+			return tMin;
 		}
 
 		internal Bounds worldBounds { get { return Bounds.Through(transform, new Bounds(center, size)); } }

@@ -146,27 +146,39 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A perspective camera looking along its transform's forward; it only casts rays.</summary>
+	/// <summary>
+	/// A perspective camera looking along its transform's forward; it only casts rays. Cameras of
+	/// greater depth are drawn over those of less, each showing the layers of its culling mask.
+	/// </summary>
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
+		public float depth;
+		public int cullingMask = -1;
+
+		/// <summary>The enabled cameras on active objects.</summary>
+		public static Camera[] allCameras
+		{
+			get
+			{
+				List<Camera> all = new List<Camera>();
+				foreach (GameObject go in EngineLoop.SceneObjects())
+				{
+					if (!go.activeInHierarchy) continue;
+					foreach (Component c in go.components)
+					{
+						Camera cam = c as Camera;
+						if (cam != null && cam.enabled) all.Add(cam);
+					}
+				}
+				return all.ToArray();
+			}
+		}
 
 		/// <summary>The first enabled, active camera tagged "MainCamera".</summary>
 		public static Camera main
 		{
-			get
-			{
-				foreach (GameObject go in EngineLoop.SceneObjects())
-				{
-					if (!go.activeInHierarchy || go.tag != "MainCamera") continue;
-					foreach (Component c in go.components)
-					{
-						Camera cam = c as Camera;
-						if (cam != null && cam.enabled) return cam;
-					}
-				}
-				return null;
-			}
+			get { return System.Array.Find(allCameras, cam => cam.gameObject.tag == "MainCamera"); }
 		}
 
 		/// <summary>The ray from the camera through a screen point (pixels from the bottom left).</summary>

@@ -44,13 +44,13 @@ public class ComponentTests : GameTest
 
 		// The pointer over the button lights it, away from it darkens it; released on it, the app quits.
 		GameObject lit = button.transform.Find("button_body_ON").gameObject;
-		Input.mousePosition = new Vector3(1f, -2f, 0f);
+		Input.mousePosition = new Vector3(1f, -2f, -5f);
 		EngineLoop.Frame();
 		Assert.True(lit.activeSelf);
-		Input.mousePosition = new Vector3(1f, 2f, 0f);
+		Input.mousePosition = new Vector3(1f, 2f, -5f);
 		EngineLoop.Frame();
 		Assert.False(lit.activeSelf);
-		Input.mousePosition = new Vector3(-1f, -2f, 0f);
+		Input.mousePosition = new Vector3(-1f, -2f, -5f);
 		Input.mousePressed = true;
 		EngineLoop.Frame();
 		Assert.True(lit.activeSelf);

@@ -42,6 +42,7 @@ public class LevelTests : GameTest
 			cam.AddComponent<Camera>();
 			cam.transform.position = new Vector3(100f, 800f, 0f);
 			cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+			MenuTests.PopupCamera(cam);
 			new GameObject("GameManager").AddComponent<GameManager>();
 			LevelDummyHolder dummy = new GameObject("LevelDummy").AddComponent<LevelDummyHolder>();
 			dummy.InitialPlayerDirection = Child("Direction", dummy.transform, new Vector3(100f, 0f, 0f)).transform;
@@ -232,6 +233,54 @@ public class LevelTests : GameTest
 	static BudObject Bud(Vector3 position)
 	{
 		return Receiver<BudObject>("Bud", position, new Vector3(-1f, 0f, 0f), new Vector3(20f, 20f, 20f));
+	}
+
+	/// <summary>Where the level's camera sees the point on the floor.</summary>
+	static Vector2 Floor(float x, float z)
+	{
+		GameObject go = new GameObject("Floor");
+		go.transform.position = new Vector3(x, 0f, z);
+		go.AddComponent<BoxCollider>();
+		Vector2 at = MenuTests.ScreenOf(go);
+		go.SetActive(false);
+		return at;
+	}
+
+	[Fact]
+	public void AMirrorLetGoOffItStaysStillWhileTheFloorIsDragged()
+	{
+		Player player = null;
+		MirrorObject mirror = null;
+		Play(0, 3, () =>
+		{
+			player = Creature();
+			mirror = Mirror(new Vector3(100f, 0f, 0f), new Vector3(-1f, 0f, 1f));
+		});
+		Touch(player.controlProxy);
+		EngineLoop.RunFrames(3);
+		MenuTests.Drag(MenuTests.ScreenOf(mirror.transform.Find("MirrorCollider").gameObject), new Vector2(20f, 0f), 5);
+		Quaternion turned = mirror.transform.rotation;
+		Assert.NotEqual(Quaternion.LookRotation(new Vector3(-1f, 0f, 1f)), turned);
+		MenuTests.Drag(Floor(300f, -200f), new Vector2(20f, 0f), 5);
+		Assert.Equal(turned, mirror.transform.rotation);
+	}
+
+	[Fact]
+	public void ABeamThroughABlackHoleGoesOnToTheBudBehindIt()
+	{
+		Player player = null;
+		BudObject bud = null;
+		Play(0, 3, () =>
+		{
+			player = Creature();
+			Receiver<BlackHoleObject>("BlackHole", new Vector3(100f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(20f, 20f, 20f));
+			bud = Bud(new Vector3(100f, 0f, 100f));
+		});
+		Touch(player.controlProxy);
+		EngineLoop.RunFrames(20);
+		Assert.Equal(2, Beams().Count);
+		Assert.Equal(bud, player.initialBeam.reflection.targetObject);
+		Assert.Equal(LevelObjectState.ACTIVATED, bud.objectState);
 	}
 
 	[Fact]

@@ -8,7 +8,7 @@ using P = PopupTypes;
 
 /// <summary>
 /// The world map, touch input and the menu popups. The scene and the prefabs hold only the fields
-/// the code reads; touches go through iPhoneInput and are cast from the main camera.
+/// the code reads; touches go through iPhoneInput and are cast from the scene's cameras.
 /// </summary>
 public class MenuTests : GameTest
 {
@@ -57,6 +57,27 @@ public class MenuTests : GameTest
 		}
 	}
 
+	static readonly int UI = LayerMask.NameToLayer("UI");
+
+	// Puts the object and all under it on the layer that the popups' camera shows.
+	static GameObject OnUI(GameObject go)
+	{
+		go.layer = UI;
+		foreach (Transform t in go.transform.GetAllChildrenList()) t.gameObject.layer = UI;
+		return go;
+	}
+
+	// The popups' camera, drawn over the map's camera, which no longer shows the popups' layer.
+	internal static void PopupCamera(GameObject mapCamera)
+	{
+		mapCamera.GetComponent<Camera>().cullingMask = ~(1 << UI);
+		GameObject go = Child(null, "PopupCamera", new Vector3(0f, 400f, 500f));
+		go.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		Camera cam = go.AddComponent<Camera>();
+		cam.depth = 1f;
+		cam.cullingMask = 1 << UI;
+	}
+
 	// A popup prefab: PopupRoot with the component's fields and a button per handler.
 	static void Popup<T>(PopupTypes type, string handlers, Action<T> extra = null) where T : PopupBase
 	{
@@ -69,6 +90,7 @@ public class MenuTests : GameTest
 			int n = 0;
 			foreach (string h in handlers.Split(' ')) Button<GolButton>(Child(root, h, new Vector3(-300f + 60f * n++, 60f, 50f)), h, p);
 			if (extra != null) extra(popup);
+			OnUI(p);
 		});
 	}
 
@@ -113,14 +135,15 @@ public class MenuTests : GameTest
 		}
 		EngineLoop.Prefab("Prefabs/Fly", go => { });
 		EngineLoop.Prefab("Prefabs/Locks/Lock", go => Fill(go.AddComponent<LockGUI>(), go));
-		EngineLoop.Prefab("Android/q_button", go => Button<GolButton>(go, "OnQuality", null));
-		EngineLoop.Prefab("Android/ach_button", go => Button<GolButton>(go, "OnAch", null));
-		EngineLoop.Prefab("Android/lb_button", go => Button<GolButton>(go, "OnLb", null).GetComponent<BoxCollider>().center = Vector3.right * 150f);
+		EngineLoop.Prefab("Android/q_button", go => OnUI(Button<GolButton>(go, "OnQuality", null)));
+		EngineLoop.Prefab("Android/ach_button", go => OnUI(Button<GolButton>(go, "OnAch", null)));
+		EngineLoop.Prefab("Android/lb_button", go => OnUI(Button<GolButton>(go, "OnLb", null)).GetComponent<BoxCollider>().center = Vector3.right * 150f);
 		GameObject achButton = EngineLoop.Prefab("Prefabs/AchButton", go =>
 		{
 			Button<AchievmentButton>(go, "", null, 30f);
 			Child(go, "achievement_icon").AddComponent<MeshRenderer>();
 			Child(go, "achievement_icon_?");
+			OnUI(go);
 		});
 		Popup<MainMenuPopup>(P.MAIN_MENU, "OnPlay OnSettings OnGameCenter");
 		Popup<UnlockWorldPopup>(P.UNLOCK, "OnClose", p => Child(p.gameObject, "BuyButton"));
@@ -160,6 +183,7 @@ public class MenuTests : GameTest
 			cc.fadeRenderer = Child(cam, "Fade").AddComponent<MeshRenderer>();
 			cc.fadeRendererSky = Child(cam, "SkyFade").AddComponent<MeshRenderer>();
 			(cc.labelCamera = Child(cam, "Camera")).AddComponent<Camera>();
+			PopupCamera(cam);
 			MenuGUI gui = Child(null, "MenuGUI").AddComponent<MenuGUI>();
 			Fill(gui, gui.gameObject);
 			foreach (string h in new[] { "OnBack", "OnNext", "OnPrev" })
@@ -191,7 +215,7 @@ public class MenuTests : GameTest
 		return new iPhoneTouch { fingerId = id, phase = phase, position = pos, prevPosition = prev, deltaPosition = pos - prev };
 	}
 
-	static void Feed(params iPhoneTouch[] touches)
+	internal static void Feed(params iPhoneTouch[] touches)
 	{
 		iPhoneInput.touches = touches;
 		iPhoneInput.touchCount = touches.Length;
@@ -199,7 +223,7 @@ public class MenuTests : GameTest
 	}
 
 	// One finger: down, moved by step for steps frames, held still for hold frames, up.
-	static void Drag(Vector2 from, Vector2 step = default(Vector2), int steps = 0, int hold = 0)
+	internal static void Drag(Vector2 from, Vector2 step = default(Vector2), int steps = 0, int hold = 0)
 	{
 		Feed(T(0, TouchPhase.Began, from, from));
 		for (int i = 0; i < steps; i++, from += step) Feed(T(0, TouchPhase.Moved, from + step, from));
@@ -217,10 +241,16 @@ public class MenuTests : GameTest
 		Feed();
 	}
 
-	// Where the main camera sees the centre of the object's collider.
-	static Vector2 ScreenOf(GameObject go)
+	// The camera drawn on top of those that show the object.
+	static Camera CameraOf(GameObject go)
 	{
-		Vector3 l = Camera.main.transform.InverseTransformPoint(go.transform.TransformPoint(go.GetComponent<BoxCollider>().center));
+		return Camera.allCameras.Where(c => (c.cullingMask & 1 << go.layer) != 0).OrderByDescending(c => c.depth).First();
+	}
+
+	// Where the camera that shows the object sees the centre of its collider.
+	internal static Vector2 ScreenOf(GameObject go)
+	{
+		Vector3 l = CameraOf(go).transform.InverseTransformPoint(go.transform.TransformPoint(go.GetComponent<BoxCollider>().center));
 		float tan = (float)Math.Tan(Math.PI / 6);
 		return new Vector2((l.x / l.z / tan * Screen.height / Screen.width + 1f) * 0.5f * Screen.width, (l.y / l.z / tan + 1f) * 0.5f * Screen.height);
 	}
@@ -228,9 +258,10 @@ public class MenuTests : GameTest
 	// Taps the object, which must be the first the touch's ray meets.
 	internal static void Tap(GameObject go, int frames = 40)
 	{
-		Ray ray = Camera.main.ScreenPointToRay(ScreenOf(go));
+		Camera cam = CameraOf(go);
+		Ray ray = cam.ScreenPointToRay(ScreenOf(go));
 		RaycastHit hit;
-		Assert.True(Physics.Raycast(ray.origin, ray.direction, out hit, float.MaxValue) && hit.collider.gameObject == go, "not on top: " + go.name);
+		Assert.True(Physics.Raycast(ray.origin, ray.direction, out hit, float.MaxValue, cam.cullingMask) && hit.collider.gameObject == go, "not on top: " + go.name);
 		Drag(ScreenOf(go));
 		Run(frames);
 	}
@@ -372,6 +403,18 @@ public class MenuTests : GameTest
 		Assert.Equal(new KeyValuePair<int, int>(0, 1), PlayerProfile.currentLevel);
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "GameScene", 200));
 		Assert.Equal(SceneType.MENU, SceneLoader.prevSceneType);
+	}
+
+	[Fact]
+	public void ThePopupsButtonsArePressedWhereverTheMapCameraIs()
+	{
+		for (int world = 0; world < 5; world++)
+			for (int level = 0; level < 25; level++) PlayerProfile.CompleteLevel(world, level, 3, 20f);
+		Restart();
+		StartMenu();
+		Assert.Equal(Map[5].remoteness, Cam.position);
+		Press("OnPlay");
+		Assert.False(PopupManager.instance.isPopup);
 	}
 
 	[Fact]
