@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// One firefly on the level. It follows the finger while it is carried; let go over the level's
 /// zone it shows the ghost of the level's solution for SHOW_TIME seconds and then goes out
-/// (FireflyDisable_Event with true: its time is over); let go elsewhere it goes out at once
-/// (false).
+/// (FireflyDisable_Event with true: its time is over); let go elsewhere it stays where it is and
+/// may be touched and carried again. Destroyed before its time it reports false.
 /// </summary>
 public class FireflyController : InputListener {
 	private const float SHOW_TIME = 5f;
@@ -26,18 +26,21 @@ public class FireflyController : InputListener {
 	/// The finger's move is read in the level's plane: screen x to world x, screen y to world z.
 	/// </summary>
 	protected override void onTouchMoved(iPhoneTouch t, bool isSameTouchAsSelection = false) {
-		if (_isCarried) {
+		if (_isCarried && isSameTouchAsSelection) {
 			transform.position = transform.position + new Vector3(t.deltaPosition.x, 0f, t.deltaPosition.y);
 		}
 	}
 
 	protected override void onTouchEnded(iPhoneTouch t) {
+		if (_isCarried && _spawner != null) {
+			_spawner.LetGo();
+		}
 		_isCarried = false;
 	}
 
 	/// <summary>
-	/// The firefly belongs to the level's spawner, which says when it reaches the zone; a firefly
-	/// let go elsewhere is destroyed by the spawner.
+	/// The firefly belongs to the level's spawner, which says when it reaches the zone, whether it
+	/// is let go from the button or carried there again.
 	/// </summary>
 	protected override void Init() {
 		_spawner = FindObjectOfType(typeof(FireflySpawner)) as FireflySpawner;

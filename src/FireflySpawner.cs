@@ -4,7 +4,7 @@ using UnityEngine;
 /// Releases fireflies from the level's firefly button and reports when one reaches its zone.
 /// Pressing the button spends one firefly of energy and sends a firefly (the prefab
 /// Prefabs/Firefly) from the button; it follows the finger and, let go over the zone, does its
-/// work there. One firefly flies at a time.
+/// work there; let go elsewhere it stays, to be carried again. One firefly flies at a time.
 /// </summary>
 public class FireflySpawner : CustomBehaviour {
 	private const string FIREFLY_PREFAB = "Prefabs/Firefly";
@@ -44,10 +44,14 @@ public class FireflySpawner : CustomBehaviour {
 			return;
 		}
 		StopCarrying();
-		bool inZone = IsInZone(_firefly.transform.position);
-		if (!inZone) {
-			Destroy(_firefly.gameObject);
-		} else if (MoveToZone_Event != null) {
+		LetGo();
+	}
+
+	/// <summary>
+	/// The firefly let go, from the button or carried again: over the zone it reaches the zone.
+	/// </summary>
+	public void LetGo() {
+		if (IsInZone(_firefly.transform.position) && MoveToZone_Event != null) {
 			MoveToZone_Event();
 		}
 	}

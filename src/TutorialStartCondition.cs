@@ -1,5 +1,7 @@
 public enum TutorialStartCondition {
 	INSTANTLY,
 	AFTER_PLAYER,
-	AFTER_ACTIVATION
+	AFTER_ACTIVATION,
+	// The set starts itself (in its CustomInit).
+	CUSTOM
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -197,45 +198,52 @@ public class CutsceneTests : GameTest
 		EngineLoop.Frame();
 		Assert.True(won && !set.gameObject.activeSelf);
 
-		// Level 7 with free energy: the firefly steps.
-		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>());
+		// Level 7 with free energy: the firefly steps, played through touches.
+		EngineLoop.Prefab("Prefabs/Firefly", root => { root.AddComponent<FireflyController>(); root.AddComponent<BoxCollider>().size = V(40f, 40f); });
 		FireflySpawner spawner = null;
 		TutorialStep[] steps = new TutorialStep[5];
 		Action level7 = () =>
 		{
-			LevelTests.Creature();
+			player = LevelTests.Creature();
 			spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
-			BoxCollider zone = Add<BoxCollider>(spawner.transform);
-			zone.size = new Vector3(1000f, 10f, 1000f);
+			BoxCollider zone = Child("Zone", null, V(320f, -200f)).AddComponent<BoxCollider>();
+			zone.size = V(60f, 60f);
 			spawner.zoneCollider = zone;
 			for (int i = 0; i < 5; i++) steps[i] = Step(null, "Step7-" + (i + 1));
 			for (int i = 0; i < 4; i++) steps[i].nextStep = steps[i + 1];
 			steps[1].instTransition = true;
 			steps[1].resources.hideDelay = 2f;
-			Set<TutorialSet1_7>(C.AFTER_PLAYER, steps);
+			Set<TutorialSet1_7>(C.CUSTOM, steps);
 		};
 		LevelTests.Load(0, 6, level7);
 		EngineLoop.Frame();
 		Assert.True(Shown(steps[0]));
+		MenuTests.Tap(player.transform.Find("PlayerCollider").gameObject, 30);
 
 		// The firefly comes: the button and the zone go; 7-2's hint stands over the firefly and
 		// follows it until its hide delay; 7-3 explains, and 5 s on 7-4 brings the button back.
-		GameGUI.instance.OnFirefly();
+		MenuTests.Tap(GameGUI.instance.fireflyButton, 0);
 		FireflyController firefly = (FireflyController)UnityEngine.Object.FindObjectOfType(typeof(FireflyController));
 		Assert.False(GameGUI.instance.fireflyButton.activeSelf || spawner.zoneCollider.enabled);
 		Assert.True(Shown(steps[1]) && Shown(steps[2]) && !Shown(steps[0]));
-		firefly.OnTouchMoved(new iPhoneTouch { phase = TouchPhase.Moved, deltaPosition = new Vector2(40f, 20f) }, true);
-		EngineLoop.Frame();
+		// Let go off the zone, it stays there.
+		MenuTests.Drag(MenuTests.ScreenOf(firefly.gameObject), new Vector2(40f, 0f), 3);
 		Vector3 hint = steps[1].resources.modelObject.transform.position;
+		Assert.Equal(-80f, firefly.transform.position.x, 2);
 		Assert.Equal(firefly.transform.position, new Vector3(hint.x, firefly.transform.position.y, hint.z));
 		Run(60);
 		Assert.False(Shown(steps[1]));
 		Run(100);
 		Assert.True(Shown(steps[3]) && !Shown(steps[2]) && GameGUI.instance.fireflyButton.activeSelf);
-		// Let go over the zone: the last step shows and the zone is back.
-		GameGUI.instance.OnFireflyUp();
-		Run(2);
+		// Carried and let go over the zone: the last step shows, the zone is back and input on.
+		MenuTests.Drag(MenuTests.ScreenOf(firefly.gameObject), new Vector2(40f, 10f), 10);
 		Assert.True(Shown(steps[4]) && !Shown(steps[3]) && spawner.zoneCollider.enabled);
+		Assert.Equal(new[] { "Step7-1", "Step7-2", "Step7-3", "Step7-4", "Step7-5" }, AnalyticsService.events
+			.Where(e => e.Key == "Tutorial stage started" && e.Value["STAGE:"].StartsWith("Step7")).Select(e => e.Value["STAGE:"]));
+		int began = 0;
+		InputManager.instance.TouchBegan_Event += (t, hit) => began++;
+		MenuTests.Drag(MenuTests.ScreenOf(player.transform.Find("PlayerCollider").gameObject));
+		Assert.Equal(1, began);
 
 		// Without free energy the level has no firefly tutorial.
 		FireflyManager.IncreaseWasted(FireflyManager.instance.energy);

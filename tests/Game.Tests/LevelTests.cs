@@ -47,7 +47,8 @@ public class LevelTests : GameTest
 			LevelDummyHolder dummy = new GameObject("LevelDummy").AddComponent<LevelDummyHolder>();
 			dummy.InitialPlayerDirection = Child("Direction", dummy.transform, new Vector3(100f, 0f, 0f)).transform;
 			GameGUI gui = new GameObject("GameGUI").AddComponent<GameGUI>();
-			gui.fireflyButton = Child("FireflyButton", gui.transform);
+			gui.fireflyButton = MenuTests.Button<GolButton>(Child("FireflyButton", gui.transform, new Vector3(-200f, 100f, -300f)), "OnFireflyUp", gui.gameObject);
+			gui.fireflyButton.GetComponent<GolButton>().invokeOnDown = "OnFirefly";
 			gui.fireflyEnergy = Text("Energy", gui.transform);
 			gui.fireflyReminder = Child("Reminder", gui.transform).AddComponent<ParticleSystem>();
 			build();

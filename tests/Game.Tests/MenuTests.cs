@@ -20,7 +20,7 @@ public class MenuTests : GameTest
 		return go;
 	}
 
-	static GameObject Button<T>(GameObject b, string handler, GameObject target, float size = 40f) where T : GolButton
+	internal static GameObject Button<T>(GameObject b, string handler, GameObject target, float size = 40f) where T : GolButton
 	{
 		Child(b, "button_body");
 		Child(b, "button_body_ON").SetActive(false);
