@@ -340,12 +340,16 @@ public class AchManager : SingleScript<AchManager> {
     }
 
     /// <summary>
-    /// Each service callback removes the head item and sends the next, keeping reports strictly in
-    /// order.
+    /// Each answer to a sync report removes the head item and sends the next, keeping reports
+    /// strictly in order; an answer with no sync report pending (an achievement earned after the
+    /// sync) is let by.
     /// </summary>
     private void ReportAchHandler(GP_AchievementResult justIgnoreIt) {
         if (_achToReport == null) {
             Debug.LogError("Trying to read uninitialized avchievements list");
+            return;
+        }
+        if (_achToReport.Count == 0) {
             return;
         }
 

@@ -1,9 +1,11 @@
 // Stand-in for the Android in-app billing plugin.
 // The store can't be had here: it answers unpaid. No product is owned and a purchase does
 // not go through, unless a test's own call says so (SetProductPrice, QueuePurchaseOutcome,
-// adding to Inventory.Purchases, FailProductDetails). Answers come at once.
+// adding to Inventory.Purchases, FailProductDetails). Answers come on the next frame, as the
+// store's messages do.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class GoogleProductTemplate
 {
@@ -124,14 +126,14 @@ public class AndroidInAppPurchaseManager
 
 	public void Connect(string base64EncodedPublicKey)
 	{
-		Raise(ActionBillingSetupFinished, new BillingResult(RESULT_OK, "Setup successful."));
+		Raise(() => ActionBillingSetupFinished, new BillingResult(RESULT_OK, "Setup successful."));
 	}
 
 	public void RetrieveProducDetails()
 	{
 		if (FailProductDetails)
 		{
-			Raise(ActionRetrieveProducsFinished, new BillingResult(RESULT_ERROR, "Error refreshing inventory."));
+			Raise(() => ActionRetrieveProducsFinished, new BillingResult(RESULT_ERROR, "Error refreshing inventory."));
 			return;
 		}
 
@@ -148,7 +150,7 @@ public class AndroidInAppPurchaseManager
 			}
 			Inventory.Products.Add(product);
 		}
-		Raise(ActionRetrieveProducsFinished, new BillingResult(RESULT_OK, "Inventory refresh successful."));
+		Raise(() => ActionRetrieveProducsFinished, new BillingResult(RESULT_OK, "Inventory refresh successful."));
 	}
 
 	public void Purchase(string SKU)
@@ -180,7 +182,7 @@ public class AndroidInAppPurchaseManager
 		{
 			result = new BillingResult(RESULT_ERROR, "Error.");
 		}
-		Raise(ActionProductPurchased, result);
+		Raise(() => ActionProductPurchased, result);
 	}
 
 	public void Consume(string SKU)
@@ -188,18 +190,22 @@ public class AndroidInAppPurchaseManager
 		GooglePurchaseTemplate purchase = Inventory.Purchases.Find(p => p.SKU == SKU);
 		if (purchase == null)
 		{
-			Raise(ActionProductConsumed, new BillingResult(RESULT_ITEM_NOT_OWNED, "Item not owned."));
+			Raise(() => ActionProductConsumed, new BillingResult(RESULT_ITEM_NOT_OWNED, "Item not owned."));
 			return;
 		}
 		Inventory.Purchases.Remove(purchase);
-		Raise(ActionProductConsumed, new BillingResult(RESULT_OK, "Success.", purchase));
+		Raise(() => ActionProductConsumed, new BillingResult(RESULT_OK, "Success.", purchase));
 	}
 
-	private static void Raise(Action<BillingResult> action, BillingResult result)
+	// The event is read when the answer comes, as the plugin raises it then.
+	private static void Raise(Func<Action<BillingResult>> action, BillingResult result)
 	{
-		if (action != null)
+		EngineLoop.nextFrame.Add(() =>
 		{
-			action(result);
-		}
+			if (action() != null)
+			{
+				action()(result);
+			}
+		});
 	}
 }

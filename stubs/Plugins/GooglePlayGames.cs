@@ -1,9 +1,10 @@
 // Stand-in for the Google Play games plugin (sign-in, achievements, leaderboards).
 // The real service can't be had here: nothing connects unless a host or a test allows it
-// (AllowConnection), answers come at once, and what the game sends is only recorded
-// so that a test can read it.
+// (AllowConnection), answers come on the next frame as the service's messages do, and what
+// the game sends is only recorded so that a test can read it.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public class SA_Singleton<T> where T : new()
 {
@@ -47,6 +48,11 @@ public class GooglePlayConnection
 	public void Connect()
 	{
 		State = GPConnectionState.STATE_CONNECTING;
+		EngineLoop.nextFrame.Add(Answer);
+	}
+
+	private void Answer()
+	{
 		if (AllowConnection)
 		{
 			State = GPConnectionState.STATE_CONNECTED;
@@ -168,18 +174,24 @@ public class GooglePlayManager
 
 	public void LoadAchievements()
 	{
-		if (ActionAchievementsLoaded != null)
+		EngineLoop.nextFrame.Add(() =>
 		{
-			ActionAchievementsLoaded(ConnectionResult());
-		}
+			if (ActionAchievementsLoaded != null)
+			{
+				ActionAchievementsLoaded(ConnectionResult());
+			}
+		});
 	}
 
 	public void LoadLeaderBoards()
 	{
-		if (ActionLeaderboardsLoaded != null)
+		EngineLoop.nextFrame.Add(() =>
 		{
-			ActionLeaderboardsLoaded(ConnectionResult());
-		}
+			if (ActionLeaderboardsLoaded != null)
+			{
+				ActionLeaderboardsLoaded(ConnectionResult());
+			}
+		});
 	}
 
 	public GPLeaderBoard GetLeaderBoard(string leaderboardId)
@@ -205,15 +217,17 @@ public class GooglePlayManager
 	public void IncrementAchievementById(string achievementId, int numsteps)
 	{
 		IncrementedAchievements.Add(new KeyValuePair<string, int>(achievementId, numsteps));
-		if (ActionAchievementUpdated != null)
-		{
-			ActionAchievementUpdated(new GP_AchievementResult());
-		}
+		EngineLoop.nextFrame.Add(AchievementUpdated);
 	}
 
 	public void UnlockAchievementById(string achievementId)
 	{
 		UnlockedAchievements.Add(achievementId);
+		EngineLoop.nextFrame.Add(AchievementUpdated);
+	}
+
+	private static void AchievementUpdated()
+	{
 		if (ActionAchievementUpdated != null)
 		{
 			ActionAchievementUpdated(new GP_AchievementResult());

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not the engine itself): the scene's objects and the frame
-// loop that calls the scripts' messages by name, runs coroutines and Invoke, destroys objects
-// at the end of the frame and loads the scenes the host registered. The host and the tests
+// loop that calls the scripts' messages by name, runs coroutines and Invoke, delivers the
+// plugins' answers on the next frame, destroys objects at the end of the frame and loads the
+// scenes the host registered. The host and the tests
 // call Frame() to run one frame.
 using System;
 using System.Collections.Generic;
@@ -30,6 +31,8 @@ namespace UnityEngine
 		internal static readonly List<Component> componentDestroyQueue = new List<Component>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
+		/// <summary>The plugins' answers, run at the start of the next frame as the engine delivers the services' messages.</summary>
+		internal static readonly List<Action> nextFrame = new List<Action>();
 		internal static bool assetMode;
 		internal static bool deferAwake;
 
@@ -50,6 +53,7 @@ namespace UnityEngine
 			componentDestroyQueue.Clear();
 			coroutines.Clear();
 			invokes.Clear();
+			nextFrame.Clear();
 			exceptions.Clear();
 			Resources.registered.Clear();
 			_pendingLevel = null;
@@ -298,6 +302,19 @@ namespace UnityEngine
 			Time.deltaTime = Time.frameLength * Time.timeScale;
 			Time.time += Time.deltaTime;
 
+			Action[] answers = nextFrame.ToArray();
+			nextFrame.Clear();
+			foreach (Action answer in answers)
+			{
+				try
+				{
+					answer();
+				}
+				catch (Exception e)
+				{
+					Report(e);
+				}
+			}
 			foreach (MonoBehaviour b in Behaviours())
 			{
 				if (!b.started && IsActive(b))

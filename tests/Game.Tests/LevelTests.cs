@@ -410,6 +410,25 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
+	public void SignedInTheScoresGoToTheBoardsAtTheStartAndAWinsAchievementShowsItsBanner()
+	{
+		GooglePlayConnection.AllowConnection = true;
+		GooglePlayManager service = SA_Singleton<GooglePlayManager>.Instance;
+		service.LeaderBoards.Add(new GPLeaderBoard { Id = "LEADERBOARD_ID_1" });
+		PlayerProfile.CompleteLevel(0, 1, 3, 10f);
+		WinPrefab();
+		Player player = null;
+		BudObject bud = null;
+		Play(0, 0, () => { player = Creature(); bud = Bud(new Vector3(200f, 0f, 0f)); });
+		Assert.Contains(service.SubmittedScores, score => score.Key == "LEADERBOARD_ID_1");
+		Win(player, bud, 30).OnMenu();
+		Assert.Equal(new[] { "AchTutorCompleted" }, service.UnlockedAchievements);
+		// Shown once the menu is on.
+		Assert.True(EngineLoop.RunUntil(() => AchManager.instance.achievmentGui.gameObject.activeSelf, 300));
+		Assert.Equal("First steps", AchManager.instance.achievmentGui.title.text);
+	}
+
+	[Fact]
 	public void PauseStopsTheTimerResumeGoesOnRestartReloadsAndMenuLeaves()
 	{
 		PopupPrefab<PausePopup>(PopupTypes.PAUSE, p => { });

@@ -121,6 +121,9 @@ public class PurchaseTests : GameTest
 		Billing.SetProductPrice("world2", "$1.99", 199);
 		for (int i = 1; i <= 4; i++) Billing.SetProductPrice("ffenergypack" + i, "$0." + i + "9", i * 10 + 9);
 		StartOnMap();
+		// The store answers after the first map is built: the next map shows its prices.
+		SceneLoader.LoadScene(SceneType.MENU);
+		EngineLoop.RunFrames(2);
 		Assert.Equal("All worlds for $4.99", Lock(1).buttonText.text);
 		Assert.Equal("This world for $1.99", Lock(1).buttonText3.text);
 
@@ -130,9 +133,9 @@ public class PurchaseTests : GameTest
 		Assert.Equal("All worlds for ???", Lock(1).buttonText.text);
 		Assert.Equal("This world for ???", Lock(1).buttonText3.text);
 		Send(Top<MainMenuPopup>(), "OnFirefly");
+		EngineLoop.Frame();
 		Assert.Equal(new[] { "19", "29", "39", "49" }, Find<FireflyPopup>().prices.Select(p => p.text));
-		// The stand-in answers at once, while the shop is still opening: the fail popup is below it.
-		Assert.Equal(FAIL, Find<FailPopup>().titleText.text);
+		Assert.Equal(FAIL, Top<FailPopup>().titleText.text);
 	}
 
 	[Fact]
@@ -218,6 +221,7 @@ public class PurchaseTests : GameTest
 		Billing.QueuePurchaseOutcome("unlock", O.Bought);
 		MainMenuManager map = MainMenuManager.instance;
 		Send(popup, "OnPurchase");
+		EngineLoop.RunFrames(2);
 		Assert.True(Enumerable.Range(0, 6).All(w => PlayerProfile.GetCompletedLevelsForWorld(w).Length == 25));
 		Assert.True(EngineLoop.RunUntil(() => map == null && MainMenuManager.instance != null));
 
@@ -236,16 +240,19 @@ public class PurchaseTests : GameTest
 		Assert.False(menu.fireflyButton.activeSelf);
 
 		Send(menu, "OnFirefly");
+		EngineLoop.Frame();
 		FireflyPopup shop = Top<FireflyPopup>();
 		Assert.Equal(prices, shop.prices.Select(p => p.text));
 		Assert.All(shop.loadingWheels, w => Assert.False(w.activeSelf));
 		Send(shop, "OnProduct1");
+		EngineLoop.Frame();
 		Assert.Equal(FAIL, Top<FailPopup>().titleText.text);
 		Assert.Equal("7", menu.counterFF.text);
 		PopupManager.instance.HideCurrentPopup();
 
 		Billing.QueuePurchaseOutcome("ffenergypack1", O.Bought);
 		Send(shop, "OnProduct1");
+		EngineLoop.RunFrames(2);
 		Assert.Equal("25", menu.counterFF.text);
 		PopupManager.instance.HidePopup(shop);
 		Assert.True(menu.fireflyButton.activeSelf);
@@ -255,12 +262,24 @@ public class PurchaseTests : GameTest
 		Send(hoard, "OnFirefly");
 		Billing.QueuePurchaseOutcome("ffenergypack1", O.Bought);
 		Send(Top<FireflyPopup>(), "OnProduct1");
+		EngineLoop.RunFrames(2);
 		Assert.Equal("43", hoard.counterFF.text);
 		Assert.Equal("You need 7 more fireflies", hoard.mess.text);
 
 		Restart();
 		Assert.Equal(43, FireflyManager.instance.energy);
 		Assert.True(FireflyManager.isFireflyAvailable);
+	}
+
+	[Fact]
+	public void APackBoughtButNotYetGrantedBeforeTheStartIsGrantedAtTheStart()
+	{
+		SaveManager.SaveAndroidPurchItm("ffenergypack1", true);
+		Billing.Client.Inventory.Purchases.Add(new GooglePurchaseTemplate { SKU = "ffenergypack1" });
+		StartGame();
+		EngineLoop.RunFrames(3);
+		Assert.Equal(7 + 18, FireflyManager.instance.energy);
+		Assert.Empty(Billing.Client.Inventory.Purchases);
 	}
 
 	[Fact]
@@ -351,6 +370,7 @@ public class PurchaseTests : GameTest
 
 		Billing.QueuePurchaseOutcome("ffenergypack1", O.Bought);
 		PurchaseManager.MakePurchase("FFEnergyPack1");
+		EngineLoop.RunFrames(2);
 		AdNetworks.SetReady(Ad.IronSourceRewardedVideo);
 		Assert.False(Press(Win(), "OnReplay"));
 		offer = Top<MindFuckPopup>();
