@@ -2,9 +2,10 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Plays an object's animation clips by name on the Animation beside it. When a clip ends, the
-/// owner gets OnAnimEnded and OnStopAnimation by name: the owner is the nearest of this object
-/// and its parents with a script that has either message.
+/// Plays an object's animation clips by name on the Animation beside it. A clip whose end is
+/// waited for holds an animation event calling OnClipEnded there; then the owner gets
+/// OnAnimEnded and OnStopAnimation by name: the owner is the nearest of this object and its
+/// parents with a script that has either message.
 /// </summary>
 public class AnimationProxy : CustomBehaviour {
 	private const string ENDED_MESSAGE = "OnAnimEnded";
@@ -86,6 +87,15 @@ public class AnimationProxy : CustomBehaviour {
 			return;
 		}
 		_currentClip = null;
+	}
+
+	/// <summary>
+	/// The clip's end event; a clip played several times in a row ends after the last.
+	/// </summary>
+	void OnClipEnded() {
+		if (_timesLeft > 1) {
+			return;
+		}
 		GameObject owner = FindOwner();
 		if (owner != null) {
 			owner.SendMessage(ENDED_MESSAGE, SendMessageOptions.DontRequireReceiver);

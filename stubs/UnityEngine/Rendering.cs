@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not the engine itself): renderers, materials, meshes, text,
 // particles, animation, GUI and movies only hold or record their values; nothing is drawn.
+// Animation clips' events call their functions on the scripts as the clip's time passes them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -200,9 +201,18 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; }
 	}
 
+	public class AnimationEvent
+	{
+		public string functionName;
+		public float time;
+	}
+
 	public class AnimationClip : Object
 	{
 		public float length;
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+
+		public void AddEvent(AnimationEvent evt) { events.Add(evt); }
 	}
 
 	public class AnimationState
@@ -212,9 +222,13 @@ namespace UnityEngine
 		public float length;
 		public float speed = 1f;
 		public float time;
+		internal List<AnimationEvent> events = new List<AnimationEvent>();
 	}
 
-	/// <summary>Plays clips by name: a clip's time runs with the frames until its length is reached.</summary>
+	/// <summary>
+	/// Plays clips by name: a clip's time runs with the frames until its length is reached; as it
+	/// passes an event of the clip, the event's function is called on the object's scripts.
+	/// </summary>
 	public class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
@@ -226,7 +240,7 @@ namespace UnityEngine
 			_states = new Dictionary<string, AnimationState>();
 			foreach (AnimationState s in source._states.Values)
 			{
-				_states[s.name] = new AnimationState { name = s.name, enabled = s.enabled, length = s.length, speed = s.speed, time = s.time };
+				_states[s.name] = new AnimationState { name = s.name, enabled = s.enabled, length = s.length, speed = s.speed, time = s.time, events = s.events };
 			}
 		}
 
@@ -247,6 +261,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			this[newName].length = clip.length;
+			this[newName].events = new List<AnimationEvent>(clip.events);
 		}
 
 		public bool isPlaying
@@ -280,12 +295,19 @@ namespace UnityEngine
 
 		internal void Advance(float delta)
 		{
+			var passed = new List<string>();
 			foreach (AnimationState s in _states.Values)
 			{
 				if (!s.enabled) continue;
+				float from = s.time;
 				s.time += delta * s.speed;
 				if (s.time >= s.length || s.time < 0f) s.enabled = false;
+				foreach (AnimationEvent e in s.events)
+				{
+					if (s.speed > 0f ? from < e.time && e.time <= s.time : s.time <= e.time && e.time < from) passed.Add(e.functionName);
+				}
 			}
+			foreach (string function in passed) EngineLoop.Send(gameObject, function);
 		}
 	}
 

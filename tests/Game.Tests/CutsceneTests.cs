@@ -389,8 +389,8 @@ public class CutsceneTests : GameTest
 			cs.farFadeRenderer = Add<MeshRenderer>(go.transform);
 			(cs.boxCollider = go.AddComponent<BoxCollider>()).size = new Vector3(100f, 100f, 10f);
 			cs.boxCollider.enabled = false;
-			cs.cameraMove = LevelTests.Model(cs.cam.transform, "Take 001");
-			cs.cameraMove.GetComponent<Animation>()["Take 001"].length = 25f;
+			cs.cameraMove = LevelTests.Model(cs.cam.transform);
+			cs.cameraMove.GetComponent<Animation>().AddClip(LevelTests.Clip(25f), "Take 001");
 			cs.tutor = Child("Tutor", go.transform, default(Vector3), false);
 		});
 

@@ -65,11 +65,20 @@ public class LevelTests : GameTest
 		return go;
 	}
 
+	/// <summary>A clip whose end the code waits for: its end event is at its end, and at its start for a reverse play.</summary>
+	internal static AnimationClip Clip(float length)
+	{
+		AnimationClip clip = new AnimationClip { length = length };
+		clip.AddEvent(new AnimationEvent { functionName = "OnClipEnded", time = length });
+		clip.AddEvent(new AnimationEvent { functionName = "OnClipEnded", time = 0f });
+		return clip;
+	}
+
 	internal static AnimationProxy Model(Transform parent, params string[] clips)
 	{
 		GameObject go = Child("Model", parent, parent.position);
 		Animation anim = go.AddComponent<Animation>();
-		foreach (string clip in clips) anim.AddClip(new AnimationClip { length = 1f }, clip);
+		foreach (string clip in clips) anim.AddClip(Clip(1f), clip);
 		return go.AddComponent<AnimationProxy>();
 	}
 

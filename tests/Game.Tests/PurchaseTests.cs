@@ -90,12 +90,22 @@ public class PurchaseTests : GameTest
 			LockGUI lck = go.AddComponent<LockGUI>();
 			lck.buttonText = T(go); lck.buttonText2 = T(go); lck.buttonText3 = T(go); lck.title = T(go);
 			lck.button1 = C(go); lck.button2 = C(go); lck.button3 = C(go);
-			lck.lockAnims = Enumerable.Range(0, 6).Select(i => { GameObject a = C(go); a.SetActive(false); C(a, "glow"); a.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, "Open"); return a.AddComponent<AnimationProxy>(); }).ToArray();
+			lck.lockAnims = Enumerable.Range(0, 6).Select(i =>
+			{
+				GameObject a = C(go); a.SetActive(false); C(a, "glow");
+				Animation anim = a.AddComponent<Animation>(); // the open clip holds its end event, the shake none
+				anim.AddClip(LevelTests.Clip(1f), "Open"); anim.AddClip(new AnimationClip { length = 1f }, "Shake");
+				return a.AddComponent<AnimationProxy>();
+			}).ToArray();
+			LockButton body = C(go, "Body").AddComponent<LockButton>();
+			body.target = go; body.invoke = "OnLockTap";
+			body.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 100f;
 		});
 		EngineLoop.RegisterScene("MenuScene", () =>
 		{
 			new GameObject("Input").AddComponent<InputManager>();
 			GameObject g = new GameObject("Camera");
+			g.tag = "MainCamera"; g.AddComponent<Camera>(); g.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
 			CameraController cam = g.AddComponent<CameraController>();
 			cam.fadeRenderer = C(g).AddComponent<MeshRenderer>(); cam.fadeRendererSky = C(g).AddComponent<MeshRenderer>(); cam.labelCamera = C(g);
 			MenuGUI gui = (g = new GameObject("MenuGUI")).AddComponent<MenuGUI>();
@@ -166,6 +176,22 @@ public class PurchaseTests : GameTest
 		Assert.True(lck == null && Lock(1) == null);
 
 		Restart();
+		Assert.True(PlayerProfile.IsWorldUnlocked(1));
+	}
+
+	[Fact]
+	public void TappingALocksBodyLeavesItStandingAndAPaidPurchaseStillOpensIt()
+	{
+		MainMenuManager.EnableMainMenuOnLoad(false);
+		StartOnMap();
+		LockGUI lck = Lock(1);
+		MenuTests.Tap(lck.transform.Find("Body").gameObject);
+		Assert.True(lck && Lock(1) == lck);
+		Assert.False(PlayerProfile.IsWorldUnlocked(1));
+
+		Billing.QueuePurchaseOutcome("world2", O.Bought);
+		Send(lck, "OnDonateInd");
+		Assert.True(EngineLoop.RunUntil(() => lck == null && Lock(1) == null, 100));
 		Assert.True(PlayerProfile.IsWorldUnlocked(1));
 	}
 
