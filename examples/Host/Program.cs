@@ -1,7 +1,8 @@
 // The host's part of the start: Unity would load the first scene; this builds its objects (the
 // Preloader with the fields it reads, the achievement manager with its HUD, the resources
-// manager with its materials), runs frames until the Preloader has loaded the next scene, and
-// prints the loading text and the scene chosen. PLAYERPREFS_FILE names the saved progress.
+// manager with its materials, the solution manager), runs frames until the Preloader has loaded
+// the next scene, and prints the loading text and the scene chosen. PLAYERPREFS_FILE names the
+// saved progress.
 using System;
 using UnityEngine;
 
@@ -43,6 +44,7 @@ public static class Program
 				resources.worldMaterials[i] = new Material();
 			}
 			resources.levelObjectMaterials = new[] { new Material() };
+			managers.AddComponent<SolutionManager>();
 			UnityEngine.Object.DontDestroyOnLoad(managers);
 		});
 		Application.LoadLevel("Preloader");

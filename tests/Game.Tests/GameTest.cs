@@ -95,9 +95,13 @@ public abstract class GameTest : IDisposable
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	/// <summary>Runs the first scene as the host does, until the Preloader has chosen the next one.</summary>
+	/// <summary>
+	/// Registers the plane prefab that the host's solution manager puts in each level, then runs
+	/// the first scene as the host does, until the Preloader has chosen the next one.
+	/// </summary>
 	protected static string StartGame()
 	{
+		EngineLoop.Prefab("Prefabs/SolutionPlane", root => root.SetActive(false));
 		Program.StartFirstScene();
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName != null && Application.loadedLevelName != "Preloader"));
 		return Application.loadedLevelName;

@@ -474,12 +474,9 @@ public class LevelTests : GameTest
 	public void TheSolutionGhostIsBuiltFromTheLevelsSchemeAndShownOrHidden()
 	{
 		StartGame();
-		EngineLoop.Prefab("Prefabs/SolutionPlane", root => root.SetActive(false));
 		Material ghost = new Material();
 		EngineLoop.RegisterResource("Materials/BeamGhost", ghost);
-		GameObject holder = new GameObject("Solution");
-		SolutionManager solution = holder.AddComponent<SolutionManager>();
-		UnityEngine.Object.DontDestroyOnLoad(holder);
+		SolutionManager solution = SolutionManager.instance;
 		GameObject camera = null;
 		Play(0, 0, () => camera = new GameObject("SolutionCamera"));
 
@@ -499,7 +496,7 @@ public class LevelTests : GameTest
 		Assert.Equal(new[] { "PLAYER", "STAR", "STAR", "STAR", "BUD" }, Array.ConvertAll(SolutionEditor.LoadObjScheme(0, 0), o => o.objectType));
 		Assert.Empty(SolutionEditor.LoadBeamScheme(5, 24));
 
-		Transform plane = holder.transform.GetChild(0);
+		Transform plane = solution.transform.Find("SolutionPlane(Clone)");
 		solution.Enable(true);
 		Assert.True(plane.gameObject.activeSelf);
 		Assert.True(camera.activeSelf);
@@ -508,18 +505,22 @@ public class LevelTests : GameTest
 		Assert.False(camera.activeSelf);
 	}
 
+	/// <summary>The level's firefly spawner, its zone 1000 x 1000 around it.</summary>
+	static FireflySpawner Spawner()
+	{
+		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>());
+		FireflySpawner spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
+		BoxCollider zone = Child("Zone", spawner.transform).AddComponent<BoxCollider>();
+		zone.size = new Vector3(1000f, 10f, 1000f);
+		spawner.zoneCollider = zone;
+		return spawner;
+	}
+
 	[Fact]
 	public void TheFireflyButtonSpendsEnergyToSendAFireflyAndTheLabelFollows()
 	{
-		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>());
 		FireflySpawner spawner = null;
-		Play(0, 10, () =>
-		{
-			spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
-			BoxCollider zone = Child("Zone", spawner.transform).AddComponent<BoxCollider>();
-			zone.size = new Vector3(1000f, 10f, 1000f);
-			spawner.zoneCollider = zone;
-		});
+		Play(0, 10, () => spawner = Spawner());
 		int energy = FireflyManager.instance.energy;
 		Assert.True(energy > 0);
 		Assert.Equal(energy.ToString(), GameGUI.instance.fireflyEnergy.text);
@@ -534,5 +535,16 @@ public class LevelTests : GameTest
 		Assert.Equal(energy - 1, FireflyManager.instance.energy);
 		GameGUI.instance.OnFireflyUp();
 		Assert.Equal(1, zones);
+	}
+
+	[Fact]
+	public void AFireflyLetGoOverItsZoneShowsTheSolutionGhost()
+	{
+		Play(0, 0, () => Spawner());
+		GameGUI.instance.OnFirefly();
+		GameGUI.instance.OnFireflyUp();
+		EngineLoop.Frame();
+		Assert.True(SolutionManager.instance.transform.Find("SolutionPlane(Clone)").gameObject.activeSelf);
+		Assert.Equal(LayerMask.NameToLayer("Ghost"), GameObject.Find("SplineNode").layer);
 	}
 }
