@@ -67,11 +67,20 @@ public class LevelTests : GameTest
 		return go;
 	}
 
+	/// <summary>A clip whose end the code waits for: its end event is at its end, and at its start for a reverse play.</summary>
+	internal static AnimationClip Clip(float length)
+	{
+		AnimationClip clip = new AnimationClip { length = length };
+		clip.AddEvent(new AnimationEvent { functionName = "OnClipEnded", time = length });
+		clip.AddEvent(new AnimationEvent { functionName = "OnClipEnded", time = 0f });
+		return clip;
+	}
+
 	internal static AnimationProxy Model(Transform parent, params string[] clips)
 	{
 		GameObject go = Child("Model", parent, parent.position);
 		Animation anim = go.AddComponent<Animation>();
-		foreach (string clip in clips) anim.AddClip(new AnimationClip { length = 1f }, clip);
+		foreach (string clip in clips) anim.AddClip(Clip(1f), clip);
 		return go.AddComponent<AnimationProxy>();
 	}
 
@@ -460,6 +469,25 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
+	public void SignedInTheScoresGoToTheBoardsAtTheStartAndAWinsAchievementShowsItsBanner()
+	{
+		GooglePlayConnection.AllowConnection = true;
+		GooglePlayManager service = SA_Singleton<GooglePlayManager>.Instance;
+		service.LeaderBoards.Add(new GPLeaderBoard { Id = "LEADERBOARD_ID_1" });
+		PlayerProfile.CompleteLevel(0, 1, 3, 10f);
+		WinPrefab();
+		Player player = null;
+		BudObject bud = null;
+		Play(0, 0, () => { player = Creature(); bud = Bud(new Vector3(200f, 0f, 0f)); });
+		Assert.Contains(service.SubmittedScores, score => score.Key == "LEADERBOARD_ID_1");
+		Win(player, bud, 30).OnMenu();
+		Assert.Equal(new[] { "AchTutorCompleted" }, service.UnlockedAchievements);
+		// Shown once the menu is on.
+		Assert.True(EngineLoop.RunUntil(() => AchManager.instance.achievmentGui.gameObject.activeSelf, 300));
+		Assert.Equal("First steps", AchManager.instance.achievmentGui.title.text);
+	}
+
+	[Fact]
 	public void PauseStopsTheTimerResumeGoesOnRestartReloadsAndMenuLeaves()
 	{
 		PopupPrefab<PausePopup>(PopupTypes.PAUSE, p => { });
@@ -496,12 +524,9 @@ public class LevelTests : GameTest
 	public void TheSolutionGhostIsBuiltFromTheLevelsSchemeAndShownOrHidden()
 	{
 		StartGame();
-		EngineLoop.Prefab("Prefabs/SolutionPlane", root => root.SetActive(false));
 		Material ghost = new Material();
 		EngineLoop.RegisterResource("Materials/BeamGhost", ghost);
-		GameObject holder = new GameObject("Solution");
-		SolutionManager solution = holder.AddComponent<SolutionManager>();
-		UnityEngine.Object.DontDestroyOnLoad(holder);
+		SolutionManager solution = SolutionManager.instance;
 		GameObject camera = null;
 		Play(0, 0, () => camera = new GameObject("SolutionCamera"));
 
@@ -521,7 +546,7 @@ public class LevelTests : GameTest
 		Assert.Equal(new[] { "PLAYER", "STAR", "STAR", "STAR", "BUD" }, Array.ConvertAll(SolutionEditor.LoadObjScheme(0, 0), o => o.objectType));
 		Assert.Empty(SolutionEditor.LoadBeamScheme(5, 24));
 
-		Transform plane = holder.transform.GetChild(0);
+		Transform plane = solution.transform.Find("SolutionPlane(Clone)");
 		solution.Enable(true);
 		Assert.True(plane.gameObject.activeSelf);
 		Assert.True(camera.activeSelf);
@@ -530,18 +555,22 @@ public class LevelTests : GameTest
 		Assert.False(camera.activeSelf);
 	}
 
+	/// <summary>The level's firefly spawner, its zone 1000 x 1000 around it.</summary>
+	static FireflySpawner Spawner()
+	{
+		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>());
+		FireflySpawner spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
+		BoxCollider zone = Child("Zone", spawner.transform).AddComponent<BoxCollider>();
+		zone.size = new Vector3(1000f, 10f, 1000f);
+		spawner.zoneCollider = zone;
+		return spawner;
+	}
+
 	[Fact]
 	public void TheFireflyButtonSpendsEnergyToSendAFireflyAndTheLabelFollows()
 	{
-		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>());
 		FireflySpawner spawner = null;
-		Play(0, 10, () =>
-		{
-			spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
-			BoxCollider zone = Child("Zone", spawner.transform).AddComponent<BoxCollider>();
-			zone.size = new Vector3(1000f, 10f, 1000f);
-			spawner.zoneCollider = zone;
-		});
+		Play(0, 10, () => spawner = Spawner());
 		int energy = FireflyManager.instance.energy;
 		Assert.True(energy > 0);
 		Assert.Equal(energy.ToString(), GameGUI.instance.fireflyEnergy.text);
@@ -556,5 +585,16 @@ public class LevelTests : GameTest
 		Assert.Equal(energy - 1, FireflyManager.instance.energy);
 		GameGUI.instance.OnFireflyUp();
 		Assert.Equal(1, zones);
+	}
+
+	[Fact]
+	public void AFireflyLetGoOverItsZoneShowsTheSolutionGhost()
+	{
+		Play(0, 0, () => Spawner());
+		GameGUI.instance.OnFirefly();
+		GameGUI.instance.OnFireflyUp();
+		EngineLoop.Frame();
+		Assert.True(SolutionManager.instance.transform.Find("SolutionPlane(Clone)").gameObject.activeSelf);
+		Assert.Equal(LayerMask.NameToLayer("Ghost"), GameObject.Find("SplineNode").layer);
 	}
 }
