@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine (not the engine itself): the scene's objects and the frame
 // loop that calls the scripts' messages by name, runs coroutines and Invoke, delivers the
 // plugins' answers on the next frame, destroys objects at the end of the frame and loads the
-// scenes the host registered. The host and the tests
-// call Frame() to run one frame.
+// scenes the host registered. The host and the tests call Frame() to run one frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
