@@ -202,9 +202,10 @@ public class AndroidInAppPurchaseManager
 	{
 		EngineLoop.nextFrame.Add(() =>
 		{
-			if (action() != null)
+			Action<BillingResult> handler = action();
+			if (handler != null)
 			{
-				action()(result);
+				handler(result);
 			}
 		});
 	}
