@@ -21,10 +21,6 @@ public class FireflySpawner : CustomBehaviour {
 		SingleScript<GameGUI>.instance.SetFireflySpawner(this);
 	}
 
-	void OnDestroy() {
-		StopCarrying();
-	}
-
 	public void OnTouch() {
 		if (_firefly != null || FireflyManager.instance.energy <= 0) {
 			return;
@@ -33,7 +29,7 @@ public class FireflySpawner : CustomBehaviour {
 		GameObject go = (GameObject)Instantiate(Resources.Load(FIREFLY_PREFAB), transform.position, Quaternion.identity);
 		_firefly = go.GetComponent<FireflyController>();
 		_isCarrying = true;
-		SingleScript<InputManager>.instance.TouchMoved_Event += CarryHandler;
+		SingleScript<InputManager>.instance.HandTouchTo(_firefly);
 		if (FireflyEnable_Event != null) {
 			FireflyEnable_Event(_firefly);
 		}
@@ -43,7 +39,6 @@ public class FireflySpawner : CustomBehaviour {
 		if (!_isCarrying) {
 			return;
 		}
-		StopCarrying();
 		LetGo();
 	}
 
@@ -51,22 +46,10 @@ public class FireflySpawner : CustomBehaviour {
 	/// The firefly let go, from the button or carried again: over the zone it reaches the zone.
 	/// </summary>
 	public void LetGo() {
+		_isCarrying = false;
 		if (IsInZone(_firefly.transform.position) && MoveToZone_Event != null) {
 			MoveToZone_Event();
 		}
-	}
-
-	private void CarryHandler(iPhoneTouch t) {
-		if (_firefly != null) {
-			_firefly.OnTouchMoved(t, true);
-		}
-	}
-
-	private void StopCarrying() {
-		if (_isCarrying && !SingleScript<InputManager>.isNull && SingleScript<InputManager>.instance != null) {
-			SingleScript<InputManager>.instance.TouchMoved_Event -= CarryHandler;
-		}
-		_isCarrying = false;
 	}
 
 	/// <summary>

@@ -74,6 +74,17 @@ public class InputManager : SingleScript<InputManager> {
 			FreeButton();
 	}
 
+	/// <summary>
+	/// The touch on a button goes on as a touch begun on the listener: a firefly sent from its
+	/// button follows the finger that pressed it. The button still ends with the touch.
+	/// </summary>
+	public void HandTouchTo(InputListener listener) {
+		if (_isGuiTouch) {
+			_isGuiTouch = false;
+			_touchedListener = listener;
+		}
+	}
+
 	void Update() {
 		int count = iPhoneInput.touches == null ? 0 : System.Math.Min(iPhoneInput.touchCount, iPhoneInput.touches.Length);
 
@@ -197,18 +208,18 @@ public class InputManager : SingleScript<InputManager> {
 		RaycastHit hit;
 		Cast(t.position, out hit);
 
-		if (_isGuiTouch) {
-			_isGuiTouch = false;
-			GolButton button = _touchedButton;
-			_touchedButton = null;
-			if (button == null)
-				return;
-			// Released on the button it presses it; elsewhere, or cancelled, it only lets it go.
+		GolButton button = _touchedButton;
+		_touchedButton = null;
+		// Released on the button it presses it; elsewhere, or cancelled, it only lets it go.
+		if (button != null) {
 			if (t.phase == TouchPhase.Ended && ButtonOf(hit) == button && Allowed(button)) {
 				button.OnTouchUp();
 			}
 			if (button)
 				button.OnFree();
+		}
+		if (_isGuiTouch) {
+			_isGuiTouch = false;
 			return;
 		}
 

@@ -203,7 +203,7 @@ public class MainMenuWorldItem : CustomBehaviour
 	{
         qHelper.enabledPreset.gameObject.SetActive(val);
 
-        mainSun.SetActive(val);
+        mainSun.SetActive(val && PlayerProfile.IsWorldFull(number) && CSCompleteWorld.worldCompleted == OpenWorld.NONE);
        
         for (int i = 0; i < 25; i++)
         {

@@ -220,14 +220,13 @@ public class CutsceneTests : GameTest
 		Assert.True(Shown(steps[0]));
 		MenuTests.Tap(player.transform.Find("PlayerCollider").gameObject, 30);
 
-		// The firefly comes: the button and the zone go; 7-2's hint stands over the firefly and
-		// follows it until its hide delay; 7-3 explains, and 5 s on 7-4 brings the button back.
-		MenuTests.Tap(GameGUI.instance.fireflyButton, 0);
+		// The firefly comes, dragged from the button and let go off the zone in one touch: it stays
+		// there; the button and the zone go; 7-2's hint stands over the firefly and follows it
+		// until its hide delay; 7-3 explains, and 5 s on 7-4 brings the button back.
+		MenuTests.Drag(MenuTests.ScreenOf(GameGUI.instance.fireflyButton), new Vector2(40f, 0f), 3);
 		FireflyController firefly = (FireflyController)UnityEngine.Object.FindObjectOfType(typeof(FireflyController));
 		Assert.False(GameGUI.instance.fireflyButton.activeSelf || spawner.zoneCollider.enabled);
 		Assert.True(Shown(steps[1]) && Shown(steps[2]) && !Shown(steps[0]));
-		// Let go off the zone, it stays there.
-		MenuTests.Drag(MenuTests.ScreenOf(firefly.gameObject), new Vector2(40f, 0f), 3);
 		Vector3 hint = steps[1].resources.modelObject.transform.position;
 		Assert.Equal(-80f, firefly.transform.position.x, 2);
 		Assert.Equal(firefly.transform.position, new Vector3(hint.x, firefly.transform.position.y, hint.z));

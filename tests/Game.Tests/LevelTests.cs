@@ -555,44 +555,52 @@ public class LevelTests : GameTest
 		Assert.False(camera.activeSelf);
 	}
 
-	/// <summary>The level's firefly spawner, its zone 1000 x 1000 around it.</summary>
+	/// <summary>The level's firefly spawner under the firefly button; its zone is 200 x 200, 400 to the right.</summary>
 	static FireflySpawner Spawner()
 	{
-		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>());
+		EngineLoop.Prefab("Prefabs/Firefly", root => root.AddComponent<FireflyController>().gameObject.AddComponent<BoxCollider>().size = Vector3.one * 40f);
 		FireflySpawner spawner = new GameObject("Spawner").AddComponent<FireflySpawner>();
-		BoxCollider zone = Child("Zone", spawner.transform).AddComponent<BoxCollider>();
-		zone.size = new Vector3(1000f, 10f, 1000f);
+		spawner.transform.position = new Vector3(-200f, 0f, -300f);
+		BoxCollider zone = Child("Zone", spawner.transform, new Vector3(200f, 0f, -300f)).AddComponent<BoxCollider>();
+		zone.size = new Vector3(200f, 10f, 200f);
 		spawner.zoneCollider = zone;
 		return spawner;
 	}
 
 	[Fact]
-	public void TheFireflyButtonSpendsEnergyToSendAFireflyAndTheLabelFollows()
+	public void TheFireflyButtonSpendsEnergyToSendAFireflyThatStaysWhereItIsLetGoOffItsZone()
 	{
 		FireflySpawner spawner = null;
 		Play(0, 10, () => spawner = Spawner());
 		int energy = FireflyManager.instance.energy;
 		Assert.True(energy > 0);
 		Assert.Equal(energy.ToString(), GameGUI.instance.fireflyEnergy.text);
-		FireflyController firefly = null;
 		int zones = 0;
-		spawner.FireflyEnable_Event += c => firefly = c;
 		spawner.MoveToZone_Event += () => zones++;
 
-		GameGUI.instance.OnFirefly();
-		Assert.NotNull(firefly);
+		// Pressed and dragged in one touch, the firefly follows the finger and stays off the zone.
+		MenuTests.Drag(MenuTests.ScreenOf(GameGUI.instance.fireflyButton), new Vector2(50f, 0f), 4);
+		FireflyController firefly = (FireflyController)UnityEngine.Object.FindObjectOfType(typeof(FireflyController));
+		Assert.Equal(new Vector3(0f, 0f, -300f), firefly.transform.position);
 		Assert.Equal((energy - 1).ToString(), GameGUI.instance.fireflyEnergy.text);
 		Assert.Equal(energy - 1, FireflyManager.instance.energy);
-		GameGUI.instance.OnFireflyUp();
+		Assert.Equal(0, zones);
+
+		// A drag elsewhere leaves it there; carried again it moves once per finger move, onto the zone.
+		MenuTests.Drag(new Vector2(640f, 600f), new Vector2(40f, 0f), 3);
+		Assert.Equal(new Vector3(0f, 0f, -300f), firefly.transform.position);
+		MenuTests.Drag(MenuTests.ScreenOf(firefly.gameObject), new Vector2(50f, 0f), 4);
+		Assert.Equal(new Vector3(200f, 0f, -300f), firefly.transform.position);
 		Assert.Equal(1, zones);
 	}
 
 	[Fact]
 	public void AFireflyLetGoOverItsZoneShowsTheSolutionGhost()
 	{
+		// The first level shows the firefly button once level 7 is done.
+		PlayerProfile.CompleteLevel(0, 6, 3, 10f);
 		Play(0, 0, () => Spawner());
-		GameGUI.instance.OnFirefly();
-		GameGUI.instance.OnFireflyUp();
+		MenuTests.Drag(MenuTests.ScreenOf(GameGUI.instance.fireflyButton), new Vector2(100f, 0f), 4);
 		EngineLoop.Frame();
 		Assert.True(SolutionManager.instance.transform.Find("SolutionPlane(Clone)").gameObject.activeSelf);
 		Assert.Equal(LayerMask.NameToLayer("Ghost"), GameObject.Find("SplineNode").layer);

@@ -287,6 +287,8 @@ public class MenuTests : GameTest
 		Assert.Equal(1, Map.currentWorldNum);
 		Assert.Equal(Map[1].remoteness, Cam.position);
 		Assert.True(WorldView);
+		// Of the current world and its neighbours, only the full world 1 shows its sun.
+		Assert.Equal(new[] { true, false, false, false, false, false }, Enumerable.Range(0, 6).Select(w => Map[w].mainSun.activeSelf));
 		for (int w = 0; w < 6; w++) Assert.Equal(w == 0 || w == 2, Map[w].lockScript == null);
 		MainMenuLevelItem[] items = Map[1].levelItems;
 		for (int k = 0; k < 25; k++)
