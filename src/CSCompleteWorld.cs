@@ -76,6 +76,7 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld>
 		else
 		{
 			CameraController.instance.SetUp(false);
+			MainMenuManager.instance.SwitchWorldsParticles();
 
 			InputManager.instance.SetEnable(true);
 			MenuGUI.instance.Show();

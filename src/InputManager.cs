@@ -148,9 +148,14 @@ public class InputManager : SingleScript<InputManager> {
 		_isGuiTouch = _touchedButton != null;
 
 		if (_isGuiTouch) {
-			if (Allowed(_touchedButton))
-				_touchedButton.OnTouchDown();
-			else
+			GolButton button = _touchedButton;
+			if (Allowed(button)) {
+				button.OnTouchDown();
+				// Let go inside its own press (SetEnable(false)), it switched its pressed body on
+				// after that: let it go again.
+				if (_touchedButton != button && button)
+					button.OnFree();
+			} else
 				_touchedButton = null;
 			return;
 		}

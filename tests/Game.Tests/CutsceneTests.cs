@@ -234,6 +234,7 @@ public class CutsceneTests : GameTest
 		Assert.False(Shown(steps[1]));
 		Run(100);
 		Assert.True(Shown(steps[3]) && !Shown(steps[2]) && GameGUI.instance.fireflyButton.activeSelf);
+		Assert.True(GameGUI.instance.fireflyButton.transform.Find("button_body").gameObject.activeSelf);
 		// Carried and let go over the zone: the last step shows, the zone is back and input on.
 		MenuTests.Drag(MenuTests.ScreenOf(firefly.gameObject), new Vector2(40f, 10f), 10);
 		Assert.True(Shown(steps[4]) && !Shown(steps[3]) && spawner.zoneCollider.enabled);
@@ -365,6 +366,12 @@ public class CutsceneTests : GameTest
 		((CompleteGamePopup)PopupManager.instance.currentPopup).OnOK();
 		Assert.True(at(5));
 		Assert.Equal(5, MainMenuManager.instance.currentWorldNum);
+
+		// The last world completed without its stars: once it ends, the full world 5 shows its sun.
+		for (int world = 1; world < 6; world++)
+			for (int level = 0; level < 25; level++) PlayerProfile.CompleteLevel(world, level, world < 5 ? 3 : 1, 10f);
+		menu(5, OpenWorld.JUST_MOVE);
+		Assert.True(MainMenuManager.instance[4].mainSun.activeSelf && !MainMenuManager.instance[5].mainSun.activeSelf);
 	}
 
 	[Fact]
