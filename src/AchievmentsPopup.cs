@@ -28,7 +28,12 @@ public class AchievmentsPopup : PopupBase {
     void Recreate(GP_AchievementResult result) {
         GooglePlayManager.ActionAchievementUpdated -= Recreate;
         removed = true;
-        // Configure instantiates fresh buttons without removing the ones already under parent.
+        // The buttons already under parent give way to the fresh ones Configure instantiates.
+        foreach (Transform child in parent) {
+            if (child.GetComponent<AchievmentButton>()) {
+                Destroy(child.gameObject);
+            }
+        }
         Configure();
     }
 

@@ -141,7 +141,7 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld>
 				{
 					// Once the world is full, the current level moves on to the first level of the
 					// next world.
-					NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(worldNumber + 1, 0);
+					NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(worldNumber, 0);
 				}
 				curWorld.prev.SwitchLevelsOff();
 				curWorld.SwitchLevelsOn();

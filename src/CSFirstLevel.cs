@@ -161,7 +161,7 @@ public class CSFirstLevel : CustomBehaviour
 		// Waits one frame so that all stars start moving together.
 		yield return null;
 		float scaleLength = 0.45f;
-		float rotLength = - BudObject.FIN_STAR_ROT[index];
+		float rotLength = BudObject.FIN_STAR_ROT[index];
 		while(true)
 		{
 			firstPos += firstDir * speed * Time.deltaTime;

@@ -925,12 +925,17 @@ public class CameraController : SingleScript<CameraController>
 	{
 		// Velocity is proportional to the remaining offset from _oldWorldPos and is recomputed
 		// every frame, so the motion eases out. It stops as soon as x is back within
-		// [lastWorld.remoteness.x, 0], not at _oldWorldPos.
+		// [lastWorld.remoteness.x, 0], not at _oldWorldPos; within a unit of _oldWorldPos it snaps
+		// there, since the easing alone never reaches a target on that boundary.
 		float factor = (_oldWorldPos - transform.position.x) * WORLD_BACK_SCROLL_SPEED;
 		
 		while (transform.position.x > 0f || transform.position.x < MainMenuManager.instance.lastWorld.remoteness.x)
 		{
 			transform.position += new Vector3(factor * Time.deltaTime, 0f, 0f);
+			if (Mathf.Abs(_oldWorldPos - transform.position.x) < 1f)
+			{
+				transform.position = new Vector3(_oldWorldPos, transform.position.y, transform.position.z);
+			}
 			
 			factor = (_oldWorldPos - transform.position.x) * WORLD_BACK_SCROLL_SPEED;
 			

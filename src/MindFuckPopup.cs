@@ -67,8 +67,11 @@ public class MindFuckPopup : PopupBase
 		{
 			{"Level: ", ValuesConverter.LevelName(PlayerProfile.currentLevel.Key + 1, PlayerProfile.currentLevel.Value + 1)},
 		};
-		// Logged on every close, including after OK.
-		AnalyticsManager.LogEventWithArgs("VideoAd Skip (new)", parametrs2);
+		// Logged only when the video was not accepted.
+		if(!_videoHasShown)
+		{
+			AnalyticsManager.LogEventWithArgs("VideoAd Skip (new)", parametrs2);
+		}
 
 		if(_lastAction != null)
 		{

@@ -47,8 +47,10 @@ public class SoundManager : NonScriptableSingleton<SoundManager> {
     public static void ClearSounds() { NonScriptableSingleton<SoundManager>.instance._sounds.Clear(); }
 
     public static void RemoveSoud(SoundHelper soundObject) {
-        // Throws if the sender is no longer tracked, e.g. after a scene change cleared the map.
-        NonScriptableSingleton<SoundManager>.instance._sounds[soundObject.sender].Remove(soundObject.key);
+        // A sender no longer tracked (the map was cleared, e.g. by a scene change) has nothing to remove.
+        if (NonScriptableSingleton<SoundManager>.instance._sounds.ContainsKey(soundObject.sender)) {
+            NonScriptableSingleton<SoundManager>.instance._sounds[soundObject.sender].Remove(soundObject.key);
+        }
         GameObject.Destroy(soundObject.gameObject);
     }
 

@@ -62,7 +62,7 @@ public class TutorDirectionHelper : CustomBehaviour {
                 SingleScript<Player>.instance.initialBeam.reflection :
                 SingleScript<Player>.instance.initialBeam;
 
-            var nextBeam = baseBeam.reflection;
+            var nextBeam = baseBeam != null ? baseBeam.reflection : null;
             if (nextBeam == null) {
                 tutorStep.Hide();
                 return;

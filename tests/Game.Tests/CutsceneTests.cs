@@ -82,7 +82,7 @@ public class CutsceneTests : GameTest
 		Player player = null;
 		MirrorObject mirror = null;
 		BudObject bud = null;
-		TutorialStep a1 = null, remind = null, a2 = null, b1 = null, b2 = null, c1 = null;
+		TutorialStep a1 = null, remind = null, a2 = null, b1 = null, b2 = null, c1 = null, d = null;
 		LevelTests.Load(0, 2, () =>
 		{
 			player = LevelTests.Creature();
@@ -101,9 +101,13 @@ public class CutsceneTests : GameTest
 			c1 = Step(null, "C1");
 			c1.resources.showDelay = 1f;
 			Set<TutorialSetDefault>(C.AFTER_ACTIVATION, c1).activationHelper = bud.gameObject;
+			Set<TutorialSetDefault>(C.INSTANTLY, d = Step(null, "D"));
 		});
 		Transform hand1 = Hand(a1, V(100f, -100f), false), hand2 = Hand(a2, V(50f, 150f), true);
+		Hand(d, V(50f, 150f), true).GetComponent<TutorDirectionHelper>().isDoubleMirror = true;
 		EngineLoop.Frame();
+		// A hand along the second reflection hides while the beam has no first one.
+		Assert.False(d.isActive);
 		// At once A: its hand stands on the creature along the beam, turned to the right.
 		Assert.True(Shown(a1) && a1.isActive && !Shown(b1) && !Shown(c1));
 		Assert.Equal(Vector3.zero, hand1.position);
@@ -290,6 +294,8 @@ public class CutsceneTests : GameTest
 		// halo has died, 0.75 s later.
 		Run(120);
 		Assert.Equal(bud.starPlaces[2].position, last.position);
+		Assert.True(EngineLoop.RunUntil(() => last.position != bud.starPlaces[2].position));
+		Assert.InRange(last.rotation.eulerAngles.y, 325f, 335f);
 		Assert.True(EngineLoop.RunUntil(() => last.localScale == Vector3.one, 200));
 		for (int i = 0; i < 3; i++) Assert.Equal(places[i], cs.stars[i].transform.position);
 		Assert.Equal(Quaternion.identity, last.rotation);
@@ -372,6 +378,12 @@ public class CutsceneTests : GameTest
 			for (int level = 0; level < 25; level++) PlayerProfile.CompleteLevel(world, level, world < 5 ? 3 : 1, 10f);
 		menu(5, OpenWorld.JUST_MOVE);
 		Assert.True(MainMenuManager.instance[4].mainSun.activeSelf && !MainMenuManager.instance[5].mainSun.activeSelf);
+
+		// Flying on from a full world to the unlocked next one makes its first level current.
+		PlayerProfile.instance.SetWorldBought(1, false);
+		menu(0, OpenWorld.JUST_MOVE);
+		Assert.True(EngineLoop.RunUntil(() => PlayerProfile.currentLevel.Value == 0, 200));
+		Assert.Equal(new KeyValuePair<int, int>(1, 0), PlayerProfile.currentLevel);
 	}
 
 	[Fact]

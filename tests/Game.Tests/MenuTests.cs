@@ -520,6 +520,13 @@ public class MenuTests : GameTest
 		// Resetting progress through the info and confirm popups restarts at the opening scene.
 		CameraController.instance.OutZoom();
 		Run();
+		// Signed in, the reloaded map synced the achievements: an update rebuilds the open grid in place.
+		Press("OnGameCenter");
+		achs = Top<AchievmentsPopup>();
+		AchManager.instance.UpdateAchievement("AchSPOTLIGHT_ICE");
+		Run(2);
+		Assert.Equal(all.Length, achs.parent.childCount);
+		Press("OnBack");
 		Press("OnSettings", "OnProgressInfo", "OnReset", "OnOK");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "CSOpening", 200));
 		Restart();

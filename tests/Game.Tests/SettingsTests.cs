@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class SettingsTests : GameTest
@@ -26,6 +27,12 @@ public class SettingsTests : GameTest
 		StartGame();
 		SoundManager.Init();
 		Assert.True(SoundManager.CanPlaySounds);
+		// A sound that ends after the sounds were cleared is still removed.
+		EngineLoop.RegisterResource("Sounds/BudOff", new AudioClip { length = 0.1f });
+		SoundManager.PlaySound("BudOff");
+		SoundManager.ClearSounds();
+		EngineLoop.RunFrames(10);
+		Assert.Null(GameObject.Find("SoundObject"));
 		SoundManager.SwitchSounds(false);
 		SoundManager.SwitchMusic(false);
 
