@@ -508,7 +508,7 @@ public class CameraController : SingleScript<CameraController>
 	
 	public void ZoomToCurrent()
 	{
-		if (MainMenuManager.instance.currentWorldNum == (int)PlayerProfile.currentLevel.Key && !PlayerProfile.isGameDone)
+		if (MainMenuManager.instance.currentWorldNum == PlayerProfile.currentLevel.Key && !PlayerProfile.isGameDone)
 		{
 			if (MainMenuManager.instance.currentWorldNum > 0 && !PlayerProfile.IsWorldUnlocked(MainMenuManager.instance.currentWorldNum))
 			{

@@ -84,7 +84,7 @@ public class MainMenuLevelItem : InputListener
 				
 				if (starRoot != null) {
 					if (i < count && starRoot.childCount == 0) {
-						GameObject startItem = (GameObject)Instantiate (starItemPrefab, starRoot.position, starRoot.localRotation);
+						GameObject startItem = Instantiate (starItemPrefab, starRoot.position, starRoot.localRotation);
 						startItem.name = starRoot.name + "_StarItem";
 						startItem.transform.parent = starRoot;
 					} else if (i >= count && starRoot.childCount != 0) {
