@@ -49,7 +49,7 @@ public class MainMenuWorldItem : CustomBehaviour
     { 
         get
         {
-            return  new Vector3(transform.position.x, 0, 1133);
+            return  new Vector3(transform.position.x, CameraController.Y_POS_REMOTENESS, CameraController.Z_POS_REMOTENESS);
         }
     }
 
@@ -57,7 +57,7 @@ public class MainMenuWorldItem : CustomBehaviour
     {
         get
         {
-            return  new Vector3(transform.position.x, 0, 550); 
+            return  new Vector3(transform.position.x, 0, CameraController.Z_POS_ZOOM_MAX); 
         }
     }
  
@@ -96,9 +96,9 @@ public class MainMenuWorldItem : CustomBehaviour
 
 	private void CreateLevels ()
 	{
-		_levelItems = new MainMenuLevelItem[25];
+		_levelItems = new MainMenuLevelItem[PlayerProfile.LEVEL_PER_WORLD_AMOUNT];
 		string path = MainMenuManager.GetPath();
-		for (int i = 0; i < 25; i++) {
+		for (int i = 0; i < PlayerProfile.LEVEL_PER_WORLD_AMOUNT; i++) {
 			string objectName = "LevelItem_" + (i + 1);
 			
 			Vector3 levelPosition = _levelItemsRoots [i].position;
@@ -168,7 +168,7 @@ public class MainMenuWorldItem : CustomBehaviour
 	/// </summary>
 	public void SwitchLevelsOn ()
 	{
-		for (int i = 0; i < 25; i++) {
+		for (int i = 0; i < PlayerProfile.LEVEL_PER_WORLD_AMOUNT; i++) {
 			if (NonScriptableSingleton<PlayerProfile>.instance[number][i].levelState != LevelState.CLOSED) {
 				_levelItems [i].collider.enabled = true;
 				_levelItems [i].levelInfo.SetActive (true);
@@ -178,7 +178,7 @@ public class MainMenuWorldItem : CustomBehaviour
 	
 	public void SwitchLevelsOff ()
 	{
-		for (int i = 0; i < 25; i++) {
+		for (int i = 0; i < PlayerProfile.LEVEL_PER_WORLD_AMOUNT; i++) {
 			_levelItems [i].collider.enabled = false;
 			_levelItems [i].levelInfo.SetActive (false);
 		}
@@ -205,7 +205,7 @@ public class MainMenuWorldItem : CustomBehaviour
 
         mainSun.SetActive(val && PlayerProfile.IsWorldFull(number) && CSCompleteWorld.worldCompleted == OpenWorld.NONE);
        
-        for (int i = 0; i < 25; i++)
+        for (int i = 0; i < PlayerProfile.LEVEL_PER_WORLD_AMOUNT; i++)
         {
             _levelItems [i].gameObject.SetActive (val);
         }

@@ -23,7 +23,7 @@ public class SoundHelper : CustomBehaviour {
         _audio.playOnAwake = false;
         // Volume is reset only on Awake, so a faded helper keeps zero volume when reused unless
         // set elsewhere.
-        _audio.volume = 1.0f;
+        _audio.volume = SoundManager.SOUND_VOLUME;
     }
 
     public void PlaySound(object sender, string key, AudioClip sound, bool loopPlay = false) {
