@@ -122,7 +122,7 @@ public class CameraController : SingleScript<CameraController>
 		StartCoroutine(FadeUp());
 	}
 	
-	private void TouchBeganHandler(iPhoneTouch tyc, RaycastHit hit)
+	private void TouchBeganHandler(iPhoneTouch touch, RaycastHit hit)
 	{
 		_wasMulti = false;
 		
@@ -147,7 +147,7 @@ public class CameraController : SingleScript<CameraController>
 		}
 	}
 	
-	private void TouchMovedHandler(iPhoneTouch tyc)
+	private void TouchMovedHandler(iPhoneTouch touch)
 	{
 		// After any two-finger touch, single-touch moves and ends are ignored until the next
 		// single TouchBegan clears _wasMulti.
@@ -173,33 +173,33 @@ public class CameraController : SingleScript<CameraController>
 				}
 				
 				Vector3 pos = transform.position;
-				transform.position = new Vector3(pos.x + tyc.deltaPosition.x * _curTouchCoef, pos.y, pos.z);
+				transform.position = new Vector3(pos.x + touch.deltaPosition.x * _curTouchCoef, pos.y, pos.z);
 				UpdateSkyFadeTouch();
 			}
 			else
 			{
 				Vector3 pos = transform.position;
-				pos.x += tyc.deltaPosition.x * _xLocalTouchCoef;
-				pos.y -= tyc.deltaPosition.y * _yLocalTouchCoef;
+				pos.x += touch.deltaPosition.x * _xLocalTouchCoef;
+				pos.y -= touch.deltaPosition.y * _yLocalTouchCoef;
 				// The damping is taken from the proposed position, and then the step is redone
 				// from the current position with the damped coefficients.
 				if (ClampTouchFator(pos))
 				{
 					pos = transform.position;
-					pos.x += tyc.deltaPosition.x * _xLocalTouchCoef;
-					pos.y -= tyc.deltaPosition.y * _yLocalTouchCoef;
+					pos.x += touch.deltaPosition.x * _xLocalTouchCoef;
+					pos.y -= touch.deltaPosition.y * _yLocalTouchCoef;
 				}
 				transform.position = pos;
 				
 				// This is a pixel delta that later serves as the inertia duration in seconds.
 				// TouchEndedHandler caps it at SMOOTH_TIME_LIMIT.
-				_smoothMoveTime = tyc.deltaPosition.magnitude;
-				_lastDelta = tyc.deltaPosition;
+				_smoothMoveTime = touch.deltaPosition.magnitude;
+				_lastDelta = touch.deltaPosition;
 			}
 		}
 	}
 	
-	private void TouchEndedHandler(iPhoneTouch tyc)
+	private void TouchEndedHandler(iPhoneTouch touch)
 	{
 		if (!_isViewChanging && !_wasMulti)
 		{

@@ -84,12 +84,12 @@ public class MainMenuLevelItem : InputListener
 				
 				if (starRoot != null) {
 					if (i < count && starRoot.childCount == 0) {
-						GameObject startItem = Instantiate (starItemPrefab, starRoot.position, starRoot.localRotation);
-						startItem.name = starRoot.name + "_StarItem";
-						startItem.transform.parent = starRoot;
+						GameObject starItem = Instantiate (starItemPrefab, starRoot.position, starRoot.localRotation);
+						starItem.name = starRoot.name + "_StarItem";
+						starItem.transform.parent = starRoot;
 					} else if (i >= count && starRoot.childCount != 0) {
-						Transform continiousStartItem = starRoot.GetChild (0);
-						Destroy (continiousStartItem.gameObject);	
+						Transform starItem = starRoot.GetChild (0);
+						Destroy (starItem.gameObject);	
 					}
 				} else {
 					Debug.LogError ("Can't fing star root: " + starRootName + ", " + _worldId);	

@@ -24,15 +24,14 @@ public static class SysCommon
 			var pckManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 			var installedPackages = pckManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
 
-			// Holds the package count, despite the variable name.
-			int bytes = installedPackages.Call<int>("size");
+			int packageCount = installedPackages.Call<int>("size");
 
-			for (int i = 0; i < bytes; i++)
+			for (int i = 0; i < packageCount; i++)
 			{
 				var pckInfo = installedPackages.Call<AndroidJavaObject>("get", i);
-				string ssbltIDwanted = pckInfo.Get<string>("packageName");
+				string packageName = pckInfo.Get<string>("packageName");
 
-				if (ssbltIDwanted.CompareTo(package) == 0)
+				if (packageName.CompareTo(package) == 0)
 				{
 					result = true;
 					break;
