@@ -114,8 +114,7 @@ public class BeamObject : CustomBehaviour
 	private void Start()
 	{
 		// Only beams emitted by these object types play the spawn sound.
-		bool flag = this.sourceObject.objectType == LevelObjectTypes.STAR || this.sourceObject.objectType == LevelObjectTypes.COLLECTOR || this.sourceObject.objectType == LevelObjectTypes.PRISM || this.sourceObject.objectType == LevelObjectTypes.HOARDER;
-		if (flag)
+		if (this.sourceObject.objectType == LevelObjectTypes.STAR || this.sourceObject.objectType == LevelObjectTypes.COLLECTOR || this.sourceObject.objectType == LevelObjectTypes.PRISM || this.sourceObject.objectType == LevelObjectTypes.HOARDER)
 		{
 			SoundManager.PlaySound("RayBorn", false);
 		}

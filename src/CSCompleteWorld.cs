@@ -105,7 +105,7 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld>
 		}
 
 		MainMenuWorldItem curWorld = MainMenuManager.instance.currentWorld;
-		int worldNumber = (int)curWorld.number;
+		int worldNumber = curWorld.number;
 
 		// The sky fades in only when the previous world is full and this one is not yet full.
 		_needFade = PlayerProfile.IsWorldFull(worldNumber - 1) && !PlayerProfile.IsWorldFull(worldNumber);
