@@ -264,9 +264,9 @@ public class BeamObject : CustomBehaviour
 		if (this._currentRecieverHolder != null)
 		{
 			this._hasTargetChanged = true;
-			BeamRecieverHolder currentRecieverHolder = this._currentRecieverHolder;
+			BeamRecieverHolder previousHolder = this._currentRecieverHolder;
 			this._currentRecieverHolder = null;
-			currentRecieverHolder.reciever.OnLostBeam(this);
+			previousHolder.reciever.OnLostBeam(this);
 		}
 		this._endHalo.CleanUp();
 		this._beamRenderNode.CleanUp();
@@ -339,11 +339,11 @@ public class BeamObject : CustomBehaviour
 					((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PartsIce"), base.transform.position, base.transform.rotation)).transform.parent = this._beamColliderTransform;
 				}
 			}
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/BeamCollider"), base.transform.position, base.transform.rotation);
+			GameObject additionalCollider = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/BeamCollider"), base.transform.position, base.transform.rotation);
 			// Non-NORMAL beams carry an extra collider that other beams can hit, parented under
 			// the main collider so it follows it.
-			gameObject.GetComponent<ReceivingBeam>().SetUp(type, this);
-			this._additionalBeamColliderTransform = gameObject.transform;
+			additionalCollider.GetComponent<ReceivingBeam>().SetUp(type, this);
+			this._additionalBeamColliderTransform = additionalCollider.transform;
 			this._additionalBeamColliderTransform.parent = this._beamColliderTransform;
 		}
 		// Must come after RayType and Colour are set, because the mask depends on both.
@@ -360,18 +360,18 @@ public class BeamObject : CustomBehaviour
 		if (Physics.Raycast(this._startPoint, direction, out currentHitInfo, float.PositiveInfinity, this._rayCastMask))
 		{
 			this._currentHitInfo = currentHitInfo;
-			BeamRecieverHolder component = currentHitInfo.collider.gameObject.GetComponent<BeamRecieverHolder>();
+			BeamRecieverHolder hitHolder = currentHitInfo.collider.gameObject.GetComponent<BeamRecieverHolder>();
 			this._endPoint = currentHitInfo.point;
 			// Unity's overloaded != is used. A changed target gets OnLostBeam on the old holder
 			// before OnRecieveBeam on the new one.
-			this._hasTargetChanged = (component != this._currentRecieverHolder);
+			this._hasTargetChanged = (hitHolder != this._currentRecieverHolder);
 			if (this._hasTargetChanged)
 			{
-				BeamRecieverHolder currentRecieverHolder = this._currentRecieverHolder;
-				this._currentRecieverHolder = component;
-				if (currentRecieverHolder)
+				BeamRecieverHolder previousHolder = this._currentRecieverHolder;
+				this._currentRecieverHolder = hitHolder;
+				if (previousHolder)
 				{
-					currentRecieverHolder.reciever.OnLostBeam(this);
+					previousHolder.reciever.OnLostBeam(this);
 				}
 				if (this._currentRecieverHolder)
 				{
@@ -390,11 +390,11 @@ public class BeamObject : CustomBehaviour
 			// its direction.
 			this._needBeamEnd = false;
 			this._endHalo.SetSize(0f);
-			BeamRecieverHolder currentRecieverHolder2 = this._currentRecieverHolder;
+			BeamRecieverHolder previousHolder = this._currentRecieverHolder;
 			this._currentRecieverHolder = null;
-			if (currentRecieverHolder2)
+			if (previousHolder)
 			{
-				currentRecieverHolder2.reciever.OnLostBeam(this);
+				previousHolder.reciever.OnLostBeam(this);
 			}
 			// Computed in local space and then transformed, matching how the start point is
 			// derived.
