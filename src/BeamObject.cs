@@ -398,7 +398,7 @@ public class BeamObject : CustomBehaviour
 			}
 			// Computed in local space and then transformed, matching how the start point is
 			// derived.
-			this._endPoint = this._origin + this._direction * 750f;
+			this._endPoint = this._origin + this._direction * BeamObject.MAX_BEAM_LENGTH;
 			this._endPoint = base.transform.TransformPoint(this._endPoint);
 		}
 		this._length = (this._startPoint - this._endPoint).magnitude;

@@ -30,8 +30,8 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld>
 		if (worldCompleted == OpenWorld.MOVE_N_OPEN)
 		{
 			ResourcesManager.instance.SetCSLightmap(PlayerProfile.currentLevel.Key);
-			CameraController.instance.SetSkyFade(1);
-			CameraController.instance.SetStuffFade(0.8f);
+			CameraController.instance.SetSkyFade(CameraController.SKY_DARK_VALUE);
+			CameraController.instance.SetStuffFade(CameraController.STUFF_DARK_VALUE);
 			// Worlds below 5 get the normal completion popup; world 5 or later shows the
 			// end-of-game popup.
 			if(PlayerProfile.currentLevel.Key < 5)
@@ -92,8 +92,8 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld>
 	{
 		if (_needFade)
 		{
-			CameraController.instance.SetSkyFade(Mathf.Lerp(0, 1, factor));
-			CameraController.instance.SetStuffFade(Mathf.Lerp(0, 0.8f, factor));
+			CameraController.instance.SetSkyFade(Mathf.Lerp(CameraController.SKY_LIGHT_VALUE, CameraController.SKY_DARK_VALUE, factor));
+			CameraController.instance.SetStuffFade(Mathf.Lerp(CameraController.STUFF_LIGHT_VALUE, CameraController.STUFF_DARK_VALUE, factor));
 		}
 	}
 
@@ -113,7 +113,7 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld>
 		Vector3 oldPos = cam.position;
 		Vector3 target = curWorld[0].transform.position;
 		// The camera is held at a fixed Z of 550 in front of the world.
-		target.z = 550;
+		target.z = CameraController.Z_POS_ZOOM_MAX;
 		Vector3 dir = (target - oldPos);
 		float totalLen = dir.magnitude;
 		dir.Normalize();
@@ -221,8 +221,8 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld>
 
 		SoundManager.PlaySound("SunBorn", false);
 		ResourcesManager.instance.UpdateLigthmap();
-		CameraController.instance.SetSkyFade(0);
-		CameraController.instance.SetStuffFade(0);
+		CameraController.instance.SetSkyFade(CameraController.SKY_LIGHT_VALUE);
+		CameraController.instance.SetStuffFade(CameraController.STUFF_LIGHT_VALUE);
 		MainMenuManager.instance.currentWorld.mainSun.SetActive(true);
 
 		while (sunBorn.isPlaying)
@@ -233,7 +233,7 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld>
 
 		// Re-applies the sun visibility for all six worlds from the saved state, once the particle
 		// effect has been destroyed.
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++)
 		{
 			MainMenuManager.instance[i].mainSun.SetActive(PlayerProfile.IsWorldFull(i));
 		}

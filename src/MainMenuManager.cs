@@ -119,7 +119,7 @@ public class MainMenuManager : SingleScript<MainMenuManager>
 			SwitchWorldLevels (false);
 			
 			// The HOARD popup appears only for a pending behold with energy below 50.
-			if (_needBehold && NonScriptableSingleton<FireflyManager>.instance.energy < 50) {
+			if (_needBehold && NonScriptableSingleton<FireflyManager>.instance.energy < PlayerProfile.FIREFLIES_TO_BUY) {
 				NonScriptableSingleton<PopupManager>.instance.ShowPopup (PopupTypes.HOARD);
 			}
 		} else {

@@ -101,7 +101,7 @@ public class Player : SingleScript<Player>, IControlable {
         _initialBeam.gameObject.SetActive(false);
         Vector3 beamPos = transform.position;
         // The beam is placed at a fixed height of 30 above the player's position.
-        beamPos.y = 30;
+        beamPos.y = BeamObject.HEIGHT_POSITION;
         _initialBeam.transform.position = beamPos;
         _initialBeam.SetOrigin(Vector3.zero);
         _initialBeam.SetDirection(beamDir);

@@ -57,13 +57,13 @@ public class ResourcesManager : SingleScript<ResourcesManager> {
 
     public void LoadTreeTex() {
         // Assumes worldMaterials has at least 6 entries, one per world.
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
             worldMaterials[i].SetTexture("_MainTex", Resources.Load("Textures/Trees/" + i) as Texture);
         }
     } 
 
     public void UnloadTreeTex() {
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
             worldMaterials[i].SetTexture("_MainTex", null);
         }
     }
@@ -74,14 +74,14 @@ public class ResourcesManager : SingleScript<ResourcesManager> {
     /// the world is full.
     /// </summary>
     public void UpdateLigthmap() {
-        string[] LToLoad = new string[6];
-        for (int i = 0; i < 6; i++) {
+        string[] LToLoad = new string[PlayerProfile.WORLDS_AMOUNT];
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
             if (PlayerProfile.IsWorldAvailable(i)) {
                 // for many worlds
                 int curLigthLevel = PlayerProfile.GetCompletedLevelsForWorld(i).Length;
                 // 25 or more completed levels skips the per-level frames; a world with 25 that is
                 // not full still shows frame 24.
-                if (curLigthLevel < 25) {
+                if (curLigthLevel < PlayerProfile.LEVEL_PER_WORLD_AMOUNT) {
                     if (curLigthLevel > 0) {
                         LToLoad[i] = "Textures/Shadows/w" + (i + 1) + "/" + (curLigthLevel - 1);
                         // Progress in world index 2 also redraws world index 1's lightmap with a
@@ -118,13 +118,13 @@ public class ResourcesManager : SingleScript<ResourcesManager> {
 
         // Applied only after all six paths are chosen, because later worlds can overwrite an
         // earlier world's slot.
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
             worldMaterials[i].SetTexture("_LightMap", Resources.Load(LToLoad[i]) as Texture);
         }
     }
 
     public void UnloadLightmap() {
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
             worldMaterials[i].SetTexture("_LightMap", null);
         }
     }
