@@ -41,9 +41,9 @@ public class GolButton : CustomBehaviour
 	/// missing.
 	/// </summary>
 	public void Awake() {
-		Transform[] allss = transform.GetAllChildren();
-		buttonOff = allss.First(x => x.name == "button_body").gameObject;
-		buttonOn = allss.First(x => x.name == "button_body_ON").gameObject;
+		Transform[] children = transform.GetAllChildren();
+		buttonOff = children.First(x => x.name == "button_body").gameObject;
+		buttonOn = children.First(x => x.name == "button_body_ON").gameObject;
 
 		var selectorTemp = transform.Find("button_selector");
 		if(selectorTemp != null) {

@@ -84,13 +84,13 @@ public abstract class LevelObject : CustomBehaviour, IControlable {
 	}
 
 	/// <summary>
-	/// With flag the completion is counted from now; without it the caller starts it with
+	/// With startCounting the completion is counted from now; without it the caller starts it with
 	/// ActivationStartEventWrapper.
 	/// </summary>
-	protected void StartActivation(bool flag = true) {
+	protected void StartActivation(bool startCounting = true) {
 		_objectState = LevelObjectState.ACTIVATED;
 		OnStartActivation();
-		if (flag) {
+		if (startCounting) {
 			ActivationStartEventWrapper();
 		}
 	}

@@ -63,14 +63,14 @@ public class MindFuckPopup : PopupBase
 		}
 		
 		// Analytics
-		Dictionary<string, string> parametrs2 = new Dictionary<string, string>()
+		Dictionary<string, string> skipParams = new Dictionary<string, string>()
 		{
 			{"Level: ", ValuesConverter.LevelName(PlayerProfile.currentLevel.Key + 1, PlayerProfile.currentLevel.Value + 1)},
 		};
 		// Logged only when the video was not accepted.
 		if(!_videoHasShown)
 		{
-			AnalyticsManager.LogEventWithArgs("VideoAd Skip (new)", parametrs2);
+			AnalyticsManager.LogEventWithArgs("VideoAd Skip (new)", skipParams);
 		}
 
 		if(_lastAction != null)

@@ -31,9 +31,9 @@ public class SettingsPopup : PopupBase
 		Vector3 pos = new Vector3(0, transform.position.y - 10.0f, 0.0f);
 		// Adds the quality button from Resources 10 units below the popup and routes its clicks to
 		// this popup.
-		GameObject bb = Instantiate(Resources.Load("Android/q_button"), pos, Quaternion.Euler(270.0f, 180.0f, 0.0f)) as GameObject;
-		bb.transform.parent = transform.GetChild(0);
-		bb.GetComponent<GolButton>().target = gameObject;
+		GameObject qualityButton = Instantiate(Resources.Load("Android/q_button"), pos, Quaternion.Euler(270.0f, 180.0f, 0.0f)) as GameObject;
+		qualityButton.transform.parent = transform.GetChild(0);
+		qualityButton.GetComponent<GolButton>().target = gameObject;
 
 		_soundEnable = SoundManager.CanPlaySounds;
 		_musicEnable = SoundManager.CanPlayMusic;

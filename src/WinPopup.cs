@@ -50,10 +50,10 @@ public class WinPopup : PopupBase {
         // Buttons shift left by 30 units to make room for the extra ad button placed at offset
         // (90, 0, -155).
         if (AdManager.instance.bolsheNePokazyvat && AdManager.instance.canEarnFirefly) {
-            var chil = this.transform.GetChild(0);
-            foreach(Transform tra in chil) {
-                if (tra.gameObject.name.Contains("button"))
-                    tra.position = tra.position - new Vector3(30f, 00f, 00f);
+            var root = this.transform.GetChild(0);
+            foreach(Transform child in root) {
+                if (child.gameObject.name.Contains("button"))
+                    child.position = child.position - new Vector3(30f, 00f, 00f);
             }
 
             var newPos = transform.position + new Vector3(90, 0, -155);
@@ -301,9 +301,9 @@ public class WinPopup : PopupBase {
     }
     public void OnMindFuck() {
         UnityEngine.Object.Destroy(_adButton);
-        Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        dictionary.Add("Level: ", ValuesConverter.LevelName(PlayerProfile.currentLevel.Key + 1, PlayerProfile.currentLevel.Value + 1));
-        AnalyticsManager.LogEventWithArgs("VideoAd User Initiated (new)", dictionary);
+        Dictionary<string, string> args = new Dictionary<string, string>();
+        args.Add("Level: ", ValuesConverter.LevelName(PlayerProfile.currentLevel.Key + 1, PlayerProfile.currentLevel.Value + 1));
+        AnalyticsManager.LogEventWithArgs("VideoAd User Initiated (new)", args);
         AdManager.instance.ShowAdv(AdManager.AdType.IronSourceRewardedVideo);
     }
     /// <summary>
