@@ -1,25 +1,25 @@
 using UnityEngine;
 
 public class RateManager : NonScriptableSingleton<RateManager> {
-    private readonly int LEVEL_CHE = 10;
+    private readonly int LEVELS_BEFORE_RATE = 10;
     private readonly int TRANSITION_INTERVAL = 5;
     private bool _later;
     private bool _isDisabled;
-    private int _menuTransaction;
+    private int _menuTransitions;
 
     public RateManager() {
         _isDisabled = SaveManager.GetRateState();
         if (!_isDisabled) {
             _later = SaveManager.IsAlreadyLaterPressed();
-            _menuTransaction = SaveManager.GetTransitionCount();
+            _menuTransitions = SaveManager.GetTransitionCount();
         }
     }
 
     public void IncreaseTransitionCounter() {
         if (_later) {
-            _menuTransaction++;
+            _menuTransitions++;
             SaveManager.SaveTransitionCount(
-                _menuTransaction);
+                _menuTransitions);
         }
     }
 
@@ -36,16 +36,16 @@ public class RateManager : NonScriptableSingleton<RateManager> {
 
     public void Later() {
         _later = true;
-        _menuTransaction = 0;
+        _menuTransitions = 0;
         SaveManager.SaveTransitionCount(
-            _menuTransaction);
+            _menuTransitions);
         SaveManager.SaveAlreadyLaterPressed();
     }
 
     public void CheckRatePopup() {
         if (!_isDisabled && PlayerProfile.GetCompletedLevelsForWorld(0).
-            Length >= LEVEL_CHE && (!_later ||
-            _menuTransaction >= TRANSITION_INTERVAL)) {
+            Length >= LEVELS_BEFORE_RATE && (!_later ||
+            _menuTransitions >= TRANSITION_INTERVAL)) {
             NonScriptableSingleton<PopupManager>.instance.ShowPopup(PopupTypes.RATE, true);
         }
     }
