@@ -11,11 +11,11 @@ public class LevelsPopup : PopupBase
 		tittleMesh.text = LocaleManager.GetText("HighScores");
 
 		StringBuilder bestScore = new StringBuilder();
-		LevelStates[][] listStates = new LevelStates[6][];
+		LevelStates[][] listStates = new LevelStates[PlayerProfile.WORLDS_AMOUNT][];
 		int count = 0;
 
 		// Stops at the first world with no completed levels, so later worlds are never listed.
-		for(int i = 0; i < 6; i++) {
+		for(int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
 			listStates[i] = PlayerProfile.GetCompletedLevelsForWorld(i);
 			if(listStates[i].Length == 0) break;
 

@@ -132,11 +132,11 @@ public class WinPopup : PopupBase {
         ScoreManager.instance.UpdateScore(curWorld);
         // Checked only once all 6 worlds are completed; needs at least 500 on every one of the 25
         // levels in each world.
-        if (!AchManager.instance.IsAchievementDone("AchMegaScore") && PlayerProfile.CompletedWorlds == 6) {
-            var worldFullMass = new bool[6];
-            for (int world = 0; world < 6; world++) {
-                var scoreMass = new int[25];
-                for(int levNum = 0; levNum < 25; levNum++) {
+        if (!AchManager.instance.IsAchievementDone("AchMegaScore") && PlayerProfile.CompletedWorlds == PlayerProfile.WORLDS_AMOUNT) {
+            var worldFullMass = new bool[PlayerProfile.WORLDS_AMOUNT];
+            for (int world = 0; world < PlayerProfile.WORLDS_AMOUNT; world++) {
+                var scoreMass = new int[PlayerProfile.LEVEL_PER_WORLD_AMOUNT];
+                for(int levNum = 0; levNum < PlayerProfile.LEVEL_PER_WORLD_AMOUNT; levNum++) {
                     scoreMass[levNum] = PlayerProfile.GetScoreForLevel(world, levNum);
                 }
                 worldFullMass[world] = scoreMass.All((int s) => s >= 500);
@@ -320,7 +320,7 @@ public class WinPopup : PopupBase {
         SoundManager.PlaySound("StarSplash");
         firstRowLeft.text = GameManager.instance.starsTxt;
         // Shows 100 points per star so far: index 2 displays 300.
-        firstRowRight.text = ((index + 1) * 100).ToString();
+        firstRowRight.text = ((index + 1) * ScoreManager.SCORE_FOR_STAR).ToString();
         if (index == StarsManager.StarsCount - 1)
             StartCoroutine(ScrollScoreForStars());
     }
