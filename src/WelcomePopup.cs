@@ -22,9 +22,7 @@ public class WelcomePopup : PopupBase {
                 GameGUI.instance.gameObject.SetActive(value: false);
         }
 
-        var textId = "welcome.text.1";
-        var text = LocaleManager.GetText(textId);
-        this.titleText.text = text;
+        this.titleText.text = LocaleManager.GetText("welcome.text.1");
         // Showing the greeting also stamps the bonus date with local time.
         SaveManager.SetLastBonusDate(DateTime.Now);
     }
