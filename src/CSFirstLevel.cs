@@ -133,7 +133,7 @@ public class CSFirstLevel : CustomBehaviour
 	{
 		Transform starTransform = stars[index].transform;
 
-		Vector3 startPos = starTransform.transform.position;
+		Vector3 startPos = starTransform.position;
 		Vector3 mainDir = _oldStarPos[index] - startPos;
 		float dist = mainDir.magnitude;
 		mainDir = mainDir.normalized;
@@ -188,7 +188,7 @@ public class CSFirstLevel : CustomBehaviour
 
 			// The loop ends when the straight-line distance goes past the total distance; the
 			// final pose is then snapped to the saved position.
-			if((starTransform.transform.position - startPos).magnitude > dist)
+			if((starTransform.position - startPos).magnitude > dist)
 			{
 				starTransform.position = _oldStarPos[index];
 				starTransform.localScale = Vector3.one;

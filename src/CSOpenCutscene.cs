@@ -135,7 +135,7 @@ public class CSOpenCutscene : SingleScript<CSOpenCutscene>
 		_levelItems = new GameObject[oldLevels.childCount];
 		foreach (int i in _levelItemsRoots.Keys)
 		{
-			_levelItems[i] = Instantiate(levelItemPrefab, _levelItemsRoots[i].position, Quaternion.identity) as GameObject;
+			_levelItems[i] = Instantiate(levelItemPrefab, _levelItemsRoots[i].position, Quaternion.identity);
 			// Object names are used by CSOpenHelper to load its lightmap texture.
 			_levelItems[i].name = (i - 1).ToString();
 

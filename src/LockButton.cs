@@ -50,10 +50,10 @@ public class LockButton : InputListener {
 
     private void SwitchButtonOn(bool on) {
         if (buttonOn != null) {
-            buttonOn.gameObject.SetActive(on);
+            buttonOn.SetActive(on);
         }
         if (buttonOff != null) {
-            buttonOff.gameObject.SetActive(!on);
+            buttonOff.SetActive(!on);
         }
     }
 }
