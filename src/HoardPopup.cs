@@ -8,7 +8,7 @@ public class HoardPopup : PopupBase
 
 	public override void BuildGUI() {
 		// Shows how much energy is still missing to reach 50; for example, 32 energy shows 18.
-		mess.text = LocaleManager.GetText("ff.not.enough").Replace("*", (50 - NonScriptableSingleton<FireflyManager>.instance.energy).ToString());
+		mess.text = LocaleManager.GetText("ff.not.enough").Replace("*", (PlayerProfile.FIREFLIES_TO_BUY - NonScriptableSingleton<FireflyManager>.instance.energy).ToString());
 		button.text = LocaleManager.GetText("preview.cansel");
 		counterFF.text = NonScriptableSingleton<FireflyManager>.instance.energy.ToString();
 
@@ -16,7 +16,7 @@ public class HoardPopup : PopupBase
 
 		// Lock icons for menu items 1 to 5 are hidden while this popup is open and shown again on
 		// close.
-		for(int i = 1; i < 6; ++i) {
+		for(int i = 1; i < PlayerProfile.WORLDS_AMOUNT; ++i) {
 			var lck = SingleScript<MainMenuManager>.instance[i].lockScript;
 			if(lck)
 				lck.gameObject.SetActive(false);
@@ -33,7 +33,7 @@ public class HoardPopup : PopupBase
 
 	protected override void CloseGUI() {
 		PurchaseProcessor.UpdateEnergy_Event -= EnergyUpdateHandler;
-		for(int i = 1; i < 6; ++i) {
+		for(int i = 1; i < PlayerProfile.WORLDS_AMOUNT; ++i) {
 			var lck = SingleScript<MainMenuManager>.instance[i].lockScript;
 			if(lck)
 				lck.gameObject.SetActive(true);
@@ -45,7 +45,7 @@ public class HoardPopup : PopupBase
 	
 	void EnergyUpdateHandler() {
 		counterFF.text = NonScriptableSingleton<FireflyManager>.instance.energy.ToString();
-		mess.text = LocaleManager.GetText("ff.not.enough").Replace("*", (50 - NonScriptableSingleton<FireflyManager>.instance.energy).ToString());
+		mess.text = LocaleManager.GetText("ff.not.enough").Replace("*", (PlayerProfile.FIREFLIES_TO_BUY - NonScriptableSingleton<FireflyManager>.instance.energy).ToString());
 	}
 
 	void OnOK() {

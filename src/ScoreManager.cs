@@ -50,7 +50,7 @@ public class ScoreManager : NonScriptableSingleton<ScoreManager> {
         }
     }
     public void Load() {
-        _scores = new Scores[6];
+        _scores = new Scores[PlayerProfile.WORLDS_AMOUNT];
         _levelTimeDB = FileEditor.LoadFromXml<List<float[]>>(Resources.Load("Data/" + GlobalConfig.TIMES_DB_PATH) as TextAsset);
     }
 
@@ -65,7 +65,7 @@ public class ScoreManager : NonScriptableSingleton<ScoreManager> {
     }
 
     public void UpdateScores() {
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
             UpdateScore(i);
         }
         // Resubscribed on every call because OnLeaderBoardsLoaded removes itself after one result.

@@ -22,7 +22,7 @@ public class UnlockWorldPopup : PopupBase
 		int worldIndex = SingleScript<MainMenuManager>.instance.currentWorldNum;
 
 		// Required stars grow by 70 per world: world index 2 needs 140.
-		int starsReq = 70 * worldIndex;
+		int starsReq = PlayerProfile.REQUIRED_STARS_PER_WORLD_AMOUNT * worldIndex;
 		int bb = 0;
 		string[] strs = LocaleManager.GetText("Unlock" + (worldIndex + 1)).Split('\n');
 		for(int i = 0; i < strs.Length; ++i)
