@@ -65,8 +65,8 @@ public class GameGUI : SingleScript<GameGUI> {
         _spawner.OnTouchUp();
     }
 
-    public void HideFirefly(bool flag) {
-        fireflyIcon.SetActive(!flag);
+    public void HideFirefly(bool hide) {
+        fireflyIcon.SetActive(!hide);
     }
 
     public void ShowReminder() {

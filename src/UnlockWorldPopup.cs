@@ -23,21 +23,21 @@ public class UnlockWorldPopup : PopupBase
 
 		// Required stars grow by 70 per world: world index 2 needs 140.
 		int starsReq = PlayerProfile.REQUIRED_STARS_PER_WORLD_AMOUNT * worldIndex;
-		int bb = 0;
-		string[] strs = LocaleManager.GetText("Unlock" + (worldIndex + 1)).Split('\n');
-		for(int i = 0; i < strs.Length; ++i)
+		int starLine = 0;
+		string[] lines = LocaleManager.GetText("Unlock" + (worldIndex + 1)).Split('\n');
+		for(int i = 0; i < lines.Length; ++i)
 		{
-			// The line containing '*' gets the star count, and bb records its index for star2's
-			// placement.
-			if(strs[i].Contains("*"))
+			// The line containing '*' gets the star count, and starLine records its index for
+			// star2's placement.
+			if(lines[i].Contains("*"))
 			{
-				bb = i;
-				strs[i] = strs[i].Replace('*', ' ');
-				int tempIndex = strs[i].IndexOf(",");
-				if(tempIndex >= 0)
+				starLine = i;
+				lines[i] = lines[i].Replace('*', ' ');
+				int commaIndex = lines[i].IndexOf(",");
+				if(commaIndex >= 0)
 				{
 					// The spaces leave room for the star icon that star1 places before the comma.
-					titleText[i].text = strs[i].Substring(0, tempIndex) + starsReq + "       ,";
+					titleText[i].text = lines[i].Substring(0, commaIndex) + starsReq + "       ,";
 
 					//Message alligment for ru locale
 					if (LocaleManager.CurLang == "ru")
@@ -55,17 +55,17 @@ public class UnlockWorldPopup : PopupBase
 				}
 				else
 				{
-					titleText[i].text = strs[i] + starsReq;
+					titleText[i].text = lines[i] + starsReq;
 					star1.localPosition = new Vector3(titleText[i].GetComponent<Renderer>().bounds.size.x * 0.5f + titleText[i].GetComponent<Renderer>().bounds.size.x * SHIFT_FACTOR, 0.0f, 0.0f);
 				}
 			}
 			else
 			{
-				titleText[i].text = strs[i];
+				titleText[i].text = lines[i];
 			}
 		}
 		starsText.text = PlayerProfile.starsAmount + "/" + starsReq;
-		star2.localPosition = new Vector3(starsText.GetComponent<Renderer>().bounds.size.x * 0.5f + titleText[bb].GetComponent<Renderer>().bounds.size.x * SHIFT_FACTOR, 0.0f, 0.0f);
+		star2.localPosition = new Vector3(starsText.GetComponent<Renderer>().bounds.size.x * 0.5f + titleText[starLine].GetComponent<Renderer>().bounds.size.x * SHIFT_FACTOR, 0.0f, 0.0f);
 		SingleScript<MenuGUI>.instance.Hide();
 		if(!PlayerProfile.IsEachWorldUnlocked)
 		{
