@@ -10,9 +10,9 @@ using Random = UnityEngine.Random;
 public class MainMenuManager : SingleScript<MainMenuManager>
 {
 	/// <summary>
-	/// The loops below use the literals 6 and 5, so they must match this length.
+	/// SetNext below names the last world by the literal 5, so it must match this length.
 	/// </summary>
-	private MainMenuWorldItem[] _worldItems = new MainMenuWorldItem[6];
+	private MainMenuWorldItem[] _worldItems = new MainMenuWorldItem[PlayerProfile.WORLDS_AMOUNT];
 	
 	public MainMenuWorldItem this [int index]
 	{
@@ -24,7 +24,7 @@ public class MainMenuManager : SingleScript<MainMenuManager>
 	
 	public IEnumerator GetEnumerator ()
 	{
-		for (int i = 0; i < 6; i++) {
+		for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
 			yield return _worldItems [i];
 		}
 	}
@@ -151,7 +151,7 @@ public class MainMenuManager : SingleScript<MainMenuManager>
 	
 	public void SwitchWorldsParticles ()
 	{
-		for (int i = 0; i < 6; i++) {
+		for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++) {
 			// The current world and its neighbours keep particles, e.g. current 2 gives 1, 2 and
 			// 3; out-of-range neighbours never match.
 			bool val = (i == _curWorldNum) || (i == _curWorldNum - 1) || (i == _curWorldNum + 1);
@@ -191,7 +191,7 @@ public class MainMenuManager : SingleScript<MainMenuManager>
 	
     private void SetProgress()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++)
         {
             _worldItems[i].ConfigureWorld(i);
             
@@ -213,7 +213,7 @@ public class MainMenuManager : SingleScript<MainMenuManager>
 
     private void SwitchWorldLevels(bool all = false)
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++)
         {
             // With all false, every world but the current one is hidden.
             if (all || i != _curWorldNum)
@@ -225,7 +225,7 @@ public class MainMenuManager : SingleScript<MainMenuManager>
 
     public void SetVisibleLocksInWorlds(bool val)
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < PlayerProfile.WORLDS_AMOUNT; i++)
         {
             _worldItems[i].SetLockVisible(val);
         }

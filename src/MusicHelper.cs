@@ -18,7 +18,7 @@ public class MusicHelper : CustomBehaviour {
         _audio.ignoreListenerVolume = true;
         _audio.playOnAwake = false;
         // Ignores listener volume, so music level is set only here and by fades.
-        _audio.volume = 0.2f;
+        _audio.volume = SoundManager.MUSIC_VOLUME;
     }
 
     void OnDestroy() {
