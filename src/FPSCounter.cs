@@ -101,7 +101,7 @@ public class FPSCounter : MonoBehaviour
 		}
 		this._level = graphicsPixelFillrate;
 		// Square root of the pixel count, e.g. 1280x720 gives about 960.
-		this._resolution = Mathf.Sqrt((float)(Screen.width * Screen.height));
+		this._resolution = Mathf.Sqrt(Screen.width * Screen.height);
 	}
 
 	private float updateInterval = 0.5f;
